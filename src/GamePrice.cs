@@ -17,7 +17,7 @@ public class GamePrice
 
         var divString = new StringBuilder("1");
 
-        // For example, BasePrice 5000 at level 2 gives 5000*25*25/100 = 3125; the single division
+        // For example, BasePrice 5000 at level 2 gives 5000*25*25/100 = 31250; the single division
         // at the end truncates only once.
         UpgradePrice = BasePrice;
 

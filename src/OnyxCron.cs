@@ -54,7 +54,7 @@ public class OnyxCron : MonoBehaviour
 			}
 
 			if (repeatCount != 0) {
-				yield return CronRunner (function, secondDelay, repeatCount, isCallOnStart);
+				yield return CronRunner (function, secondDelay, repeatCount, false);
 			}
 		}
 	}

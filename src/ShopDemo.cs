@@ -31,6 +31,7 @@ public class ShopDemo : MonoBehaviour {
 		});
 
 		BtnClose.onClick.AddListener (CloseUI);
+		LoadPackRegShop ();
 	}
 
 	// Update is called once per frame

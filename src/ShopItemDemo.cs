@@ -24,7 +24,7 @@ public class ShopItemDemo : MonoBehaviour {
 	private Text CurrencyValue;
 
 	// Use this for initialization
-	void Start () {
+	void Awake () {
 		// Child names must match the prefab exactly. A missing child makes Find return null, and
 		// the GetComponent call then throws.
 		Title 		= transform.Find("Title").GetComponent<Text>();

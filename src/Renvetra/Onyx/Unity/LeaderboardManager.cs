@@ -1,4 +1,3 @@
-using Renvetra.Onyx.Core.Services.Leaderboard;
 using Renvetra.Onyx.Unity.Object;
 using System;
 using Renvetra.Onyx.Central.Core.Requests.Central.Leaderboard;

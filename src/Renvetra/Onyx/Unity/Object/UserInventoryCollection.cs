@@ -56,9 +56,9 @@ namespace Renvetra.Onyx.Unity.Object
             request.SendRequest(
                     long.Parse(OnyxManager.Instance.GameId),
                     long.Parse(OnyxManager.Instance.User.Profile.UserId),
-                    Config.SecretKey,
                     OnyxManager.Instance.SessionId,
-                    OnyxManager.Instance._tokenStr
+                    OnyxManager.Instance._tokenStr,
+                    Config.SecretKey
                 );
         }
     }

@@ -5,6 +5,7 @@ using Renvetra.Onyx.Leaderboard.Core.Messages.Responses;
 using Renvetra.Onyx.Unity.Utils;
 using UnityEngine;
 using UnityEngine.Events;
+using JsonUtility = Renvetra.Onyx.Core.Utils.JsonUtility;
 
 namespace Renvetra.Onyx.Central.Core.Requests.Central.Leaderboard {
     /// <summary>

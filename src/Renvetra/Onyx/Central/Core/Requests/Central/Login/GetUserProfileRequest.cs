@@ -1,10 +1,10 @@
 using Renvetra.Onyx.Core.Messages;
 using Renvetra.Onyx.Core.Utils;
-using Renvetra.Onyx.Login.Core.Requests;
 using Renvetra.Onyx.Login.Core.Responses;
 using Renvetra.Onyx.Unity.Utils;
 using UnityEngine;
 using UnityEngine.Events;
+using JsonUtility = Renvetra.Onyx.Core.Utils.JsonUtility;
 
 namespace Renvetra.Onyx.Central.Core.Requests.Central.Login {
     /// <summary>

@@ -5,6 +5,7 @@ using Renvetra.Onyx.Core.Utils;
 using Renvetra.Onyx.Unity.Utils;
 using UnityEngine;
 using UnityEngine.Events;
+using JsonUtility = Renvetra.Onyx.Core.Utils.JsonUtility;
 
 namespace Renvetra.Onyx.Central.Core.Requests.Central.Login {
     /// <summary>

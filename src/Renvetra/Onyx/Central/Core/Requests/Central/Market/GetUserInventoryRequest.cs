@@ -24,7 +24,7 @@ namespace Renvetra.Onyx.Central.Core.Requests.Central.Market
         {
             // The endpoint is fixed here rather than taken from ServerApiUrl, so server settings
             // do not affect this call.
-            string url = "https://platform.example/market/v1/api/shop/BuyRegularPack/";
+            string url = "https://platform.example/market/v1/api/shop/GetUserInventory/";
             AuthMessage message = new AuthMessage();
             message.GameId = gameId;
             message.UserId = userId;

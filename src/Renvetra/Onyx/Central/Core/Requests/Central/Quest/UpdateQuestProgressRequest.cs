@@ -33,7 +33,7 @@ namespace Renvetra.Onyx.Central.Core.Requests.Central.Quest
         public void SendRequest(long gameId, long userId, string apiKey, string sessionId, string token,
             EventBatchData[] EventBatch)
         {
-            var url = "https://platform.example/market/v1/api/currencyuser/SpenUserCurrencyValue";
+            var url = "https://platform.example/quest/v1/api/event/SendEvent";
             // EventBatch is posted as the caller passes it. Its length and contents are not
             // checked here.
             var message = new SendEventMessage();

@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The game's own start: registers each scene, in build order, and the Resources prefabs with the
+/// engine, as the editor's build settings and asset folders do. Each scene is built in code by the
+/// partial files beside this one.
+/// </summary>
+public static partial class GameScenes
+{
+    public static void Register()
+    {
+    }
+}

@@ -1,0 +1,168 @@
+// Stand-in for the game's servers (Onyx backend, time server, version, news, coupons, more-games
+// lists): one HttpListener on 127.0.0.1 that answers every route the game's code calls. The web
+// layer of the engine stand-in maps the hosts the code names to this address.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+
+namespace Servers
+{
+    /// <summary>What a route receives: the path, the query and form fields and the raw body.</summary>
+    public class Request
+    {
+        public string Method;
+        public string Host;
+        public string Path;
+        public Dictionary<string, string> Fields = new Dictionary<string, string>();
+        public string Body = "";
+
+        public string this[string key]
+        {
+            get { string v; return Fields.TryGetValue(key, out v) ? v : null; }
+        }
+    }
+
+    /// <summary>What a route answers.</summary>
+    public class Response
+    {
+        public int Status = 200;
+        public string ContentType = "application/json";
+        public byte[] Body = new byte[0];
+
+        public static Response Text(string text, string type = "application/json")
+        {
+            return new Response { ContentType = type, Body = Encoding.UTF8.GetBytes(text) };
+        }
+
+        public static Response Json(object value)
+        {
+            return Text(Newtonsoft.Json.JsonConvert.SerializeObject(value));
+        }
+
+        public static Response Bytes(byte[] data, string type)
+        {
+            return new Response { ContentType = type, Body = data };
+        }
+
+        public static readonly Response NotFound = new Response { Status = 404, ContentType = "text/plain", Body = Encoding.UTF8.GetBytes("not found") };
+    }
+
+    public class StandInServer : IDisposable
+    {
+        public static StandInServer Current { get; private set; }
+
+        /// <summary>The hosts the game's code names; all of them reach this server.</summary>
+        public static readonly string[] Hosts = { "services.example", "platform.example", "timeserver.example", "studio.example", "cdn.example", "localhost" };
+
+        readonly HttpListener _listener = new HttpListener();
+        readonly Dictionary<string, Func<Request, Response>> _routes = new Dictionary<string, Func<Request, Response>>(StringComparer.OrdinalIgnoreCase);
+        Thread _thread;
+
+        public int Port { get; private set; }
+        public string Address { get { return "127.0.0.1:" + Port; } }
+
+        public StandInServer()
+        {
+            GameRoutes.Register(this);
+            OnyxRoutes.Register(this);
+        }
+
+        /// <summary>Adds a route by its path, as the code's URLs name it (without the host).</summary>
+        public void Route(string path, Func<Request, Response> handler)
+        {
+            _routes[path.TrimEnd('/')] = handler;
+        }
+
+        /// <summary>Starts listening on a free port of 127.0.0.1 and maps the code's hosts to it.</summary>
+        public static StandInServer Start()
+        {
+            if (Current != null) return Current;
+            var server = new StandInServer();
+            for (int port = 18080; ; port++)
+            {
+                try
+                {
+                    server._listener.Prefixes.Clear();
+                    server._listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                    server._listener.Start();
+                    server.Port = port;
+                    break;
+                }
+                catch (HttpListenerException)
+                {
+                    if (port > 18400) throw;
+                }
+            }
+            server._thread = new Thread(server.Loop) { IsBackground = true, Name = "StandInServer" };
+            server._thread.Start();
+            var map = new StringBuilder();
+            foreach (var host in Hosts) map.Append(host).Append('=').Append(server.Address).Append(';');
+            Environment.SetEnvironmentVariable("UNITY_HOST_MAP", map.ToString());
+            Current = server;
+            return server;
+        }
+
+        /// <summary>Stops the server; requests then fail as with no connection.</summary>
+        public void Dispose()
+        {
+            try { _listener.Stop(); _listener.Close(); } catch (ObjectDisposedException) { }
+            if (Current == this) Current = null;
+        }
+
+        public static void Stop()
+        {
+            if (Current != null) Current.Dispose();
+        }
+
+        void Loop()
+        {
+            while (_listener.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = _listener.GetContext(); }
+                catch (Exception) { return; }
+                ThreadPool.QueueUserWorkItem(_ => Handle(context));
+            }
+        }
+
+        void Handle(HttpListenerContext context)
+        {
+            Response response;
+            try
+            {
+                var request = Read(context.Request);
+                Func<Request, Response> handler;
+                response = _routes.TryGetValue(request.Path.TrimEnd('/'), out handler) ? handler(request) : Response.NotFound;
+            }
+            catch (Exception e)
+            {
+                response = new Response { Status = 500, ContentType = "text/plain", Body = Encoding.UTF8.GetBytes(e.Message) };
+            }
+            try
+            {
+                context.Response.StatusCode = response.Status;
+                context.Response.ContentType = response.ContentType;
+                context.Response.ContentLength64 = response.Body.Length;
+                context.Response.OutputStream.Write(response.Body, 0, response.Body.Length);
+                context.Response.Close();
+            }
+            catch (Exception) { }
+        }
+
+        static Request Read(HttpListenerRequest http)
+        {
+            var request = new Request { Method = http.HttpMethod, Host = http.Headers["X-Original-Host"] ?? http.Url.Host, Path = http.Url.AbsolutePath };
+            foreach (string key in http.QueryString) if (key != null) request.Fields[key] = http.QueryString[key];
+            using (var reader = new StreamReader(http.InputStream, Encoding.UTF8)) request.Body = reader.ReadToEnd();
+            if ((http.ContentType ?? "").StartsWith("application/x-www-form-urlencoded"))
+            {
+                var form = System.Web.HttpUtility.ParseQueryString(request.Body);
+                foreach (string key in form) if (key != null) request.Fields[key] = form[key];
+            }
+            return request;
+        }
+    }
+}

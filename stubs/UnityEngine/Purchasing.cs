@@ -1,0 +1,150 @@
+// Stand-in for Unity IAP (UnityEngine.Purchasing), the billing service: the store initializes with
+// the products it was configured with (no store prices: localizedPrice 0) and answers unpaid: a
+// purchase fails with PaymentDeclined on the next frame. Only a test's own call,
+// StandardPurchasingModule.ApproveNextPurchaseForTest(), makes the next purchase go through
+// ProcessPurchase. Answers come on the next frame.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Purchasing
+{
+    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+
+    public interface IStoreListener
+    {
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+        void OnInitializeFailed(InitializationFailureReason error);
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+        void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason);
+    }
+
+    public interface IExtensionProvider { }
+    public interface IPurchasingModule { }
+
+    public interface IStoreController
+    {
+        ProductCollection products { get; }
+        void InitiatePurchase(Product product);
+        void InitiatePurchase(string productId);
+        void ConfirmPendingPurchase(Product product);
+    }
+
+    public class ProductDefinition
+    {
+        public string id { get; private set; }
+        public string storeSpecificId { get { return id; } }
+        public ProductType type { get; private set; }
+        public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+    }
+
+    public class ProductMetadata
+    {
+        public string localizedPriceString { get; internal set; }
+        public string localizedTitle { get; internal set; }
+        public string localizedDescription { get; internal set; }
+        public string isoCurrencyCode { get; internal set; }
+        public decimal localizedPrice { get; internal set; }
+    }
+
+    public class Product
+    {
+        public ProductDefinition definition { get; internal set; }
+        public ProductMetadata metadata { get; internal set; }
+        public bool availableToPurchase { get; internal set; }
+        public string transactionID { get; internal set; }
+        public string receipt { get; internal set; }
+        public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
+    }
+
+    public class ProductCollection
+    {
+        internal readonly List<Product> List = new List<Product>();
+        public Product[] all { get { return List.ToArray(); } }
+        public Product WithID(string id) { return List.FirstOrDefault(p => p.definition.id == id); }
+    }
+
+    public class PurchaseEventArgs
+    {
+        public Product purchasedProduct { get; private set; }
+        internal PurchaseEventArgs(Product product) { purchasedProduct = product; }
+    }
+
+    public class StandardPurchasingModule : IPurchasingModule
+    {
+        internal static bool Approved;
+        public static StandardPurchasingModule Instance() { return new StandardPurchasingModule(); }
+
+        /// <summary>Test hook: the next purchase is paid and goes through ProcessPurchase.</summary>
+        public static void ApproveNextPurchaseForTest() { Approved = true; }
+    }
+
+    public class ConfigurationBuilder
+    {
+        internal readonly List<ProductDefinition> Products = new List<ProductDefinition>();
+        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
+
+        public ConfigurationBuilder AddProduct(string id, ProductType type)
+        {
+            if (Products.All(p => p.id != id)) Products.Add(new ProductDefinition(id, type));
+            return this;
+        }
+    }
+
+    public static class UnityPurchasing
+    {
+        class Store : IStoreController, IExtensionProvider
+        {
+            readonly IStoreListener _listener;
+            readonly ProductCollection _products = new ProductCollection();
+            int _transactions;
+
+            public Store(IStoreListener listener, IEnumerable<ProductDefinition> definitions)
+            {
+                _listener = listener;
+                foreach (var d in definitions)
+                    _products.List.Add(new Product
+                    {
+                        definition = d, availableToPurchase = true,
+                        metadata = new ProductMetadata { localizedTitle = d.id, localizedDescription = "", localizedPriceString = "", isoCurrencyCode = "IDR" }
+                    });
+            }
+
+            public ProductCollection products { get { return _products; } }
+
+            public void InitiatePurchase(string productId) { InitiatePurchase(_products.WithID(productId)); }
+
+            public void InitiatePurchase(Product product)
+            {
+                if (product == null) { Debug.LogWarning("[IAP] trying to purchase a null product"); return; }
+                bool paid = StandardPurchasingModule.Approved && _products.List.Contains(product);
+                StandardPurchasingModule.Approved &= !paid;
+                Debug.Log("[IAP] purchase " + product.definition.id + ": " + (paid ? "paid" : "payment declined"));
+                StandInNextFrame.Run(() =>
+                {
+                    if (!paid) { _listener.OnPurchaseFailed(product, _products.List.Contains(product) ? PurchaseFailureReason.PaymentDeclined : PurchaseFailureReason.ProductUnavailable); return; }
+                    product.transactionID = "local-" + (++_transactions);
+                    product.receipt = "{\"Store\":\"local\",\"TransactionID\":\"" + product.transactionID + "\",\"ProductId\":\"" + product.definition.id + "\"}";
+                    _listener.ProcessPurchase(new PurchaseEventArgs(product));
+                });
+            }
+
+            public void ConfirmPendingPurchase(Product product) { Debug.Log("[IAP] confirmed " + product.definition.id); }
+        }
+
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            var defs = builder.Products.ToArray();
+            StandInNextFrame.Run(() =>
+            {
+                if (defs.Length == 0) { listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable); return; }
+                var store = new Store(listener, defs);
+                Debug.Log("[IAP] store ready with " + string.Join(", ", defs.Select(d => d.id + " (" + d.type + ")").ToArray()));
+                listener.OnInitialized(store, store);
+            });
+        }
+    }
+}
