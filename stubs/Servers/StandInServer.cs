@@ -57,7 +57,7 @@ namespace Servers
         /// <summary>The hosts the game's code names; all of them reach this server.</summary>
         public static readonly string[] Hosts = { "services.example", "platform.example", "timeserver.example", "studio.example", "cdn.example", "localhost" };
 
-        readonly HttpListener _listener = new HttpListener();
+        HttpListener _listener;
         readonly Dictionary<string, Func<Request, Response>> _routes = new Dictionary<string, Func<Request, Response>>(StringComparer.OrdinalIgnoreCase);
         Thread _thread;
 
@@ -85,13 +85,13 @@ namespace Servers
             {
                 try
                 {
-                    server._listener.Prefixes.Clear();
+                    server._listener = new HttpListener();
                     server._listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
                     server._listener.Start();
                     server.Port = port;
                     break;
                 }
-                catch (HttpListenerException)
+                catch (Exception e) when (e is HttpListenerException || e is System.Net.Sockets.SocketException)
                 {
                     if (port > 18400) throw;
                 }

@@ -63,6 +63,8 @@ namespace UnityEngine
             SceneManager.Clear();
             PlayerPrefs.Reload();
             Application.paused = false;
+            Advertisements.Advertisement.NextResult = Advertisements.ShowResult.Finished;
+            Purchasing.StandardPurchasingModule.Approved = false;
         }
 
         internal static MethodInfo FindMethod(Type type, string name)

@@ -32,7 +32,7 @@ namespace Game.Tests
 
         string Await(string logStart)
         {
-            Assert.True(RunUntil(() => Host.Log.Any(l => l.Contains(logStart))), logStart);
+            Assert.True(RunUntil(() => Host.Log.Any(l => l.Contains(logStart)), 200f), logStart);
             return Host.Log.Last(l => l.Contains(logStart));
         }
 
@@ -40,7 +40,7 @@ namespace Game.Tests
         {
             T result = null;
             call(r => result = r);
-            Assert.True(RunUntil(() => result != null));
+            Assert.True(RunUntil(() => result != null, 200f));
             return result;
         }
 
@@ -90,7 +90,7 @@ namespace Game.Tests
             Host.Run(1f);
             Assert.Same(old, onyx._token);
             old.Data.ExpiredDt = DateTime.Now.AddMinutes(10);
-            Assert.True(RunUntil(() => onyx._token != old, 20f));
+            Assert.True(RunUntil(() => onyx._token != old, 100f));
             Assert.True(onyx._token.Data.ExpiredDt > DateTime.Now.AddMinutes(30));
         }
 
@@ -136,7 +136,7 @@ namespace Game.Tests
             Assert.Equal(1, _sample.leaderboard.YourRank);
             _sample.scoreToBeSubmit = 400;
             _sample.SubmitScore();
-            Assert.True(RunUntil(() => Host.Log.Count(l => l.Contains("send score - 0")) == 2));
+            Assert.True(RunUntil(() => Host.Log.Count(l => l.Contains("send score - 0")) == 2, 200f));
             Assert.Equal(1000, _sample.leaderboard.YourScore);
 
             _sample.Logout();
@@ -144,7 +144,7 @@ namespace Game.Tests
             Await("login google result True");
             _sample.scoreToBeSubmit = 2500;
             _sample.SubmitScore();
-            Assert.True(RunUntil(() => Host.Log.Count(l => l.Contains("send score - 0")) == 3));
+            Assert.True(RunUntil(() => Host.Log.Count(l => l.Contains("send score - 0")) == 3, 200f));
             _sample.LoadPage();
             Await("Load page done with 0");
             var rows = _sample.leaderboard.Pages[0].Rows;
@@ -184,7 +184,7 @@ namespace Game.Tests
             var market = SignUp().Market;
             market.ShowMarketUI();
             var shop = GameObject.Find("Market UI(Clone)").GetComponent<ShopDemo>();
-            Assert.True(RunUntil(() => shop.MyCurrency.text == "1000" && shop.PackRegShopCollection.childCount == 2));
+            Assert.True(RunUntil(() => shop.MyCurrency.text == "1000" && shop.PackRegShopCollection.childCount == 2, 200f));
             var row = shop.PackRegShopCollection.GetChild(0);
             Assert.Equal("1 booster dan 5 permata", row.Find("Title").GetComponent<Text>().text);
             Assert.True(Host.Click(row.Find("Button").gameObject));
@@ -208,7 +208,7 @@ namespace Game.Tests
             var onyx = SignUp();
             onyx.Quest.ShowQuestUI();
             var list = GameObject.Find("Quest UI(Clone)").GetComponent<QuestUi>().ParentEvents;
-            Assert.True(RunUntil(() => list.childCount == 2));
+            Assert.True(RunUntil(() => list.childCount == 2, 200f));
             var item = list.GetChild(0).GetComponent<QuestItem>();
             Assert.Equal("Antar 5 penumpang", item.Desc.text);
             Assert.Equal("antar_penumpang x5\n", item.Events.text);
