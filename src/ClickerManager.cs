@@ -279,6 +279,7 @@ public class ClickerManager : MonoBehaviour {
         // -1 differs from any real total, so the setter's change check passes on the first
         // CalculateTotalCPS and the UI gets the rate even when it is 0.
         TotalCPSTimesTen = -1;
+        KenekInstance.AngkotInstance = AngkotInstance;
         LoadData();
 
         if (UIMan.ShopController != null)

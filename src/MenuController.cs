@@ -136,11 +136,11 @@ public class MenuController : MonoBehaviour {
         // An existing coupon opens the use panel. Otherwise the redeem state is checked and the
         // get panel is shown.
         if (KuponController.Instance.Kupon.HasKupon) {
-            UIManager.Instance.ShowAlfamartUse(true);
+            UIManager.Instance.ShowZentevikUse(true);
         }
         else {
             KuponController.Instance.CheckHasRedeem();
-            UIManager.Instance.ShowAlfamartGet(true);
+            UIManager.Instance.ShowZentevikGet(true);
         }
     }
 

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using SellaVan;
-using Onyx.Leaderboard;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -414,7 +413,7 @@ public class OnetManager : MonoBehaviour
             int iIdx = 1;
             int lastIdx = _pairCount / 2;
 
-            for (int i = 0; i < shuffleArray.Length; i += 4)
+            for (int i = 0; i < shuffleCount; i += 4)
             {
                 _boardData[shuffleArray[i], shuffleArray[i + 1]] = iIdx;
                 _boardData[shuffleArray[i + 2], shuffleArray[i + 3]] = iIdx;

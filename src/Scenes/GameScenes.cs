@@ -10,5 +10,12 @@ public static partial class GameScenes
 {
     public static void Register()
     {
+        SceneManager.Register("SplashScreen", BuildSplash);
+        SceneManager.Register("MainMenu", BuildMainMenu);
+        SceneManager.Register("Game", BuildGame);
+        RegisterGamePrefabs();
+        SceneManager.Register("Result", BuildResult);
+        SceneManager.Register("Onet", BuildOnet);
+        OnyxPrefabs.Register();
     }
 }

@@ -6,8 +6,8 @@ namespace SellaVan
     using System;
     using System.Collections.Generic;
 
-    using Assets.LansaRen.OnyxUserDataCore;
-    using LansaRen.Onyx.Core.Messages.Responses;
+    using Renvetra.Onyx.Unity;
+    using Renvetra.Onyx.Core.Messages.Responses;
 
     /// <summary>
     /// Splash flow: initialise analytics, then sign in to Google Play Games when the stored flags
@@ -176,10 +176,8 @@ namespace SellaVan
 
         private void SendTokenToServer()
         {
-            UserDataController.GameId = 5;
-            UserDataController.GameKey = _onyxKey;
-            UserDataController.RegisterByGoogle(_token);
-            UserDataController.OnRegByGoogleCompleted += OnSuccessRequest;
+            OnyxManager.Instance.Init("5", _onyxKey);
+            OnyxManager.Instance.User.AuthByGoogle(_token, OnSuccessRequest);
         }
 
         public void OnSuccessRequest(ServerResponseMessage result)
@@ -187,8 +185,6 @@ namespace SellaVan
             string message = "[Onyx-custom-notification]: Success sending google token, auto retrieve token will be disabled.";
             Debug.Log(message);
             GameAnalyticsSDK.GameAnalytics.NewErrorEvent(GameAnalyticsSDK.GAErrorSeverity.Info, message);
-            // Unsubscribes so that a later registration does not run this handler again.
-            UserDataController.OnRegByGoogleCompleted -= OnSuccessRequest;
             Debug.Log("OnRegByFbDone: " + result.IsSuccess + " - " + result.ErrorCode);
             PlayerPrefs.SetInt("tokenkey", 1);
         }

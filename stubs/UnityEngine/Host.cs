@@ -236,6 +236,7 @@ namespace UnityEngine
         /// <summary>Runs one frame of the player loop.</summary>
         public static void Frame()
         {
+            WebCall.AwaitPending();
             Time.Advance(FrameStep, SpeedHack);
             WallClock = WallClock.AddSeconds(FrameStep);
             Input.BeginFrame();

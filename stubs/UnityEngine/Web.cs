@@ -15,6 +15,7 @@ namespace UnityEngine
     internal sealed class WebCall
     {
         public volatile bool Done;
+        public Action OnDone;
         public string Error;
         public long Status;
         public byte[] Body = new byte[0];
@@ -33,9 +34,22 @@ namespace UnityEngine
             return null;
         }
 
-        public WebCall(string url, string method, byte[] body, IDictionary<string, string> headers)
+        static int _pending;
+
+        /// <summary>Waits (real time, at most a few seconds) for the calls in flight, so a reply is there by the next frame.</summary>
+        internal static void AwaitPending()
         {
-            new Thread(() => Run(url, method, body, headers)) { IsBackground = true }.Start();
+            for (int i = 0; i < 5000 && Volatile.Read(ref _pending) > 0; i++) Thread.Sleep(1);
+        }
+
+        readonly Action _start;
+        public void Start() { _start(); }
+
+        public WebCall(string url, string method, byte[] body, IDictionary<string, string> headers, bool autoStart = true)
+        {
+            Interlocked.Increment(ref _pending);
+            _start = () => new Thread(() => Run(url, method, body, headers)) { IsBackground = true }.Start();
+            if (autoStart) _start();
         }
 
         void Run(string url, string method, byte[] body, IDictionary<string, string> headers)
@@ -76,7 +90,12 @@ namespace UnityEngine
                 Error = e.Status == WebExceptionStatus.ConnectFailure ? "Cannot connect to destination host" : e.Message;
             }
             catch (Exception e) { Error = e.Message; }
-            finally { Done = true; }
+            finally
+            {
+                Done = true;
+                if (OnDone != null) OnDone();
+                Interlocked.Decrement(ref _pending);
+            }
         }
     }
 
@@ -176,14 +195,10 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             var op = new UnityWebRequestAsyncOperation { webRequest = this };
-            _call = new WebCall(url, method, uploadHandler != null ? uploadHandler.data : null, _headers);
             if (downloadHandler == null) downloadHandler = new DownloadHandlerBuffer();
-            new Thread(() =>
-            {
-                while (!_call.Done) Thread.Sleep(2);
-                downloadHandler._data = _call.Body;
-                op.isDone = true;
-            }) { IsBackground = true }.Start();
+            _call = new WebCall(url, method, uploadHandler != null ? uploadHandler.data : null, _headers, false);
+            _call.OnDone = () => { downloadHandler._data = _call.Body; op.isDone = true; };
+            _call.Start();
             return op;
         }
         public UnityWebRequestAsyncOperation Send() { return SendWebRequest(); }

@@ -87,8 +87,7 @@ namespace Game.Tests
             var onyx = SignUp();
             var old = onyx._token;
             Host.SpeedHack = 100f;
-            Host.Run(1f);
-            Assert.Same(old, onyx._token);
+            Assert.False(RunUntil(() => onyx._token != old, 4f));
             old.Data.ExpiredDt = DateTime.Now.AddMinutes(10);
             Assert.True(RunUntil(() => onyx._token != old, 100f));
             Assert.True(onyx._token.Data.ExpiredDt > DateTime.Now.AddMinutes(30));

@@ -1,0 +1,66 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// The city tutorial, shown over the city panel the first time it opens. UIManager saves
+/// tm_tutorial_city when OnFinishedTutorialCity fires.
+/// </summary>
+public class TutorialCityManager : MonoBehaviour
+{
+    public static TutorialCityManager Instance { get; private set; }
+
+    public GameObject[] TutorialPages;
+
+    public UnityAction OnFinishedTutorialCity = delegate { };
+
+    private int _page = -1;
+
+    private void Awake()
+    {
+        Instance = this;
+    }
+
+    /// <summary>
+    /// Shows only over the open city panel (UIManager also calls it when the panel closes) and
+    /// only once at a time. The panel keeps the UI flagged open; the tutorial flag holds the
+    /// panel until the last page.
+    /// </summary>
+    public void ShowTutorial(int page)
+    {
+        if (_page >= 0 || page >= TutorialPages.Length || !UIManager.Instance.SelectCityPanel.activeSelf)
+        {
+            return;
+        }
+
+        UIManager.Instance.IsTutorialOpened = true;
+        UIManager.Instance.MudikController.PlayTutorial(true);
+
+        _page = page;
+        TutorialPages[_page].SetActive(true);
+    }
+
+    /// <summary>
+    /// The next button of every page; on the last page it closes the tutorial.
+    /// </summary>
+    public void NextPage()
+    {
+        if (_page < 0)
+        {
+            return;
+        }
+
+        TutorialPages[_page].SetActive(false);
+        _page++;
+        if (_page < TutorialPages.Length)
+        {
+            TutorialPages[_page].SetActive(true);
+            return;
+        }
+
+        _page = -1;
+        UIManager.Instance.IsTutorialOpened = false;
+        UIManager.Instance.MudikController.PlayTutorial(false);
+
+        OnFinishedTutorialCity();
+    }
+}
