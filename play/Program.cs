@@ -13,7 +13,8 @@ namespace Play
         public static int Main(string[] args)
         {
             Host.Reset();
-            Servers.StandInServer.Start();
+            // STANDIN_SERVERS=off starts the game with its servers unreachable, as with no connection.
+            if (Environment.GetEnvironmentVariable("STANDIN_SERVERS") != "off") Servers.StandInServer.Start();
             GameScenes.Register();
             if (SceneManager.sceneCountInBuildSettings > 0) Host.LoadScene(0);
             Host.Frame();

@@ -218,8 +218,8 @@ public class ClickerManager : MonoBehaviour {
 
         Init();
         StartCoroutine(RandomlyPlayUpgradeAnimation());
-        // Set after Init, so the first finished ad after start pays the offline bonus instead of
-        // the regular video bonus.
+        // Set after Init, so the first finished ad after start pays the offline bonus, when an
+        // offline amount is held, instead of the regular video bonus.
         _offlineIncomeAds = true;
 	}
 
@@ -732,7 +732,7 @@ public class ClickerManager : MonoBehaviour {
     private void BonusVideoGet()
     {
         Debug.Log("OFFLINE INCOME ADS: " + _offlineIncomeAds);
-        if (_offlineIncomeAds)
+        if (_offlineIncomeAds && _tempOfflineIncome != null)
         {
             Debug.Log("Offline Income Ads");
             BonusVideoOfflineIncomeGet(_tempOfflineIncome);

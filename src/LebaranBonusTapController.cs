@@ -70,6 +70,17 @@ public class LebaranBonusTapController : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Opens a one-day bonus window from this minute, to see the bonus outside its dates.
+    /// </summary>
+    [ContextMenu("Start Lebaran")]
+    public void StartBonusNow()
+    {
+        BonusStart = DateTime.Now.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
+        BonusEnd = DateTime.Now.AddDays(1).ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
+        CheckTime();
+    }
+
     private void CheckTime()
     {
         DateTime now = DateTime.Now;

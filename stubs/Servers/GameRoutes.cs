@@ -13,7 +13,7 @@ namespace Servers
     public static class GameRoutes
     {
         /// <summary>The version the store requires; a test may raise it.</summary>
-        public static string RequiredVersion = "1.0";
+        public static string RequiredVersion = Environment.GetEnvironmentVariable("STANDIN_REQUIRED_VERSION") ?? "1.0";
 
         const string Studio = "http://studio.example";
 

@@ -34,7 +34,7 @@ namespace UnityEngine.Advertisements
             ShowResult result = NextResult;
             NextResult = ShowResult.Finished;
             Debug.Log("[UnityAds] showing " + (placementId ?? "default placement"));
-            StandInNextFrame.Run(() =>
+            Host.NextFrame(() =>
             {
                 Debug.Log("[UnityAds] " + (placementId ?? "default placement") + ": " + result);
                 if (options != null && options.resultCallback != null) options.resultCallback(result);

@@ -69,7 +69,8 @@ namespace UnityEngine
         {
             get { if (_values == null || _file != FilePath) Reload(); return _values; }
         }
-        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
+        // A folder of its own: the game clears old files of persistentDataPath itself, as a phone keeps prefs apart.
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "prefs", "PlayerPrefs.txt"); } }
 
         /// <summary>Reads the prefs file of the current data folder again.</summary>
         public static void Reload()
@@ -89,7 +90,7 @@ namespace UnityEngine
 
         public static void Save()
         {
-            Directory.CreateDirectory(Application.persistentDataPath);
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
             var sb = new StringBuilder();
             foreach (var kv in Values)
             {
@@ -225,10 +226,10 @@ namespace UnityEngine
         {
             get
             {
-                var path = Path.Combine(Application.persistentDataPath, "device-id.txt");
+                var path = Path.Combine(Application.persistentDataPath, "prefs", "device-id.txt");
                 if (!File.Exists(path))
                 {
-                    Directory.CreateDirectory(Application.persistentDataPath);
+                    Directory.CreateDirectory(Path.GetDirectoryName(path));
                     File.WriteAllText(path, Guid.NewGuid().ToString("N"));
                 }
                 return File.ReadAllText(path).Trim();

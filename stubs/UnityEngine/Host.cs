@@ -29,6 +29,7 @@ namespace UnityEngine
         static readonly List<Object> _destroyQueue = new List<Object>();
         static readonly List<Invocation> _invokes = new List<Invocation>();
         static readonly List<KeyValuePair<float, Action>> _later = new List<KeyValuePair<float, Action>>();
+        static readonly List<KeyValuePair<int, Action>> _nextFrame = new List<KeyValuePair<int, Action>>();
         static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
         static int? _pendingScene;
         static float _fixedAccum;
@@ -52,8 +53,9 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var go in Objects.ToArray()) DestroyNow(go);
-            Objects.Clear(); _deferred.Clear(); _destroyQueue.Clear(); _invokes.Clear(); _later.Clear();
+            // OnDestroy may make new objects (a loader starting the next download): destroy those too.
+            for (int i = 0; i < 10 && Objects.Count > 0; i++) foreach (var go in Objects.ToArray()) DestroyNow(go);
+            Objects.Clear(); _deferred.Clear(); _destroyQueue.Clear(); _invokes.Clear(); _later.Clear(); _nextFrame.Clear();
             Log.Clear(); OpenedUrls.Clear();
             _pendingScene = null; _fixedAccum = 0; SpeedHack = 1f; QuitRequested = false; BuildingAssets = false; _deferAwake = false;
             WallClock = DateTime.UtcNow;
@@ -193,6 +195,12 @@ namespace UnityEngine
         {
             return _invokes.Any(i => i.Target == (object)target && i.Method == method);
         }
+        /// <summary>Runs an action on the next frame, as platform callbacks arrive after the call that asked.</summary>
+        public static void NextFrame(Action action)
+        {
+            _nextFrame.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
+        }
+
         internal static void Later(float seconds, Action action)
         {
             _later.Add(new KeyValuePair<float, Action>(Time.time + seconds, action));
@@ -254,6 +262,11 @@ namespace UnityEngine
                 Each("FixedUpdate");
             }
             Input.Dispatch();
+            foreach (var n in _nextFrame.Where(x => x.Key < Time.frameCount).ToArray())
+            {
+                _nextFrame.Remove(n);
+                Guard(n.Value);
+            }
             Each("Update");
             foreach (var mb in LiveBehaviours().OfType<MonoBehaviour>().ToArray())
                 foreach (var c in mb._coroutines.ToArray()) if (!c.WaitsEndOfFrame) c.Step();
@@ -263,7 +276,7 @@ namespace UnityEngine
                 if (i.Repeat > 0) i.Time += i.Repeat; else _invokes.Remove(i);
                 Message(i.Target, i.Method);
             }
-            foreach (var l in _later.Where(x => Time.time >= x.Key).ToArray()) { _later.Remove(l); l.Value(); }
+            foreach (var l in _later.Where(x => Time.time >= x.Key).ToArray()) { _later.Remove(l); Guard(l.Value); }
             Each("LateUpdate");
             foreach (var mb in LiveBehaviours().OfType<MonoBehaviour>().ToArray())
                 foreach (var c in mb._coroutines.ToArray()) if (c.WaitsEndOfFrame) c.Step(true);
@@ -323,10 +336,17 @@ namespace UnityEngine
         {
             if (go == null || !go.activeInHierarchy) return false;
             var button = go.GetComponent<UI.Button>();
-            if (button != null && button.IsInteractable() && button.enabled) { button.onClick.Invoke(); return true; }
+            if (button != null && button.IsInteractable() && button.enabled) { Guard(button.onClick.Invoke); return true; }
             var toggle = go.GetComponent<UI.Toggle>();
-            if (toggle != null && toggle.IsInteractable() && toggle.enabled) { toggle.isOn = !toggle.isOn; return true; }
+            if (toggle != null && toggle.IsInteractable() && toggle.enabled) { Guard(() => toggle.isOn = !toggle.isOn); return true; }
             return false;
+        }
+
+        /// <summary>Runs a handler as the engine does: an exception is logged and the frame goes on.</summary>
+        static void Guard(Action action)
+        {
+            try { action(); }
+            catch (Exception e) { Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e); }
         }
 
         /// <summary>Calls OnMouseDown on the object's scripts, as a click on its collider does.</summary>

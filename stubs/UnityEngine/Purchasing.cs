@@ -123,7 +123,7 @@ namespace UnityEngine.Purchasing
                 bool paid = StandardPurchasingModule.Approved && _products.List.Contains(product);
                 StandardPurchasingModule.Approved &= !paid;
                 Debug.Log("[IAP] purchase " + product.definition.id + ": " + (paid ? "paid" : "payment declined"));
-                StandInNextFrame.Run(() =>
+                Host.NextFrame(() =>
                 {
                     if (!paid) { _listener.OnPurchaseFailed(product, _products.List.Contains(product) ? PurchaseFailureReason.PaymentDeclined : PurchaseFailureReason.ProductUnavailable); return; }
                     product.transactionID = "local-" + (++_transactions);
@@ -138,7 +138,7 @@ namespace UnityEngine.Purchasing
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var defs = builder.Products.ToArray();
-            StandInNextFrame.Run(() =>
+            Host.NextFrame(() =>
             {
                 if (defs.Length == 0) { listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable); return; }
                 var store = new Store(listener, defs);

@@ -1,6 +1,6 @@
 // Stand-in for Unity's Social API (UnityEngine.Social, UnityEngine.SocialPlatforms): one local
 // player on this device who signs in at once; scores (best kept) and achievement progress are
-// kept in memory and in social_local.txt under Application.persistentDataPath.
+// kept in memory and in prefs/social_local.txt under Application.persistentDataPath.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -65,7 +65,7 @@ namespace UnityEngine.SocialPlatforms
 
         // Signed in only for the data folder it signed in with: a test's new folder is a new run.
         static bool SignedIn { get { return _signedIn && _loadedFrom == FilePath; } }
-        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "social_local.txt"); } }
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "prefs", "social_local.txt"); } }
 
         // Reads the records of the current data folder once (a test's new folder starts afresh).
         static void Load()

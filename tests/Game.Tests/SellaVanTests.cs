@@ -22,7 +22,8 @@ namespace Game.Tests
         static readonly MethodInfo IsPairValid = typeof(OnetManager).GetMethod("IsPairValid", Private, null,
             new[] { typeof(int), typeof(int), typeof(int), typeof(int), typeof(Vector2[]).MakeByRefType() }, null);
 
-        static OnetManager Onet { get { return Object.FindObjectOfType<OnetManager>(); } }
+        OnetManager _onet;
+        OnetManager Onet { get { return _onet != null ? _onet : (_onet = Object.FindObjectOfType<OnetManager>()); } }
         static string Scene { get { return SceneManager.GetActiveScene().name; } }
         static string Text(string path) { return Host.Find(path).GetComponent<Text>().text; }
         static bool Active(string path) { return Host.Find(path).activeInHierarchy; }
@@ -48,7 +49,7 @@ namespace Game.Tests
         }
 
         /// <summary>The game's own rule: same type, joined through empty cells with at most two turns.</summary>
-        static bool Joinable(Card a, Card b)
+        bool Joinable(Card a, Card b)
         {
             return a != b && a.Type == b.Type && (bool)IsPairValid.Invoke(Onet, new object[] { a.XCoordinate, a.YCoordinate, b.XCoordinate, b.YCoordinate, null });
         }
@@ -57,7 +58,7 @@ namespace Game.Tests
         /// An order of the board's own pairs that leaves every cell (border included) empty, found by
         /// removing random joinable pairs from a copy of the board, with restarts; null if none.
         /// </summary>
-        static List<Card[]> ClearingOrder()
+        List<Card[]> ClearingOrder()
         {
             var board = (int[,])BoardData.GetValue(Onet);
             var random = new System.Random(1);
@@ -69,9 +70,9 @@ namespace Game.Tests
                     BoardData.SetValue(Onet, copy);
                     var left = Cards.ToList();
                     var order = new List<Card[]>();
-                    for (List<Card[]> pairs; (pairs = (from a in left from b in left where Joinable(a, b) select new[] { a, b }).ToList()).Count > 0;)
+                    for (Card[] pair; (pair = (from a in left from b in left where a.Type == b.Type select new[] { a, b })
+                        .OrderBy(p => random.Next()).FirstOrDefault(p => Joinable(p[0], p[1]))) != null;)
                     {
-                        var pair = pairs[random.Next(pairs.Count)];
                         order.Add(pair);
                         foreach (var card in pair)
                         {

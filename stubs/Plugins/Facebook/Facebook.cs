@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity), as FbManager uses it: Init completes
 // on the next frame; the device's local Facebook user logs in on the next frame with a user id
-// and an access token; logged out until then. The login is kept in facebook_local.txt under
+// and an access token; logged out until then. The login is kept in prefs/facebook_local.txt under
 // Application.persistentDataPath (user id, then the token while logged in), so a later run starts
 // logged in, as on a phone.
 using System;
@@ -42,7 +42,7 @@ namespace Facebook.Unity
         }
 
         static string _initializedFor;
-        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "facebook_local.txt"); } }
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "prefs", "facebook_local.txt"); } }
 
         // Initialized for the data folder it was initialized with: a test's new folder is a new run.
         public static bool IsInitialized { get { return _initializedFor == FilePath; } }
@@ -50,7 +50,7 @@ namespace Facebook.Unity
 
         public static void Init(InitDelegate onInitComplete)
         {
-            NextFrame.Run(() =>
+            Host.NextFrame(() =>
             {
                 _initializedFor = FilePath;
                 string[] saved = File.Exists(FilePath) ? File.ReadAllLines(FilePath) : new string[0];
@@ -62,7 +62,7 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
-            NextFrame.Run(() =>
+            Host.NextFrame(() =>
             {
                 var result = new LoginResult();
                 if (!IsInitialized) result.Error = "FB.Init has not completed";
@@ -70,7 +70,7 @@ namespace Facebook.Unity
                 {
                     string userId = File.Exists(FilePath) ? File.ReadAllLines(FilePath)[0] : "10" + new System.Random().Next(100000000, int.MaxValue);
                     AccessToken.CurrentAccessToken = result.AccessToken = new AccessToken(userId, "local-fb-token." + Guid.NewGuid().ToString("N"));
-                    Directory.CreateDirectory(Application.persistentDataPath);
+                    Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
                     File.WriteAllLines(FilePath, new[] { userId, result.AccessToken.TokenString });
                 }
                 Debug.Log("[Facebook] login (" + string.Join(", ", new List<string>(permissions ?? new string[0]).ToArray()) + "): "
@@ -84,33 +84,6 @@ namespace Facebook.Unity
             if (AccessToken.CurrentAccessToken != null) File.WriteAllLines(FilePath, new[] { AccessToken.CurrentAccessToken.UserId });
             AccessToken.CurrentAccessToken = null;
             Debug.Log("[Facebook] logged out");
-        }
-
-        // Runs the SDK's answers on the next frame of the player loop, as its callbacks arrive later.
-        sealed class NextFrame : MonoBehaviour
-        {
-            static NextFrame _instance;
-            readonly List<KeyValuePair<int, Action>> _queue = new List<KeyValuePair<int, Action>>();
-
-            internal static void Run(Action action)
-            {
-                if (_instance == null)
-                {
-                    var go = new GameObject("FacebookSDK");
-                    DontDestroyOnLoad(go);
-                    _instance = go.AddComponent<NextFrame>();
-                }
-                _instance._queue.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
-            }
-
-            void Update()
-            {
-                int now = Time.frameCount;
-                var due = _queue.FindAll(e => e.Key < now);
-                _queue.RemoveAll(e => e.Key < now);
-                foreach (var e in due)
-                    try { e.Value(); } catch (Exception ex) { Debug.LogException(ex); }
-            }
         }
     }
 }

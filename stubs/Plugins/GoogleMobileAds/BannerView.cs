@@ -1,7 +1,6 @@
 // Stand-in for the Google Mobile Ads (AdMob) plugin, GoogleMobileAds.Api: a banner that loads
 // (OnAdLoaded on the next frame) and is shown, hidden or destroyed as plain state.
 using System;
-using GooglePlayGames.OurUtils;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
@@ -42,7 +41,7 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request)
         {
             if (request == null) throw new ArgumentNullException("request");
-            PlayGamesHelperObject.RunOnGameThread(() =>
+            Host.NextFrame(() =>
             {
                 if (_destroyed) return;
                 Debug.Log("[AdMob] banner " + _adUnitId + " loaded");

@@ -1,7 +1,6 @@
-// Stand-in for the Google Play Games plugin's PlayGamesHelperObject: a hidden MonoBehaviour that
-// runs the actions handed to RunOnGameThread on the next frame, on the game's player loop.
+// Stand-in for the Google Play Games plugin's PlayGamesHelperObject: the hidden object of the plugin,
+// and RunOnGameThread, which runs an action on the next frame of the game's player loop.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace GooglePlayGames.OurUtils
@@ -9,7 +8,6 @@ namespace GooglePlayGames.OurUtils
     public class PlayGamesHelperObject : MonoBehaviour
     {
         static PlayGamesHelperObject _instance;
-        readonly List<KeyValuePair<int, Action>> _queue = new List<KeyValuePair<int, Action>>();
 
         public static void CreateObject()
         {
@@ -23,19 +21,7 @@ namespace GooglePlayGames.OurUtils
         {
             if (action == null) throw new ArgumentNullException("action");
             CreateObject();
-            _instance._queue.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
-        }
-
-        void Update()
-        {
-            int now = Time.frameCount;
-            List<KeyValuePair<int, Action>> due = _queue.FindAll(e => e.Key < now);
-            _queue.RemoveAll(e => e.Key < now);
-            foreach (var e in due)
-            {
-                try { e.Value(); }
-                catch (Exception ex) { Debug.LogException(ex); }
-            }
+            Host.NextFrame(action);
         }
     }
 }
