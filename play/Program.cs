@@ -13,6 +13,8 @@ namespace Play
         public static int Main(string[] args)
         {
             Host.Reset();
+            // UNITY_SPEED_HACK=3 runs the game's clock three times faster than the wall clock, as a speed hack does.
+            Host.SpeedHack = float.Parse(Environment.GetEnvironmentVariable("UNITY_SPEED_HACK") ?? "1", System.Globalization.CultureInfo.InvariantCulture);
             // STANDIN_SERVERS=off starts the game with its servers unreachable, as with no connection.
             if (Environment.GetEnvironmentVariable("STANDIN_SERVERS") != "off") Servers.StandInServer.Start();
             GameScenes.Register();

@@ -97,7 +97,7 @@ public class BonusManager : MonoBehaviour
         Application.CaptureScreenshot(fileName);
         yield return new WaitForSeconds(2);
 
-        ShareManager.Share(this._shareText, string.Empty, ShareURL, string.Empty);
+        ShareManager.Share(this._shareText, path, ShareURL, string.Empty);
 
         OnShareClicked.Invoke();
         AddIterationShare();

@@ -143,6 +143,7 @@ public class CelenganAdsOffer : MonoBehaviour
         }
 
         if (adsManager.CheckTakoReady("rewardedVideo")) {
+            confirmButtonSubText.text = ClickerManager.Instance.CheckTHRBoost();
             if (!gameObject.activeSelf) {
                 gameObject.SetActive(true);
             }

@@ -31,5 +31,6 @@ public class MoreGamesItem : MonoBehaviour
     public void OpenGame()
     {
         Application.OpenURL("market://details?id=" + _package);
+        MyAnalytics.Instance.SendMoreGamesClicked(_gameId);
     }
 }

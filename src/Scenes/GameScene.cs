@@ -149,7 +149,17 @@ public static partial class GameScenes
         }
         bonus.VideoButton = bonus.bonuses[0].BonusButton.GetComponent<Button>();
         bonus.ShareButton = bonus.bonuses[3].BonusButton.GetComponent<Button>();
-        Btn(bonus.BonusPanel, "MoreGamesButton", "Game Lainnya", () => bonus.ShowMoreGames(true));
+        Btn(bonus.BonusPanel, "MoreGamesButton", "Game Lainnya", () => { bonus.ShowMoreGames(true); bonus.OnMoreGamesClicked(); });
+        // The studio's other games (SellaVan icons, each click reported through MyAnalytics).
+        SellaVan.MoreGames.MoreGamesManager studioGames = Ui.Node("Games", bonus.MoreGamesPanel).AddComponent<SellaVan.MoreGames.MoreGamesManager>();
+        studioGames.MoreGamesHandler = studioGames.gameObject.AddComponent<SellaVan.MoreGames.MoreGames>();
+        studioGames.Icons = new SellaVan.MoreGames.MoreGameIcon[3];
+        for (int i = 0; i < studioGames.Icons.Length; i++)
+        {
+            SellaVan.MoreGames.MoreGameIcon icon = studioGames.Icons[i] = Ui.Node("Icon" + i, studioGames.gameObject, typeof(RawImage), typeof(Button)).AddComponent<SellaVan.MoreGames.MoreGameIcon>();
+            icon.Icon = icon.GetComponent<RawImage>();
+            icon.IconButton = icon.GetComponent<Button>();
+        }
 
         // The menu, its popups and the statistics.
         ui.menuPanel = Panel("MenuPanel", canvas);
@@ -229,6 +239,8 @@ public static partial class GameScenes
         ui.HighLightPanel = Popup(canvas, "HighLightPanel", "Sorotan", () => ui.ShowHighLight(false));
         news.HighlightNewsViewer = Viewer(news.gameObject, ui.HighLightPanel);
         news.HighlightNewsViewer.IsHighlightNews = true;
+        // The highlights open only when a page is left that the player did not turn off.
+        Btn(m, "HighlightButton", "Sorotan", () => { news.HighlightNewsViewer.GenerateNews(); news.StartCoroutine("WaitHighlightGenerated"); });
         ui.AnnouncementPanel = Popup(canvas, "AnnouncementPanel", "Pengumuman", () => ui.ShowAnnouncement(false));
         ScrollSnapRect snap = Ui.Node("Pages", ui.AnnouncementPanel).AddComponent<ScrollSnapRect>();
         GameObject pages = Ui.Node("Content", snap.gameObject);
@@ -566,7 +578,18 @@ public static partial class GameScenes
     static NewsViewer Viewer(GameObject holder, GameObject panel)
     {
         NewsViewer viewer = holder.AddComponent<NewsViewer>();
-        viewer.ItemParent = Ui.Node("Pages", panel);
+        // The pages scroll one at a time; once built they are numbered (the host finds them by
+        // name) and the view opens at the first.
+        ScrollSnapRect snap = Ui.Node("Pages", panel).AddComponent<ScrollSnapRect>();
+        viewer.ItemParent = Ui.Node("Content", snap.gameObject);
+        snap.GetComponent<ScrollRect>().content = (RectTransform)viewer.ItemParent.transform;
+        snap.PrevButton = Btn(panel, "PrevButton", "<", snap.PreviousPage);
+        snap.NextButton = Btn(panel, "NextButton", ">", snap.NextPage);
+        viewer.OnPageAdded += () =>
+        {
+            for (int i = 0; i < viewer.NewsCount; i++) viewer.ItemParent.transform.GetChild(i).name = "Page" + i;
+            snap.SetPage(0);
+        };
         viewer.PageSelectionParent = Ui.Node("Dots", panel);
         viewer.PageSelection = Ui.Node("Dot", viewer.PageSelectionParent, typeof(Image));
         viewer.NewsEmptyPage = Hidden(Ui.Node("Empty", panel));

@@ -16,6 +16,7 @@ public static partial class GameScenes
         RegisterGamePrefabs();
         SceneManager.Register("Result", BuildResult);
         SceneManager.Register("Onet", BuildOnet);
+        SceneManager.Register("Samples", BuildSamples);
         OnyxPrefabs.Register();
     }
 }

@@ -33,6 +33,10 @@ namespace Servers
             new object[] { 3, 3, "Ikuti Kami", "Dapatkan info terbaru di situs kami.", Studio + "/news" },
         };
 
+        /// <summary>How far the time server's clock is off the real one: a test's field, or minutes in the
+        /// setting UNITY_TIME_SERVER_SKEW for play (a device clock that far off counts as a time cheat).</summary>
+        public static TimeSpan TimeOffset = TimeSpan.FromMinutes(double.Parse(Environment.GetEnvironmentVariable("UNITY_TIME_SERVER_SKEW") ?? "0"));
+
         static readonly HashSet<string> _claims = new HashSet<string>();
         static int _lastKupon;
 
@@ -45,7 +49,7 @@ namespace Servers
             server.Route("/news-image.php", req => Image(News.Any(n => n[0].ToString() == req["id"]) ? "C08020" : null, 8, 4));
             server.Route("/util/currenttime.php", req =>
             {
-                var now = DateTime.UtcNow;
+                var now = DateTime.UtcNow + TimeOffset;
                 if (req["action"] != null && req["action"] != "0") return Response.Json(new { error = "true" });
                 return Response.Json(new { error = "false", year = now.Year, month = now.Month, day = now.Day, hours = now.Hour, minutes = now.Minute, seconds = now.Second });
             });

@@ -23,8 +23,7 @@ namespace Game.Tests
         /// <summary>Starts the program's sample object, as its scene does: Start runs Init.</summary>
         OnyxExample Begin()
         {
-            OnyxPrefabs.Register();
-            OnyxPrefabs.AddSamples();
+            Host.LoadScene("Samples");
             _sample = GameObject.Find("OnyxExample").GetComponent<OnyxExample>();
             Host.Frame();
             return _sample;
@@ -74,6 +73,7 @@ namespace Game.Tests
         {
             var userId = SignUp().User.Profile.UserId;
             Host.Reset();
+            GameScenes.Register();
             var onyx = Begin().Onyx;
             Assert.True(onyx.User.IsAuthenticated);
             Assert.Equal(userId, onyx.User.Profile.UserId);
