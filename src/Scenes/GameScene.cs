@@ -153,13 +153,7 @@ public static partial class GameScenes
         // The studio's other games (SellaVan icons, each click reported through MyAnalytics).
         SellaVan.MoreGames.MoreGamesManager studioGames = Ui.Node("Games", bonus.MoreGamesPanel).AddComponent<SellaVan.MoreGames.MoreGamesManager>();
         studioGames.MoreGamesHandler = studioGames.gameObject.AddComponent<SellaVan.MoreGames.MoreGames>();
-        studioGames.Icons = new SellaVan.MoreGames.MoreGameIcon[3];
-        for (int i = 0; i < studioGames.Icons.Length; i++)
-        {
-            SellaVan.MoreGames.MoreGameIcon icon = studioGames.Icons[i] = Ui.Node("Icon" + i, studioGames.gameObject, typeof(RawImage), typeof(Button)).AddComponent<SellaVan.MoreGames.MoreGameIcon>();
-            icon.Icon = icon.GetComponent<RawImage>();
-            icon.IconButton = icon.GetComponent<Button>();
-        }
+        studioGames.Icons = Ui.Icons(studioGames.gameObject, 3);
 
         // The menu, its popups and the statistics.
         ui.menuPanel = Panel("MenuPanel", canvas);

@@ -25,13 +25,7 @@ public static partial class GameScenes
 
         MoreGamesManager moreGames = Ui.Node("MoreGames", canvas).AddComponent<MoreGamesManager>();
         moreGames.MoreGamesHandler = moreGames.gameObject.AddComponent<MoreGames>();
-        moreGames.Icons = new MoreGameIcon[3];
-        for (int i = 0; i < moreGames.Icons.Length; i++)
-        {
-            MoreGameIcon icon = moreGames.Icons[i] = Ui.Node("Icon" + i, moreGames.gameObject).AddComponent<MoreGameIcon>();
-            icon.Icon = icon.gameObject.AddComponent<RawImage>();
-            icon.IconButton = icon.gameObject.AddComponent<Button>();
-        }
+        moreGames.Icons = Ui.Icons(moreGames.gameObject, 3);
 
         GeneralPopup popup = new GameObject("GeneralPopup").AddComponent<GeneralPopup>();
         using (Host.AssetScope())

@@ -28,13 +28,7 @@ public static partial class GameScenes
 
         MoreGamesExample moreGames = Ui.Node("MoreGamesExample", canvas).AddComponent<MoreGamesExample>();
         moreGames.MoreGamesHandler = moreGames.gameObject.AddComponent<MoreGames>();
-        moreGames.Icons = new MoreGameIcon[3];
-        for (int i = 0; i < moreGames.Icons.Length; i++)
-        {
-            MoreGameIcon icon = moreGames.Icons[i] = Ui.Node("Icon" + i, moreGames.gameObject).AddComponent<MoreGameIcon>();
-            icon.Icon = icon.gameObject.AddComponent<RawImage>();
-            icon.IconButton = icon.gameObject.AddComponent<Button>();
-        }
+        moreGames.Icons = Ui.Icons(moreGames.gameObject, 3);
         new GameObject("TestAds").AddComponent<TestAds>();
     }
 }

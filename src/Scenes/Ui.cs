@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using SellaVan.MoreGames;
 
 /// <summary>
 /// The plain UI pieces the scenes are built from: a named node under a parent, a text, and a
@@ -28,5 +29,18 @@ public static class Ui
         Button button = Node(name, parent, typeof(Image)).AddComponent<Button>();
         Label("Text", button.gameObject, label);
         return button;
+    }
+
+    /// <summary>More-games icons under a parent: a raw image the icon is drawn in, and its button.</summary>
+    public static MoreGameIcon[] Icons(GameObject parent, int count)
+    {
+        MoreGameIcon[] icons = new MoreGameIcon[count];
+        for (int i = 0; i < count; i++)
+        {
+            icons[i] = Node("Icon" + i, parent, typeof(RawImage), typeof(Button)).AddComponent<MoreGameIcon>();
+            icons[i].Icon = icons[i].GetComponent<RawImage>();
+            icons[i].IconButton = icons[i].GetComponent<Button>();
+        }
+        return icons;
     }
 }

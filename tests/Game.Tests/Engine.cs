@@ -32,6 +32,28 @@ namespace Game.Tests
             return condition();
         }
 
+        protected static ClickerManager Clicker { get { return ClickerManager.Instance; } }
+        protected static UIManager UI { get { return UIManager.Instance; } }
+        protected static long Coins { get { return long.Parse((Clicker.CoinTimesTen / 1000).ToString()); } }
+        protected static string Text(string path) { return Host.Find(path).GetComponent<UnityEngine.UI.Text>().text; }
+        protected static bool Active(string path) { return Host.Find(path).activeInHierarchy; }
+        protected static int Count(string log) { return Host.Log.FindAll(l => l.Contains(log)).Count; }
+
+        protected static void Click(string path)
+        {
+            Assert.True(Host.Click(Host.Find(path)), path);
+            Host.Frame();
+        }
+
+        /// <summary>Loads the Game scene (setup runs between its Awake and Start) and closes the announcement that opens at every start.</summary>
+        protected static void Start(Action setup = null)
+        {
+            Host.LoadScene("Game");
+            if (setup != null) setup();
+            Host.Frame();
+            Click("Canvas/AnnouncementPanel/CloseButton");
+        }
+
         public virtual void Dispose()
         {
             Host.Reset();

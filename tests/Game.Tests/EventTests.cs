@@ -13,11 +13,6 @@ namespace Game.Tests
     /// <summary>The clicker's events through the Game scene: Mudik, THR eggs, Lebaran, day-2 bonus and rate-us, the banner (issue 6, jobs 7-11).</summary>
     public class EventTests : EngineTest
     {
-        static ClickerManager Clicker { get { return ClickerManager.Instance; } }
-        static UIManager UI { get { return UIManager.Instance; } }
-        static long Coins { get { return long.Parse((Clicker.CoinTimesTen / 1000).ToString()); } }
-        static bool Active(string path) { return Host.Find(path).activeInHierarchy; }
-        static string Text(string path) { return Host.Find(path).GetComponent<Text>().text; }
         static GameObject Egg { get { return Host.Find("Canvas/THR/Telur(Clone)"); } }
 
         public EventTests()
@@ -27,25 +22,12 @@ namespace Game.Tests
         }
 
         /// <summary>Loads the scene (setup runs after Awake, before Start) and closes the announcement.</summary>
-        static void Start(Action setup = null)
-        {
-            Host.LoadScene("Game");
-            if (setup != null) setup();
-            Host.Frame();
-            Click("Canvas/AnnouncementPanel/CloseButton");
-        }
 
         static void Restart()
         {
             Host.Quit();
             PlayerPrefs.Reload();
             Start();
-        }
-
-        static void Click(string path)
-        {
-            Assert.True(Host.Click(Host.Find(path)), path);
-            Host.Frame();
         }
 
         static void Tap()
@@ -74,6 +56,8 @@ namespace Game.Tests
 
         static string Minute(double hours)
         {
+            // The window has minute steps: keep clear of a minute's end, so the test's own clock reads stay in one minute.
+            while (DateTime.Now.Second >= 50) System.Threading.Thread.Sleep(200);
             return DateTime.Now.AddHours(hours).ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
         }
 

@@ -8,27 +8,9 @@ namespace Game.Tests
     /// <summary>The clicker's core jobs through the Game scene (issue 5).</summary>
     public class GameTests : EngineTest
     {
-        static ClickerManager Clicker { get { return ClickerManager.Instance; } }
-        static UIManager UI { get { return UIManager.Instance; } }
         static readonly Vector2 Above = new Vector2(360, 700);
 
         /// <summary>Loads the scene and closes the announcement that opens at every start.</summary>
-        static void Start()
-        {
-            Host.LoadScene("Game");
-            Host.Frame();
-            Click("Canvas/AnnouncementPanel/CloseButton");
-        }
-
-        static void Click(string path)
-        {
-            Assert.True(Host.Click(Host.Find(path)), path);
-            Host.Frame();
-        }
-
-        static string Text(string path) { return Host.Find(path).GetComponent<Text>().text; }
-        static bool Active(string path) { return Host.Find(path).activeInHierarchy; }
-        static long Coins { get { return long.Parse((Clicker.CoinTimesTen / 1000).ToString()); } }
 
         static void Give(long coins) { Clicker.AddIncome(coins * 1000); }
 

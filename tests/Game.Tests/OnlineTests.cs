@@ -16,12 +16,8 @@ namespace Game.Tests
     /// <summary>The clicker's online jobs (issue 7, jobs 1-3): cloud save and load, Google Play scores, Facebook and Onyx login.</summary>
     public class OnlineTests : EngineTest
     {
-        static ClickerManager Clicker { get { return ClickerManager.Instance; } }
         static MenuController Menu { get { return UIManager.Instance.MenuController; } }
-        static long Coins { get { return long.Parse((Clicker.CoinTimesTen / 1000).ToString()); } }
-        static string Text(string path) { return Host.Find(path).GetComponent<Text>().text; }
         static bool Shown(string path) { return Host.Find(path).activeSelf; }
-        static int Count(string log) { return Host.Log.Count(l => l.Contains(log)); }
 
         public OnlineTests()
         {
@@ -45,19 +41,6 @@ namespace Game.Tests
             Social.localUser.Authenticate(null);
             PlayerPrefs.SetInt("autologin", 1);
             PlayerPrefs.SetInt("needsignout", 1);
-        }
-
-        static void Start()
-        {
-            Host.LoadScene("Game");
-            Host.Frame();
-            Click("Canvas/AnnouncementPanel/CloseButton");
-        }
-
-        static void Click(string path)
-        {
-            Assert.True(Host.Click(Host.Find(path)), path);
-            Host.Frame();
         }
 
         static void Notified(string text)

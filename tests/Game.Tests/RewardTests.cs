@@ -11,11 +11,6 @@ namespace Game.Tests
     /// <summary>The clicker's rewards and paid items: offline income, video, social and share bonuses, boosters, tako, multiplier (issue 6, jobs 1-6).</summary>
     public class RewardTests : EngineTest
     {
-        static ClickerManager Clicker { get { return ClickerManager.Instance; } }
-        static UIManager UI { get { return UIManager.Instance; } }
-        static long Coins { get { return long.Parse((Clicker.CoinTimesTen / 1000).ToString()); } }
-        static bool Active(string path) { return Host.Find(path).activeInHierarchy; }
-        static string Text(string path) { return Host.Find(path).GetComponent<Text>().text; }
         const string Notif = "Canvas/NotifPanel/";
 
         public RewardTests()
@@ -31,13 +26,6 @@ namespace Game.Tests
         }
 
         /// <summary>Loads the scene (setup runs after Awake, before Start) and closes the announcement.</summary>
-        static void Start(Action setup = null)
-        {
-            Host.LoadScene("Game");
-            if (setup != null) setup();
-            Host.Frame();
-            Click("Canvas/AnnouncementPanel/CloseButton");
-        }
 
         static void Click(string path)
         {

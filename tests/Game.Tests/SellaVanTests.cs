@@ -25,20 +25,12 @@ namespace Game.Tests
         OnetManager _onet;
         OnetManager Onet { get { return _onet != null ? _onet : (_onet = Object.FindObjectOfType<OnetManager>()); } }
         static string Scene { get { return SceneManager.GetActiveScene().name; } }
-        static string Text(string path) { return Host.Find(path).GetComponent<Text>().text; }
-        static bool Active(string path) { return Host.Find(path).activeInHierarchy; }
         static bool Shown(Card card) { return card.GetComponent<Button>().interactable; }
         static Card[] Cards { get { return Host.Find("Canvas/Board").GetComponentsInChildren<Card>().Where(Shown).ToArray(); } }
 
         static void Load(string scene)
         {
             Host.LoadScene(scene);
-            Host.Frame();
-        }
-
-        static void Click(string path)
-        {
-            Assert.True(Host.Click(Host.Find(path)), path);
             Host.Frame();
         }
 

@@ -11,11 +11,7 @@ namespace Game.Tests
     /// <summary>The clicker's social jobs (issue 7, jobs 4-9): coupons, news, more games, analytics, speed hack, reporter and version.</summary>
     public class SocialTests : EngineTest
     {
-        static ClickerManager Clicker { get { return ClickerManager.Instance; } }
-        static string Text(string path) { return Host.Find(path).GetComponent<Text>().text; }
-        static bool Active(string path) { return Host.Find(path).activeInHierarchy; }
         static bool Interactable(string path) { return Host.Find(path).GetComponent<Button>().interactable; }
-        static int Count(string log) { return Host.Log.Count(l => l.Contains(log)); }
 
         public SocialTests()
         {
@@ -29,12 +25,6 @@ namespace Game.Tests
             Host.LoadScene("Game");
             Host.Frame();
             if (closeAnnouncement) Click("Canvas/AnnouncementPanel/CloseButton");
-        }
-
-        static void Click(string path)
-        {
-            Assert.True(Host.Click(Host.Find(path)), path);
-            Host.Frame();
         }
 
         [Fact]

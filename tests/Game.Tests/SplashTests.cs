@@ -12,8 +12,6 @@ namespace Game.Tests
     public class SplashTests : EngineTest
     {
         static string Scene { get { return SceneManager.GetActiveScene().name; } }
-        static bool Active(string path) { return Host.Find(path).activeInHierarchy; }
-        static int Count(string log) { return Host.Log.Count(l => l.Contains(log)); }
 
         /// <summary>Starts the program at scene 0 and runs until the splash leaves or stops on a popup.</summary>
         static void Start()
