@@ -15,13 +15,9 @@ public class Bonus : MonoBehaviour
     [SerializeField] public GameObject BonusButton;
     [SerializeField] public GameObject DoneIcon;
 
-    [HideInInspector] public string bonusName;
-    [HideInInspector] public string price;
-
     public void SetBonusName(string name)
     {
-        bonusName = name;
-        bonusNameDisplay.text = bonusName;
+        bonusNameDisplay.text = name;
     }
 
     /// <summary>
@@ -29,7 +25,6 @@ public class Bonus : MonoBehaviour
     /// </summary>
     public void SetBonusPrice(string price)
     {
-        this.price = price;
         priceDisplay.text = NumberModifier.ModifyNumber(price, true);
     }
 

@@ -24,10 +24,7 @@ public class City : MonoBehaviour
         set
         {
             _isUnlocked = value;
-            if (LockIcon != null)
-            {
-                LockIcon.SetActive(!value);
-            }
+            LockIcon.SetActive(!value);
         }
     }
 

@@ -29,14 +29,6 @@ public class LebaranBonusTapController : MonoBehaviour
         Instance = this;
     }
 
-    private void OnDestroy()
-    {
-        if (Instance == this)
-        {
-            Instance = null;
-        }
-    }
-
     private void Start()
     {
         CheckTime();

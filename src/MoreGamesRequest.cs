@@ -13,8 +13,6 @@ public class MoreGamesRequest : MonoBehaviour
     [Serializable]
     public class MoreGamesData
     {
-        public string Name;
-        public string Desc;
         public string PackageName;
         public string GameId;
         public string IconUrl;
@@ -51,8 +49,6 @@ public class MoreGamesRequest : MonoBehaviour
             foreach (JSONObject item in list.list)
             {
                 MoreGamesData data = new MoreGamesData();
-                data.Name = NewsRequest.Field(item, "name");
-                data.Desc = NewsRequest.Field(item, "desc");
                 data.PackageName = NewsRequest.Field(item, "package_name");
                 data.GameId = NewsRequest.Field(item, "game_id");
                 data.IconUrl = NewsRequest.Field(item, "icon_url");

@@ -16,8 +16,6 @@ public class NewsRequest : MonoBehaviour
         public int Id;
         /// <summary>1 opens the booster panel, 2 the more-games page, anything else LinkUrl.</summary>
         public int Type;
-        public string Title;
-        public string Desc;
         public string LinkUrl;
         public string ImageUrl;
     }
@@ -55,8 +53,6 @@ public class NewsRequest : MonoBehaviour
                 NewsData data = new NewsData();
                 data.Id = int.Parse(Field(item, "id"));
                 data.Type = int.Parse(Field(item, "type"));
-                data.Title = Field(item, "title");
-                data.Desc = Field(item, "desc");
                 data.LinkUrl = Field(item, "link_url");
                 data.ImageUrl = Field(item, "image_url");
                 news.Add(data);

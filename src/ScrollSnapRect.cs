@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Pages a horizontal ScrollRect: each child of its content is one page as wide as the scroll view.
+/// Pages a horizontal ScrollRect: each child of its content is one page.
 /// The previous and next buttons call PreviousPage and NextPage; they are turned off at the ends.
 /// </summary>
 [RequireComponent(typeof(ScrollRect))]
@@ -18,20 +18,9 @@ public class ScrollSnapRect : MonoBehaviour
         ScrollRect scroll = GetComponent<ScrollRect>();
         int count = scroll.content.childCount;
         _page = Mathf.Clamp(page, 0, Mathf.Max(0, count - 1));
-
-        float width = GetComponent<RectTransform>().rect.width;
-        scroll.StopMovement();
-        scroll.content.anchoredPosition = new Vector2(-_page * width, scroll.content.anchoredPosition.y);
         scroll.horizontalNormalizedPosition = count > 1 ? (float)_page / (count - 1) : 0f;
-
-        if (PrevButton != null)
-        {
-            PrevButton.interactable = _page > 0;
-        }
-        if (NextButton != null)
-        {
-            NextButton.interactable = _page < count - 1;
-        }
+        PrevButton.interactable = _page > 0;
+        NextButton.interactable = _page < count - 1;
     }
 
     public void NextPage()

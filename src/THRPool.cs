@@ -11,7 +11,6 @@ public class THRPool : MonoBehaviour
     public GameObject parent;
 
     public int pooledAmount = 5;
-    public bool willGrow = true;
 
     private List<THRObject> _pool;
 
@@ -35,8 +34,7 @@ public class THRPool : MonoBehaviour
     }
 
     /// <summary>
-    /// The first idle egg, or a new one while the pool may grow; null when all are busy and it may
-    /// not.
+    /// The first idle egg, or a new one when all are busy.
     /// </summary>
     public THRObject GetPooledObject()
     {
@@ -47,6 +45,6 @@ public class THRPool : MonoBehaviour
                 return _pool[i];
             }
         }
-        return willGrow ? AddObject() : null;
+        return AddObject();
     }
 }

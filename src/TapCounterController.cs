@@ -117,7 +117,7 @@ public class TapCounterController : MonoBehaviour
 
     public void ShowTHRPoint(Vector2 position, string amount)
     {
-        SpawnPoint(THRPointPrefab != null ? THRPointPrefab : PointPrefab, position, "+" + NumberModifier.ModifyNumber(amount, true));
+        SpawnPoint(THRPointPrefab, position, "+" + NumberModifier.ModifyNumber(amount, true));
     }
 
     /// <summary>
@@ -133,18 +133,13 @@ public class TapCounterController : MonoBehaviour
         {
             _celenganTap = 0;
             _celenganLevel++;
-            AudioClip[] clips = SoundEffectManager.Instance.Celengan;
-            if (clips != null && clips.Length > 0)
-                SoundEffectManager.Instance.PlayCelengan(Mathf.Min(_celenganLevel, clips.Length) - 1);
+            SoundEffectManager.Instance.PlayCelengan(Mathf.Min(_celenganLevel, SoundEffectManager.Instance.Celengan.Length) - 1);
             if (_celenganLevel >= MaxLevel)
             {
                 // The full celengan breaks and starts empty again; the offer decides the boost.
                 _celenganLevel = 0;
                 SoundEffectManager.Instance.PlaySFX(SoundEffectManager.SFXType.THR);
-                if (AdsOffer != null)
-                    AdsOffer.CallAdsOffer();
-                else
-                    OnTapMax();
+                AdsOffer.CallAdsOffer();
             }
             else
             {
@@ -172,7 +167,7 @@ public class TapCounterController : MonoBehaviour
         Point point = _points.Find(p => p.Prefab == prefab && !p.Obj.activeSelf);
         if (point == null)
         {
-            point = new Point { Prefab = prefab, Obj = Instantiate(prefab, PointParent != null ? PointParent : transform) };
+            point = new Point { Prefab = prefab, Obj = Instantiate(prefab, PointParent) };
             _points.Add(point);
         }
         point.Obj.transform.position = position;
@@ -183,10 +178,8 @@ public class TapCounterController : MonoBehaviour
 
     private void UpdateCelengan()
     {
-        if (CelenganImage != null && _celenganLevel < CelenganSprites.Length)
-            CelenganImage.sprite = CelenganSprites[_celenganLevel];
-        if (CelenganFill != null)
-            CelenganFill.fillAmount = (float)_celenganTap / TapsPerLevel;
+        CelenganImage.sprite = CelenganSprites[_celenganLevel];
+        CelenganFill.fillAmount = (float)_celenganTap / TapsPerLevel;
     }
 
     private void SaveCelengan()

@@ -13,7 +13,7 @@ public class TutorialCityManager : MonoBehaviour
 
     public UnityAction OnFinishedTutorialCity = delegate { };
 
-    private int _page = -1;
+    private int _page;
 
     private void Awake()
     {
@@ -21,17 +21,11 @@ public class TutorialCityManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows only over the open city panel (UIManager also calls it when the panel closes) and
-    /// only once at a time. The panel keeps the UI flagged open; the tutorial flag holds the
-    /// panel until the last page.
+    /// The panel keeps the UI flagged open; the tutorial flag holds the panel (UIManager ignores
+    /// ShowSelectCity meanwhile) until the last page.
     /// </summary>
     public void ShowTutorial(int page)
     {
-        if (_page >= 0 || page >= TutorialPages.Length || !UIManager.Instance.SelectCityPanel.activeSelf)
-        {
-            return;
-        }
-
         UIManager.Instance.IsTutorialOpened = true;
         UIManager.Instance.MudikController.PlayTutorial(true);
 
@@ -44,20 +38,13 @@ public class TutorialCityManager : MonoBehaviour
     /// </summary>
     public void NextPage()
     {
-        if (_page < 0)
-        {
-            return;
-        }
-
         TutorialPages[_page].SetActive(false);
-        _page++;
-        if (_page < TutorialPages.Length)
+        if (++_page < TutorialPages.Length)
         {
             TutorialPages[_page].SetActive(true);
             return;
         }
 
-        _page = -1;
         UIManager.Instance.IsTutorialOpened = false;
         UIManager.Instance.MudikController.PlayTutorial(false);
 

@@ -14,7 +14,7 @@ public class TutorialManager : MonoBehaviour
 
     public UnityAction OnTutorialFinished = delegate { };
 
-    private int _page = -1;
+    private int _page;
 
     private void Awake()
     {
@@ -23,13 +23,7 @@ public class TutorialManager : MonoBehaviour
 
     public void PlayTutorial(int page)
     {
-        if (_page >= 0 || page >= TutorialPages.Length)
-        {
-            return;
-        }
-
-        // Marks the UI and tutorial as open, so taps and the city panel wait; CloseTutorial clears
-        // both.
+        // Marks the UI and tutorial as open, so taps and the city panel wait until the last page.
         UIManager.Instance.IsUiOpened = true;
         UIManager.Instance.IsTutorialOpened = true;
 
@@ -44,32 +38,12 @@ public class TutorialManager : MonoBehaviour
     /// </summary>
     public void NextPage()
     {
-        if (_page < 0)
-        {
-            return;
-        }
-
-        if (_page + 1 < TutorialPages.Length)
-        {
-            TutorialPages[_page].SetActive(false);
-            _page++;
-            TutorialPages[_page].SetActive(true);
-        }
-        else
-        {
-            CloseTutorial();
-        }
-    }
-
-    public void CloseTutorial()
-    {
-        if (_page < 0)
-        {
-            return;
-        }
-
         TutorialPages[_page].SetActive(false);
-        _page = -1;
+        if (++_page < TutorialPages.Length)
+        {
+            TutorialPages[_page].SetActive(true);
+            return;
+        }
 
         PlayerPrefs.SetInt("tm_tutorial_finished", 1);
 

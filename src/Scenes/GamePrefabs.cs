@@ -1,5 +1,6 @@
 using Spine.Unity;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class GameScenes
 {
@@ -88,7 +89,7 @@ public static partial class GameScenes
         return root;
     }
 
-        static GameObject TerminalNoVisualPrefab(int city)
+    static GameObject TerminalNoVisualPrefab(int city)
     {
         GameObject root = Place("Terminal No Visual", null);
         TerminalNoVisual terminal = root.AddComponent<TerminalNoVisual>();
@@ -188,23 +189,23 @@ public static partial class GameScenes
     {
         NewsItem item = Ui.Node("NewsItem", null).AddComponent<NewsItem>();
         GameObject root = item.gameObject;
-        item.NewsImage = Ui.Node("Image", root, typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>();
+        item.NewsImage = Img("Image", root);
         item.CheckNowButtonHolder = Ui.Node("CheckNow", root);
         Ui.Button("Button", item.CheckNowButtonHolder, "Cek Sekarang").onClick.AddListener(item.OKButtonClicked);
         item.CloseButtonHolder = Ui.Node("Close", root);
         item.CloseButtonHolder.SetActive(false);
         Ui.Button("Button", item.CloseButtonHolder, "Tutup").onClick.AddListener(item.CloseButtonClicked);
         item.DontShowAgainIndicatorHolder = Ui.Node("DontShowAgain", root);
-        item.DontShowAgainIndicator = Ui.Node("Toggle", item.DontShowAgainIndicatorHolder).AddComponent<UnityEngine.UI.Toggle>();
+        item.DontShowAgainIndicator = Ui.Node("Toggle", item.DontShowAgainIndicatorHolder).AddComponent<Toggle>();
         Ui.Label("Text", item.DontShowAgainIndicatorHolder, "Jangan tampilkan lagi");
         item.MoreGamesHolder = Ui.Node("MoreGames", root);
         item.MoreGamesViewer = item.MoreGamesHolder.AddComponent<MoreGamesViewer>();
         item.MoreGamesViewer.Items = new MoreGamesItem[3];
         for (int i = 0; i < 3; i++)
         {
-            UnityEngine.UI.Button game = Ui.Button("Game" + i, item.MoreGamesHolder, "");
+            Button game = Ui.Button("Game" + i, item.MoreGamesHolder, "");
             item.MoreGamesViewer.Items[i] = game.gameObject.AddComponent<MoreGamesItem>();
-            item.MoreGamesViewer.Items[i].GameIcon = game.GetComponent<UnityEngine.UI.Image>();
+            item.MoreGamesViewer.Items[i].GameIcon = game.GetComponent<Image>();
             game.onClick.AddListener(item.MoreGamesViewer.Items[i].OpenGame);
         }
         return root;

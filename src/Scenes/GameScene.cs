@@ -1,3 +1,4 @@
+using SellaVan.MoreGames;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.Events;
@@ -133,7 +134,6 @@ public static partial class GameScenes
         bonus.BonusPanel = Ui.Node("List", ui.bonusPanel);
         bonus.MoreGamesPanel = Hidden(Ui.Node("MoreGames", ui.bonusPanel));
         Btn(bonus.MoreGamesPanel, "BackButton", "Kembali", () => bonus.ShowMoreGames(false));
-        bonus.MoreGamesCoin = Ui.Node("Coin", bonus.MoreGamesPanel);
         bonus.ShareManager = bonus.gameObject.AddComponent<NativeShare>();
         string[] bonusNames = { "Tonton Video", "Like Facebook", "Follow Twitter", "Bagikan", "Download Fantasista" };
         UnityAction[] bonusActions = { ads.ShowBonusVideo, bonus.OpenFB, bonus.OpenTwitter, () => bonus.OnClickShare(""), bonus.OpenFansis };
@@ -143,7 +143,6 @@ public static partial class GameScenes
             Bonus row = bonus.bonuses[i] = Ui.Node(((BonusType)i).ToString(), bonus.BonusPanel).AddComponent<Bonus>();
             row.bonusNameDisplay = Ui.Label("Name", row.gameObject, bonusNames[i]);
             row.priceDisplay = Ui.Label("Price", row.gameObject, "0");
-            row.Icons = new[] { Img("Icon", row.gameObject), Img("CoinIcon", row.gameObject) };
             row.BonusButton = Btn(row.gameObject, "Button", "Ambil", bonusActions[i]).gameObject;
             row.DoneIcon = Hidden(Ui.Node("Done", row.gameObject));
         }
@@ -151,8 +150,8 @@ public static partial class GameScenes
         bonus.ShareButton = bonus.bonuses[3].BonusButton.GetComponent<Button>();
         Btn(bonus.BonusPanel, "MoreGamesButton", "Game Lainnya", () => { bonus.ShowMoreGames(true); bonus.OnMoreGamesClicked(); });
         // The studio's other games (SellaVan icons, each click reported through MyAnalytics).
-        SellaVan.MoreGames.MoreGamesManager studioGames = Ui.Node("Games", bonus.MoreGamesPanel).AddComponent<SellaVan.MoreGames.MoreGamesManager>();
-        studioGames.MoreGamesHandler = studioGames.gameObject.AddComponent<SellaVan.MoreGames.MoreGames>();
+        MoreGamesManager studioGames = Ui.Node("Games", bonus.MoreGamesPanel).AddComponent<MoreGamesManager>();
+        studioGames.MoreGamesHandler = studioGames.gameObject.AddComponent<MoreGames>();
         studioGames.Icons = Ui.Icons(studioGames.gameObject, 3);
 
         // The menu, its popups and the statistics.
@@ -236,17 +235,13 @@ public static partial class GameScenes
         // The highlights open only when a page is left that the player did not turn off.
         Btn(m, "HighlightButton", "Sorotan", () => { news.HighlightNewsViewer.GenerateNews(); news.StartCoroutine("WaitHighlightGenerated"); });
         ui.AnnouncementPanel = Popup(canvas, "AnnouncementPanel", "Pengumuman", () => ui.ShowAnnouncement(false));
-        ScrollSnapRect snap = Ui.Node("Pages", ui.AnnouncementPanel).AddComponent<ScrollSnapRect>();
-        GameObject pages = Ui.Node("Content", snap.gameObject);
-        snap.GetComponent<ScrollRect>().content = (RectTransform)pages.transform;
+        GameObject pages = Snap(ui.AnnouncementPanel).GetComponent<ScrollRect>().content.gameObject;
         Ui.Label("Text", Ui.Node("Welcome", pages), "Selamat datang, juragan! Tap di atas untuk mengisi angkot dan kumpulkan setoran.");
         GameObject page = Ui.Node("Fantasista", pages);
         Ui.Label("Text", page, "Main juga Fantasista, jadilah legenda sepakbola dunia!");
         HardcodedNewsItem hardcoded = page.AddComponent<HardcodedNewsItem>();
         hardcoded.Url = "https://play.google.com/store/apps/details?id=com.example.partnergame";
         Btn(page, "CheckNowButton", "Cek Sekarang", hardcoded.CheckNowButtonClicked);
-        snap.PrevButton = Btn(ui.AnnouncementPanel, "PrevButton", "<", snap.PreviousPage);
-        snap.NextButton = Btn(ui.AnnouncementPanel, "NextButton", ">", snap.NextPage);
 
         // Coupons (Zentevik), cloud save and load.
         KuponController kupon = new GameObject("KuponController", typeof(KuponConn)).AddComponent<KuponController>();
@@ -300,8 +295,8 @@ public static partial class GameScenes
         takoTutorial.Spotlight.sizeDelta = new Vector2(720, 200);
         Ui.Label("Text", takoTutorial.TutorialPages[1], "Tako memberi pendapatan 2x lipat atau setoran kilat setelah menonton video.");
         Btn(takoTutorial.TutorialPages[1], "CloseButton", "Mengerti", takoTutorial.CloseTutorial);
-        takoTutorial.CanvasUI = tako.CanvasUI = canvasRect;
-        takoTutorial.TopUI = tako.TopUI = (RectTransform)top.transform;
+        tako.CanvasUI = canvasRect;
+        tako.TopUI = (RectTransform)top.transform;
         tako.SpineObject = Skel("Spine", tako.gameObject);
         tako.SpineAnimations = new[] { "c_tako_01_fly" };
         tako.WaitingTime = 60;
@@ -482,7 +477,6 @@ public static partial class GameScenes
         analytics.GoogleAnalytics = analytics.GetComponent<GoogleAnalyticsV4>();
         analytics.StatisticManager = statistic;
         analytics.AdsManager = ads;
-        analytics.UIManager = ui;
         analytics.BonusManager = bonus;
         analytics.MenuController = menu;
         analytics.ClickerManager = clicker;
@@ -569,16 +563,25 @@ public static partial class GameScenes
         return pages;
     }
 
+    /// <summary>
+    /// Pages that scroll one at a time under "Pages/Content", with the previous and next buttons.
+    /// </summary>
+    static ScrollSnapRect Snap(GameObject panel)
+    {
+        ScrollSnapRect snap = Ui.Node("Pages", panel).AddComponent<ScrollSnapRect>();
+        snap.GetComponent<ScrollRect>().content = (RectTransform)Ui.Node("Content", snap.gameObject).transform;
+        snap.PrevButton = Btn(panel, "PrevButton", "<", snap.PreviousPage);
+        snap.NextButton = Btn(panel, "NextButton", ">", snap.NextPage);
+        return snap;
+    }
+
     static NewsViewer Viewer(GameObject holder, GameObject panel)
     {
         NewsViewer viewer = holder.AddComponent<NewsViewer>();
-        // The pages scroll one at a time; once built they are numbered (the host finds them by
-        // name) and the view opens at the first.
-        ScrollSnapRect snap = Ui.Node("Pages", panel).AddComponent<ScrollSnapRect>();
-        viewer.ItemParent = Ui.Node("Content", snap.gameObject);
-        snap.GetComponent<ScrollRect>().content = (RectTransform)viewer.ItemParent.transform;
-        snap.PrevButton = Btn(panel, "PrevButton", "<", snap.PreviousPage);
-        snap.NextButton = Btn(panel, "NextButton", ">", snap.NextPage);
+        // Once built, the pages are numbered (the host finds them by name) and the view opens at the
+        // first.
+        ScrollSnapRect snap = Snap(panel);
+        viewer.ItemParent = snap.GetComponent<ScrollRect>().content.gameObject;
         viewer.OnPageAdded += () =>
         {
             for (int i = 0; i < viewer.NewsCount; i++) viewer.ItemParent.transform.GetChild(i).name = "Page" + i;

@@ -11,34 +11,34 @@ public static class OnyxPrefabs
         using (Host.AssetScope())
         {
             // Nothing in the code fills these three panels.
-            Resources.Register("Auth Panel", Node("Auth Panel", null));
-            Resources.Register("Achievement/Achievement Panel UI", Node("Achievement Panel UI", null));
-            Resources.Register("Leaderboard/LB Panel", Node("LB Panel", null));
+            Resources.Register("Auth Panel", Ui.Node("Auth Panel", null));
+            Resources.Register("Achievement/Achievement Panel UI", Ui.Node("Achievement Panel UI", null));
+            Resources.Register("Leaderboard/LB Panel", Ui.Node("LB Panel", null));
 
-            GameObject market = Node("Market UI", null);
+            GameObject market = Ui.Node("Market UI", null);
             ShopDemo shop = market.AddComponent<ShopDemo>();
-            shop.MyCurrency = Node("MyCurrency", market).AddComponent<Text>();
-            shop.PackRegShopCollection = (RectTransform)Node("Packs", market).transform;
-            shop.BtnClose = Node("Close", market).AddComponent<Button>();
-            shop.PrefabRegShopItem = Node("Pack Item", null);
+            shop.MyCurrency = Ui.Label("MyCurrency", market, "");
+            shop.PackRegShopCollection = (RectTransform)Ui.Node("Packs", market).transform;
+            shop.BtnClose = Ui.Node("Close", market).AddComponent<Button>();
+            shop.PrefabRegShopItem = Ui.Node("Pack Item", null);
             foreach (string name in new[] { "Title", "Price", "TimeLimit", "Content", "CurrencyValue" })
             {
-                Node(name, shop.PrefabRegShopItem).AddComponent<Text>().text = "0";
+                Ui.Label(name, shop.PrefabRegShopItem, "0");
             }
-            Node("Button", shop.PrefabRegShopItem).AddComponent<Button>();
+            Ui.Node("Button", shop.PrefabRegShopItem).AddComponent<Button>();
             shop.PrefabRegShopItem.AddComponent<ShopItemDemo>();
             Resources.Register("Market/Market UI", market);
 
-            GameObject quest = Node("Quest UI", null);
+            GameObject quest = Ui.Node("Quest UI", null);
             QuestUi questUi = quest.AddComponent<QuestUi>();
-            questUi.ParentEvents = (RectTransform)Node("Quests", quest).transform;
-            questUi.BtnClose = Node("Close", quest).AddComponent<Button>();
-            questUi.PrefabQuestItem = Node("Quest Item", null);
+            questUi.ParentEvents = (RectTransform)Ui.Node("Quests", quest).transform;
+            questUi.BtnClose = Ui.Node("Close", quest).AddComponent<Button>();
+            questUi.PrefabQuestItem = Ui.Node("Quest Item", null);
             QuestItem item = questUi.PrefabQuestItem.AddComponent<QuestItem>();
-            item.Title = Node("Title", item.gameObject).AddComponent<Text>();
-            item.Desc = Node("Desc", item.gameObject).AddComponent<Text>();
-            item.EndDate = Node("EndDate", item.gameObject).AddComponent<Text>();
-            item.Events = Node("Events", item.gameObject).AddComponent<Text>();
+            item.Title = Ui.Label("Title", item.gameObject, "");
+            item.Desc = Ui.Label("Desc", item.gameObject, "");
+            item.EndDate = Ui.Label("EndDate", item.gameObject, "");
+            item.Events = Ui.Label("Events", item.gameObject, "");
             Resources.Register("Quest/Quest UI", quest);
         }
     }
@@ -56,12 +56,5 @@ public static class OnyxPrefabs
         sample.FbToken = "fb-access-token";
         sample.gameId = "5";
         sample.leaderboardId = "1";
-    }
-
-    static GameObject Node(string name, GameObject parent)
-    {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        if (parent != null) go.transform.SetParent(parent.transform, false);
-        return go;
     }
 }

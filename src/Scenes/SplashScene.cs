@@ -5,15 +5,13 @@ using UnityEngine.UI;
 public static partial class GameScenes
 {
     /// <summary>
-    /// The splash screen: loading image and text, the update and no-connection popups, the version
+    /// The splash screen: the update and no-connection popups, the version
     /// check, analytics and push notifications (with buttons for the player id and the VIP tag).
     /// </summary>
     static void BuildSplash()
     {
         GameObject canvas = Ui.Node("Canvas", null, typeof(Canvas));
         SplashScrManager splash = new GameObject("SplashScrManager").AddComponent<SplashScrManager>();
-        splash.LoadingImage = Ui.Node("LoadingImage", canvas, typeof(Image));
-        splash.LoadingText = Ui.Label("LoadingText", canvas, "Memuat...").gameObject;
         splash.PopupNeedUpdate = Ui.Node("PopupNeedUpdate", canvas, typeof(Image));
         Ui.Label("Text", splash.PopupNeedUpdate, "Versi baru sudah tersedia. Perbarui untuk lanjut bermain.");
         Ui.Button("Update", splash.PopupNeedUpdate, "Perbarui").onClick.AddListener(splash.DoUpdateVersion);

@@ -11,31 +11,9 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>The clicker's events through the Game scene: Mudik, THR eggs, Lebaran, day-2 bonus and rate-us, the banner (issue 6, jobs 7-11).</summary>
-    public class EventTests : EngineTest
+    public class EventTests : ClickerTest
     {
         static GameObject Egg { get { return Host.Find("Canvas/THR/Telur(Clone)"); } }
-
-        public EventTests()
-        {
-            PlayerPrefs.SetInt("tm_tutorial_finished", 1);
-            PlayerPrefs.SetInt("tm_tutorial_city", 1);
-        }
-
-        /// <summary>Loads the scene (setup runs after Awake, before Start) and closes the announcement.</summary>
-
-        static void Restart()
-        {
-            Host.Quit();
-            PlayerPrefs.Reload();
-            Start();
-        }
-
-        static void Tap()
-        {
-            Host.Touch(new Vector2(360, 700));
-            Host.Frame();
-            Host.Frame();
-        }
 
         /// <summary>The coins one press on the first egg pays (pressed between frames).</summary>
         static long EggPays()
@@ -49,16 +27,15 @@ namespace Game.Tests
         /// <summary>Buys the third terminal upgrade; the rate counts from the next once-a-second total.</summary>
         static void EightCoinsASecond()
         {
-            Clicker.AddIncome(1100 * 1000);
+            Give(1100);
             Clicker.UpgradePassive(2);
             Host.Run(1);
         }
 
-        static string Minute(double hours)
+        /// <summary>A time in the window's format, which keeps whole minutes.</summary>
+        static string Minute(DateTime time)
         {
-            // The window has minute steps: keep clear of a minute's end, so the test's own clock reads stay in one minute.
-            while (DateTime.Now.Second >= 50) System.Threading.Thread.Sleep(200);
-            return DateTime.Now.AddHours(hours).ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
+            return time.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
         }
 
         /// <summary>Which music SoundEffectManager last chose (the engine's audio keeps no record of one-shots).</summary>
@@ -144,14 +121,16 @@ namespace Game.Tests
         public void LebaranIconCountsDownAndTapsAndEggsPayDouble()
         {
             PlayerPrefs.SetInt("tm_thr_tap", 99);
+            DateTime now = DateTime.Now;
             Start(() =>
             {
-                LebaranBonusTapController.Instance.BonusStart = Minute(-24);
-                LebaranBonusTapController.Instance.BonusEnd = Minute(2);
+                LebaranBonusTapController.Instance.BonusStart = Minute(now.AddDays(-1));
+                LebaranBonusTapController.Instance.BonusEnd = Minute(now.AddHours(2));
             });
             EightCoinsASecond();
             Assert.True(Active("Canvas/TopBar/LebaranIcon/Timer"));
-            Assert.StartsWith("01:59:", Text("Canvas/TopBar/LebaranIcon/Timer/Text"));
+            // Under two hours left: the end is cut to its minute, and a second has run.
+            Assert.Matches("^01:5[89]:[0-5][0-9]$", Text("Canvas/TopBar/LebaranIcon/Timer/Text"));
             Tap();
             Assert.Equal("+2", Text("Canvas/TapPoints/TapPoint(Clone)/Text"));
             Assert.Equal(3200, EggPays());
@@ -160,13 +139,15 @@ namespace Game.Tests
         [Fact]
         public void LebaranBeginsAndEndsOnItsMinutes()
         {
+            // A one-minute window that opens in one to two minutes, whenever in its minute the clock is.
+            DateTime now = DateTime.Now;
             Start(() =>
             {
-                LebaranBonusTapController.Instance.BonusStart = Minute(1 / 60.0);
-                LebaranBonusTapController.Instance.BonusEnd = Minute(2 / 60.0);
+                LebaranBonusTapController.Instance.BonusStart = Minute(now.AddMinutes(2));
+                LebaranBonusTapController.Instance.BonusEnd = Minute(now.AddMinutes(3));
             });
             Assert.False(LebaranBonusTapController.Instance.IsBonusTime || Active("Canvas/TopBar/LebaranIcon/Timer"));
-            Assert.True(RunUntil(() => Active("Canvas/TopBar/LebaranIcon/Timer"), 61));
+            Assert.True(RunUntil(() => Active("Canvas/TopBar/LebaranIcon/Timer"), 121));
             Assert.True(RunUntil(() => !LebaranBonusTapController.Instance.IsBonusTime, 61));
             Assert.False(Active("Canvas/TopBar/LebaranIcon/Timer"));
         }

@@ -6,21 +6,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>The clicker's core jobs through the Game scene (issue 5).</summary>
-    public class GameTests : EngineTest
+    public class GameTests : ClickerTest
     {
-        static readonly Vector2 Above = new Vector2(360, 700);
-
-        /// <summary>Loads the scene and closes the announcement that opens at every start.</summary>
-
-        static void Give(long coins) { Clicker.AddIncome(coins * 1000); }
-
-        /// <summary>Both tutorials count as seen, except in their own test.</summary>
-        public GameTests()
-        {
-            PlayerPrefs.SetInt("tm_tutorial_finished", 1);
-            PlayerPrefs.SetInt("tm_tutorial_city", 1);
-        }
-
         [Fact]
         public void BootShowsZeroCoinsAndPricesThenRestartKeepsProgress()
         {
@@ -32,9 +19,7 @@ namespace Game.Tests
             Assert.Equal("10", Text("Canvas/Shop/ShopPanel/Kenek/Price"));
             Give(100);
             Clicker.UpgradePassive(0);
-            Host.Quit();
-            PlayerPrefs.Reload();
-            Start();
+            Restart();
             Assert.Equal(1, Clicker.MyTerminal.Upgrades[0].Level);
             Assert.Equal(85, Coins);
         }
@@ -166,9 +151,7 @@ namespace Game.Tests
         public void StatisticsShowTotalsAndAchievementsUnlock()
         {
             Start();
-            Host.Touch(Above);
-            Host.Frame();
-            Host.Frame();
+            Tap();
             Give(10000);
             UI.MenuController.ShowStatistic(true);
             Assert.Equal("10.001", Text("Canvas/StatisticPanel/TotalIncome/Value"));

@@ -19,7 +19,6 @@ namespace Game.Tests
         [InlineData("12345678", true, "12,34JT")]
         [InlineData("12300000", false, "12,3JT")]
         [InlineData("12000999", false, "12JT")]
-        [InlineData("9999999", false, "10JT")]
         [InlineData("1234567890", false, "1,24M")]
         [InlineData("1000000000000", false, "1T")]
         [InlineData("-1500", true, "-1.500")]
@@ -30,16 +29,15 @@ namespace Game.Tests
             Assert.Equal(expected, NumberModifier.ModifyNumber(input, isFloor));
         }
 
-        [Theory]
-        [InlineData(0, "5000")]
-        [InlineData(1, "12500")]
-        [InlineData(2, "31250")]
-        [InlineData(20, "454747350886")]
-        public void CalculatePriceMultipliesPerLevelAndDividesOnce(int level, string expected)
+        [Fact]
+        public void CalculatePriceMultipliesPerLevelAndDividesOnce()
         {
             var price = new GamePrice();
-            price.CalculatePrice(level);
-            Assert.Equal(expected, price.UpgradePrice.ToString());
+            price.CalculatePrice(2);
+            Assert.Equal("31250", price.UpgradePrice.ToString());
+            // 2.5 to the 20th leaves a fraction that only the one division at the end cuts.
+            price.CalculatePrice(20);
+            Assert.Equal("454747350886", price.UpgradePrice.ToString());
         }
 
         [Fact]

@@ -7,23 +7,16 @@ using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using Renvetra.Onyx.Unity;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
 {
     /// <summary>The clicker's online jobs (issue 7, jobs 1-3): cloud save and load, Google Play scores, Facebook and Onyx login.</summary>
-    public class OnlineTests : EngineTest
+    public class OnlineTests : ClickerTest
     {
-        static MenuController Menu { get { return UIManager.Instance.MenuController; } }
+        static MenuController Menu { get { return UI.MenuController; } }
         static bool Shown(string path) { return Host.Find(path).activeSelf; }
-
-        public OnlineTests()
-        {
-            PlayerPrefs.SetInt("tm_tutorial_finished", 1);
-            PlayerPrefs.SetInt("tm_tutorial_city", 1);
-        }
 
         /// <summary>A loaded save waits in a static until a splash applies it: apply it here, so it cannot reach another test's splash.</summary>
         public override void Dispose()
@@ -54,7 +47,7 @@ namespace Game.Tests
         {
             SignIn();
             Start();
-            Clicker.AddIncome(500 * 1000);
+            Give(500);
             Menu.CloudSave();
             Notified("Juragan berhasil melakukan save game!");
             Clicker.UpgradeAngkot();
@@ -65,7 +58,7 @@ namespace Game.Tests
             Assert.True(PlayServiceController.IsHasSaveToLoad);
             Click("Canvas/LoadSuccessPanel/OkButton");
             Assert.Equal(1, PlayerPrefs.GetInt(PlayServiceController.AUTOSAVE_ACTIVATED));
-            Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 30f));
+            Assert.True(RunUntil(() => Scene == "MainMenu", 30f));
             Assert.False(PlayServiceController.IsHasSaveToLoad);
             Assert.Equal(0, ObscuredPrefs.GetInt("tm_alv", 0));
             Assert.Equal("500000", ObscuredPrefs.GetString("tm_co", ""));
@@ -123,10 +116,8 @@ namespace Game.Tests
         {
             SignIn();
             Start();
-            Host.Touch(new Vector2(360, 700));
-            Host.Frame();
-            Host.Frame();
-            Clicker.AddIncome(1000000 * 1000);
+            Tap();
+            Give(1000000);
             Clicker.UpgradePassive(1);
             Host.Run(1.1f);
             Clicker.SaveData();
@@ -148,7 +139,7 @@ namespace Game.Tests
             Assert.Equal(4, Count("_kotaroma: recorded"));
             Clicker.SaveData();
             Assert.Equal(4, Count("[Social] ReportScore"));
-            Clicker.AddIncome(1000000 * 1000);
+            Give(1000000);
             Assert.Equal(1, Count("ReportProgress achievement_calon_pengusaha_kotaroma 100: recorded"));
         }
 

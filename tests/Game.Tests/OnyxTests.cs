@@ -232,7 +232,6 @@ namespace Game.Tests
             var vouchers = new VoucherManager();
             var claim = vouchers.CreateClaim();
             Assert.True(Await<ServerResponseMessage>(cb => claim.Claim("ANGKOT100", cb)).IsSuccess);
-            Assert.Equal("100 Koin", claim.Reward);
             Assert.Equal(302, Await<ServerResponseMessage>(cb => claim.Claim("ANGKOT100", cb)).ErrorCode);
             Assert.Equal(301, Await<ServerResponseMessage>(cb => claim.Claim("BUKAN-KODE", cb)).ErrorCode);
             var history = vouchers.CreateHistory();

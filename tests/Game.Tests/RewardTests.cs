@@ -9,45 +9,9 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>The clicker's rewards and paid items: offline income, video, social and share bonuses, boosters, tako, multiplier (issue 6, jobs 1-6).</summary>
-    public class RewardTests : EngineTest
+    public class RewardTests : ClickerTest
     {
         const string Notif = "Canvas/NotifPanel/";
-
-        public RewardTests()
-        {
-            PlayerPrefs.SetInt("tm_tutorial_finished", 1);
-            PlayerPrefs.SetInt("tm_tutorial_city", 1);
-        }
-
-        public override void Dispose()
-        {
-            Servers.GameRoutes.TimeOffset = TimeSpan.Zero;
-            base.Dispose();
-        }
-
-        /// <summary>Loads the scene (setup runs after Awake, before Start) and closes the announcement.</summary>
-
-        static void Click(string path)
-        {
-            Assert.True(Host.Click(Host.Find(path)), path);
-            Host.Run(0.1f);
-        }
-
-        static long Tap()
-        {
-            long before = Coins;
-            Host.Touch(new Vector2(360, 700));
-            Host.Frame();
-            Host.Frame();
-            return Coins - before;
-        }
-
-        /// <summary>Moves the saved leave time back, as a player away that long; rate is the saved passive rate (x1000).</summary>
-        static void Away(int seconds, string rate = null)
-        {
-            ObscuredPrefs.SetInt("tap_offtime", (int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds - seconds);
-            if (rate != null) ObscuredPrefs.SetString("tap_gpi10", rate);
-        }
 
         [Fact]
         public void StartAfterAnHourAwayPaysTheOfflineRateAndTheWatchedAdPaysItAgain()
@@ -74,7 +38,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AClockHalfAnHourOffTheServerTakesTheCheatBranch()
+        public void AClockHalfAnHourOffTheServerTakesTheCheatBranchAndIsReported()
         {
             Servers.GameRoutes.TimeOffset = TimeSpan.FromMinutes(30);
             Away(3600, "100");
@@ -82,7 +46,9 @@ namespace Game.Tests
             Start();
             Assert.True(RunUntil(() => Active("Canvas/NotifPanel")));
             Assert.Equal(1000 - 360, Coins);
-            Assert.Contains(Host.Log, l => l.Contains("TimeCheat"));
+            Assert.Equal(1, Count("[UnityAnalytics] Cheat {Day:"));
+            Assert.Equal(1, Count("Type: Time, Value: 36"));
+            Assert.Equal(1, Count("[UnityAnalytics] CheatFirst"));
         }
 
         [Fact]

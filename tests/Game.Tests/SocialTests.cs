@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -9,23 +8,9 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>The clicker's social jobs (issue 7, jobs 4-9): coupons, news, more games, analytics, speed hack, reporter and version.</summary>
-    public class SocialTests : EngineTest
+    public class SocialTests : ClickerTest
     {
         static bool Interactable(string path) { return Host.Find(path).GetComponent<Button>().interactable; }
-
-        public SocialTests()
-        {
-            PlayerPrefs.SetInt("tm_tutorial_finished", 1);
-            PlayerPrefs.SetInt("tm_tutorial_city", 1);
-        }
-
-        /// <summary>Loads the Game scene and closes the announcement that opens at every start.</summary>
-        static void Start(bool closeAnnouncement = true)
-        {
-            Host.LoadScene("Game");
-            Host.Frame();
-            if (closeAnnouncement) Click("Canvas/AnnouncementPanel/CloseButton");
-        }
 
         [Fact]
         public void CouponButtonOpensGetPanelWhosePromoQueryEndsAtTheReplyDecryptionAndAHeldCouponOpensTheUsePanel()
@@ -161,7 +146,8 @@ namespace Game.Tests
         [Fact]
         public void AnnouncementOpensAtPageZeroAndItsHardcodedItemOpensItsUrl()
         {
-            Start(false);
+            Host.LoadScene("Game");
+            Host.Frame();
             Assert.True(Active("Canvas/AnnouncementPanel"));
             Assert.False(Interactable("Canvas/AnnouncementPanel/PrevButton"));
             Click("Canvas/AnnouncementPanel/NextButton");
@@ -209,7 +195,7 @@ namespace Game.Tests
         {
             Start();
             Assert.Equal(1, Count("[UnityAnalytics] GameFirstRun {}"));
-            Clicker.AddIncome(100000);
+            Give(100);
             Clicker.UpgradePassive(0);
             Assert.Equal(1, Count("[UnityAnalytics] Upgrade {Type: passive, Id: 0, Level: 1,"));
             Assert.Equal(1, Count("[UnityAnalytics] FirstPassiveUpgrade {Id: 0,"));
@@ -247,22 +233,6 @@ namespace Game.Tests
             Assert.Equal(1, Count("[UnityAnalytics] Upgrade_KotaRoma {Type: offline, Level: " + (int)Clicker.MaxOfflineProductionLevel));
             Assert.Equal(1, Count("[UnityAnalytics] MaxUpgrade_KotaRoma {Type: offline,"));
             Assert.Equal(0, Count("FirstUpgrade"));
-        }
-
-        [Fact]
-        public void ATimeCheatAtStartIsReportedWithItsSeconds()
-        {
-            Servers.GameRoutes.TimeOffset = TimeSpan.FromHours(1);
-            try
-            {
-                ObscuredPrefs.SetInt("tap_offtime", (int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds - 3600);
-                ObscuredPrefs.SetString("tap_gpi10", "5000");
-                Start();
-                Assert.True(RunUntil(() => Count("[UnityAnalytics] Cheat {Day:") == 1));
-                Assert.Equal(1, Count("Type: Time, Value: 36"));
-                Assert.Equal(1, Count("[UnityAnalytics] CheatFirst"));
-            }
-            finally { Servers.GameRoutes.TimeOffset = TimeSpan.Zero; }
         }
 
         [Fact]

@@ -3,7 +3,6 @@ using System.Reflection;
 using Renvetra.Onyx.Unity;
 using SellaVan;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -11,8 +10,6 @@ namespace Game.Tests
     /// <summary>The SplashScreen scene (build index 0): sign-in, the token for Onyx, the version check, push (issue 4).</summary>
     public class SplashTests : EngineTest
     {
-        static string Scene { get { return SceneManager.GetActiveScene().name; } }
-
         /// <summary>Starts the program at scene 0 and runs until the splash leaves or stops on a popup.</summary>
         static void Start()
         {
@@ -54,8 +51,7 @@ namespace Game.Tests
         public void AnOlderAppShowsTheUpdatePopupWhoseButtonOpensTheStorePage()
         {
             Servers.GameRoutes.RequiredVersion = "1.1";
-            try { Start(); }
-            finally { Servers.GameRoutes.RequiredVersion = "1.0"; }
+            Start();
             Assert.Equal("SplashScreen", Scene);
             Assert.True(Host.Click(Host.Find("Canvas/PopupNeedUpdate/Update")));
             Assert.False(Active("Canvas/PopupNeedUpdate"));

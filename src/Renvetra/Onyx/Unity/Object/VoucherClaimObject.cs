@@ -11,9 +11,6 @@ namespace Renvetra.Onyx.Unity.Object
     /// </summary>
     public class VoucherClaimObject
     {
-        public string VoucherCode;
-        public string Reward;
-
         public void Claim(string voucherCode, Action<ServerResponseMessage> callback)
         {
             ClaimRequest request = new ClaimRequest();
@@ -22,8 +19,6 @@ namespace Renvetra.Onyx.Unity.Object
                 if (response.ErrorCode == 0)
                 {
                     Debug.Log("Claim voucher success");
-                    VoucherCode = voucherCode;
-                    Reward = response.Reward;
                 }
                 else
                 {

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Renvetra.Onyx.Core.Messages.Responses;
 
@@ -7,8 +6,6 @@ namespace Renvetra.Onyx.Central.Core.Messages.Responses
     public class ServerResponseVoucherClaimMessage : ServerResponseMessage
     {
         public ServerResponseVoucherClaimMessage() : base() { }
-
-        public string Reward { get; set; }
     }
 
     public class ServerResponseVoucherClaimHistoryMessage : ServerResponseMessage
@@ -21,9 +18,5 @@ namespace Renvetra.Onyx.Central.Core.Messages.Responses
     public class VoucherClaimData
     {
         public string VoucherCode { get; set; }
-
-        public string Reward { get; set; }
-
-        public DateTime ClaimedDt { get; set; }
     }
 }

@@ -5,15 +5,11 @@ namespace Renvetra.Onyx.Market.Core.Responses.Data
     /// </summary>
     public class ContainedItems
     {
-        public string ItemId { get; set; }
-
         public int Qty { get; set; }
     }
 
     public class CurrencyGets
     {
-        public string CurrencyId { get; set; }
-
         public long Value { get; set; }
 
         public long Bonus { get; set; }
@@ -21,8 +17,6 @@ namespace Renvetra.Onyx.Market.Core.Responses.Data
 
     public class CurrencyPaids
     {
-        public string CurrencyId { get; set; }
-
         public long Cost { get; set; }
 
         public long Discount { get; set; }
