@@ -25,12 +25,12 @@ namespace Servers
             new[] { "Warung Makmur", "Bangun warung jadi restoran terbesar.", "com.example.warungmakmur", "3060D0" },
         };
 
-        // id, type (1 booster, 2 more games, other: link), title, desc, link url.
+        // id, type (1 booster, 2 more games, other: link), link url.
         static readonly object[][] News =
         {
-            new object[] { 1, 1, "Booster Baru!", "Gandakan penghasilan angkotmu dengan booster.", Studio + "/booster" },
-            new object[] { 2, 2, "Game Lainnya", "Coba game seru lainnya dari kami.", Studio + "/games" },
-            new object[] { 3, 3, "Ikuti Kami", "Dapatkan info terbaru di situs kami.", Studio + "/news" },
+            new object[] { 1, 1, Studio + "/booster" },
+            new object[] { 2, 2, Studio + "/games" },
+            new object[] { 3, 3, Studio + "/news" },
         };
 
         /// <summary>How far the time server's clock is off the real one: a test's field, or minutes in the
@@ -57,7 +57,7 @@ namespace Servers
             server.Route("/news.php", req => Response.Json(new
             {
                 error = 0,
-                data = News.Select(n => new { id = n[0], type = n[1], title = n[2], desc = n[3], link_url = n[4], image_url = Studio + "/news-image.php?id=" + n[0] })
+                data = News.Select(n => new { id = n[0], type = n[1], link_url = n[2], image_url = Studio + "/news-image.php?id=" + n[0] })
             }));
             server.Route("/angkot/promo.php", req => Kupon(req, false));
             server.Route("/angkot/kupon.php", req => Kupon(req, true));

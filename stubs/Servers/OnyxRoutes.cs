@@ -24,8 +24,7 @@ namespace Servers
             public string Email = "", Password = "", GoogleId = "", FbId = "";
             public Dictionary<string, long> Currencies = new Dictionary<string, long>();
             public Dictionary<string, int> Items = new Dictionary<string, int>(), Events = new Dictionary<string, int>(), Bought = new Dictionary<string, int>();
-            public Dictionary<int, long> Progress = new Dictionary<int, long>();
-            public Dictionary<string, DateTime> Vouchers = new Dictionary<string, DateTime>();
+            public HashSet<string> Vouchers = new HashSet<string>();
         }
 
         class Pack
@@ -37,16 +36,16 @@ namespace Servers
         // lists (dummy-N, by position).
         static readonly Dictionary<string, long> StartCurrency = new Dictionary<string, long> { { "1", 1000 }, { "2", 50 } };
         static readonly string[][] AchievementList = {
-            new[] { "Sopir Pemula", "Antar 100 penumpang", "100" },
-            new[] { "Juragan Angkot", "Punya 10 angkot", "10" },
-            new[] { "Raja Jalanan", "Buka 5 kota", "5" } };
+            new[] { "Sopir Pemula", "Antar 100 penumpang" },
+            new[] { "Juragan Angkot", "Punya 10 angkot" },
+            new[] { "Raja Jalanan", "Buka 5 kota" } };
         static readonly Pack[] Packs = {
             new Pack { Id = "dummy-0", Name = "Paket Hemat", Desc = "1 booster dan 5 permata", Item = "booster-2x", Qty = 1, Gems = 5, Bonus = 1, Cost = 300 },
             new Pack { Id = "dummy-1", Name = "Paket Juragan", Desc = "3 booster dan 20 permata", Item = "booster-2x", Qty = 3, Gems = 20, Bonus = 5, Cost = 900, Discount = 100, Limited = true, QtyLimit = 1 } };
         static readonly string[][] QuestList = {
             new[] { "q-1", "Antar 5 penumpang", "antar_penumpang", "5", "100 Koin" },
             new[] { "q-2", "Beli 2 angkot baru", "beli_angkot", "2", "5 Permata" } };
-        static readonly Dictionary<string, string> VoucherList = new Dictionary<string, string> { { "ANGKOT100", "100 Koin" }, { "JURAGAN", "5 Permata" } };
+        static readonly string[] VoucherList = { "ANGKOT100", "JURAGAN" };
 
         public static void Register(StandInServer server)
         {
@@ -109,7 +108,7 @@ namespace Servers
             {
                 var u = auth(m);
                 if (u == null) return Fail(UnknownSession);
-                var data = new { EncryptedDeviceId = "", ExpiredDt = DateTime.Now.AddHours(1), GameId = Num(m, "GameId"), Permission = new { }, UserId = u.Id };
+                var data = new { EncryptedDeviceId = "", ExpiredDt = DateTime.Now.AddHours(1), GameId = Num(m, "GameId"), UserId = u.Id };
                 return new { ErrorCode = 0, SingleData = new { Data = data, Signature = Sha(JObject.FromObject(data) + Str(m, "SessionId")) } };
             });
             post("/central/v1/api/login/CheckSession", m => Fail(auth(m) == null ? UnknownSession : 0));
@@ -145,12 +144,7 @@ namespace Servers
                     LeaderboardPageData = list.Skip((int)(page - 1) * PageSize).Take(PageSize).Select((p, i) => new { UserId = p.Key, No = (page - 1) * PageSize + i + 1, Score = p.Value }).ToList()
                 };
             });
-            authed("/central/v1/api/leaderboard/GetUserHighestScore", (m, u) =>
-            {
-                var list = ranked(m);
-                long rank = rankOf(list, u.Id);
-                return new { ErrorCode = 0, HighScore = rank > 0 ? list[(int)rank - 1].Value : 0, Rank = rank };
-            });
+            authed("/central/v1/api/leaderboard/GetUserHighestScore", (m, u) => new { ErrorCode = 0 });
             authed("/central/v1/api/leaderboard/SubmitScore", (m, u) =>
             {
                 var b = board(m);
@@ -159,24 +153,17 @@ namespace Servers
                 return new { ErrorCode = 0, HighScore = b[u.Id], Rank = rankOf(ranked(m), u.Id), PeriodId = periodStart().ToString("yyyyMMdd") };
             });
 
-            // Achievements: ids are 1-based positions in the list; the best progress is kept.
+            // Achievements: ids are 1-based positions in the list.
             authed("/achievement/v1/api/achievement/GetAchievement", (m, u) => new
             {
                 ErrorCode = 0,
-                MultiData = AchievementList.Select((a, i) =>
-                {
-                    long p;
-                    return new { Name = a[0], Description = a[1], ImageUrl = "https://cdn.example/achievement/achievement-" + (i + 1) + ".png", Progress = u.Progress.TryGetValue(i + 1, out p) ? p : 0 };
-                }).ToList()
+                MultiData = AchievementList.Select((a, i) => new { Name = a[0], Description = a[1], ImageUrl = "https://cdn.example/achievement/achievement-" + (i + 1) + ".png" }).ToList()
             });
             authed("/achievement/v1/api/achievement/SubmitProgress", (m, u) =>
             {
                 int id = (int)Num(m, "AchievementId");
-                long progress = Num(m, "Progress"), old;
                 if (id < 1 || id > AchievementList.Length) return Fail(UnknownItem);
-                if (progress < 0) return Fail(BadRequest);
-                u.Progress[id] = Math.Max(progress, u.Progress.TryGetValue(id, out old) ? old : 0);
-                return new { ErrorCode = 0, IsUnlocked = u.Progress[id] >= long.Parse(AchievementList[id - 1][2]) };
+                return Fail(Num(m, "Progress") < 0 ? BadRequest : 0);
             });
 
             // Market: every player starts with the currencies of StartCurrency.
@@ -201,9 +188,9 @@ namespace Servers
                 ErrorCode = 0,
                 ItemPacks = Packs.Select(p => new
                 {
-                    p.Name, p.Desc, ContainedItem = new[] { new { ItemId = p.Item, p.Qty } },
-                    ContainedCurrency = new[] { new { CurrencyId = "2", Value = p.Gems, p.Bonus } },
-                    CurrencyPaid = new[] { new { CurrencyId = "1", p.Cost, p.Discount } },
+                    p.Name, p.Desc, ContainedItem = new[] { new { p.Qty } },
+                    ContainedCurrency = new[] { new { Value = p.Gems, p.Bonus } },
+                    CurrencyPaid = new[] { new { p.Cost, p.Discount } },
                     IsTimeLimited = p.Limited, StartTime = DateTime.Today, EndTime = DateTime.Today.AddDays(7), p.QtyLimit
                 }).ToList()
             });
@@ -248,14 +235,12 @@ namespace Servers
             authed("/voucher/v1/api/voucher/Claim", (m, u) =>
             {
                 string code = (Str(m, "VoucherCode") ?? "").Trim().ToUpperInvariant();
-                if (!VoucherList.ContainsKey(code)) return Fail(UnknownVoucher);
-                if (u.Vouchers.ContainsKey(code)) return Fail(VoucherUsed);
-                u.Vouchers[code] = DateTime.Now;
-                return new { ErrorCode = 0, Reward = VoucherList[code] };
+                if (!VoucherList.Contains(code)) return Fail(UnknownVoucher);
+                return Fail(u.Vouchers.Add(code) ? 0 : VoucherUsed);
             });
             authed("/voucher/v1/api/voucher/GetVoucherClaimHistory", (m, u) => new
             {
-                ErrorCode = 0, MultiData = u.Vouchers.Select(v => new { VoucherCode = v.Key, Reward = VoucherList[v.Key], ClaimedDt = v.Value }).ToList()
+                ErrorCode = 0, MultiData = u.Vouchers.Select(v => new { VoucherCode = v }).ToList()
             });
         }
 

@@ -13,8 +13,6 @@ namespace Servers
     /// <summary>What a route receives: the path, the query and form fields and the raw body.</summary>
     public class Request
     {
-        public string Method;
-        public string Host;
         public string Path;
         public Dictionary<string, string> Fields = new Dictionary<string, string>();
         public string Body = "";
@@ -32,14 +30,9 @@ namespace Servers
         public string ContentType = "application/json";
         public byte[] Body = new byte[0];
 
-        public static Response Text(string text, string type = "application/json")
-        {
-            return new Response { ContentType = type, Body = Encoding.UTF8.GetBytes(text) };
-        }
-
         public static Response Json(object value)
         {
-            return Text(Newtonsoft.Json.JsonConvert.SerializeObject(value));
+            return new Response { Body = Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(value)) };
         }
 
         public static Response Bytes(byte[] data, string type)
@@ -50,21 +43,17 @@ namespace Servers
         public static readonly Response NotFound = new Response { Status = 404, ContentType = "text/plain", Body = Encoding.UTF8.GetBytes("not found") };
     }
 
-    public class StandInServer : IDisposable
+    public class StandInServer
     {
-        public static StandInServer Current { get; private set; }
+        static StandInServer _current;
 
         /// <summary>The hosts the game's code names; all of them reach this server.</summary>
-        public static readonly string[] Hosts = { "services.example", "platform.example", "timeserver.example", "studio.example", "cdn.example", "localhost" };
+        static readonly string[] Hosts = { "services.example", "platform.example", "timeserver.example", "studio.example", "cdn.example", "localhost" };
 
         HttpListener _listener;
         readonly Dictionary<string, Func<Request, Response>> _routes = new Dictionary<string, Func<Request, Response>>(StringComparer.OrdinalIgnoreCase);
-        Thread _thread;
 
-        public int Port { get; private set; }
-        public string Address { get { return "127.0.0.1:" + Port; } }
-
-        public StandInServer()
+        StandInServer()
         {
             GameRoutes.Register(this);
             OnyxRoutes.Register(this);
@@ -77,18 +66,18 @@ namespace Servers
         }
 
         /// <summary>Starts listening on a free port of 127.0.0.1 and maps the code's hosts to it.</summary>
-        public static StandInServer Start()
+        public static void Start()
         {
-            if (Current != null) return Current;
+            if (_current != null) return;
             var server = new StandInServer();
-            for (int port = 18080; ; port++)
+            int port = 18080;
+            for (; ; port++)
             {
                 try
                 {
                     server._listener = new HttpListener();
                     server._listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
                     server._listener.Start();
-                    server.Port = port;
                     break;
                 }
                 catch (Exception e) when (e is HttpListenerException || e is System.Net.Sockets.SocketException)
@@ -96,25 +85,19 @@ namespace Servers
                     if (port > 18400) throw;
                 }
             }
-            server._thread = new Thread(server.Loop) { IsBackground = true, Name = "StandInServer" };
-            server._thread.Start();
+            new Thread(server.Loop) { IsBackground = true, Name = "StandInServer" }.Start();
             var map = new StringBuilder();
-            foreach (var host in Hosts) map.Append(host).Append('=').Append(server.Address).Append(';');
+            foreach (var host in Hosts) map.Append(host).Append("=127.0.0.1:").Append(port).Append(';');
             Environment.SetEnvironmentVariable("UNITY_HOST_MAP", map.ToString());
-            Current = server;
-            return server;
+            _current = server;
         }
 
         /// <summary>Stops the server; requests then fail as with no connection.</summary>
-        public void Dispose()
-        {
-            try { _listener.Stop(); _listener.Close(); } catch (ObjectDisposedException) { }
-            if (Current == this) Current = null;
-        }
-
         public static void Stop()
         {
-            if (Current != null) Current.Dispose();
+            if (_current == null) return;
+            try { _current._listener.Stop(); _current._listener.Close(); } catch (ObjectDisposedException) { }
+            _current = null;
         }
 
         void Loop()
@@ -154,7 +137,7 @@ namespace Servers
 
         static Request Read(HttpListenerRequest http)
         {
-            var request = new Request { Method = http.HttpMethod, Host = http.Headers["X-Original-Host"] ?? http.Url.Host, Path = http.Url.AbsolutePath };
+            var request = new Request { Path = http.Url.AbsolutePath };
             foreach (string key in http.QueryString) if (key != null) request.Fields[key] = http.QueryString[key];
             using (var reader = new StreamReader(http.InputStream, Encoding.UTF8)) request.Body = reader.ReadToEnd();
             if ((http.ContentType ?? "").StartsWith("application/x-www-form-urlencoded"))

@@ -27,8 +27,6 @@ namespace UnityEngine.Advertisements
 
         public static bool IsReady(string placementId = null) { return true; }
 
-        public static void Show(ShowOptions options) { Show(null, options); }
-
         public static void Show(string placementId = null, ShowOptions options = null)
         {
             ShowResult result = NextResult;

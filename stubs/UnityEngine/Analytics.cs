@@ -5,16 +5,14 @@ using System.Linq;
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok, InvalidData }
-
     public static class Analytics
     {
-        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        /// <summary>Prints the event; one without a name is invalid and not sent.</summary>
+        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
-            if (string.IsNullOrEmpty(customEventName)) return AnalyticsResult.InvalidData;
+            if (string.IsNullOrEmpty(customEventName)) return;
             Debug.Log("[UnityAnalytics] " + customEventName + " {" + (eventData == null ? "" :
                 string.Join(", ", eventData.Select(p => p.Key + ": " + p.Value).ToArray())) + "}");
-            return AnalyticsResult.Ok;
         }
     }
 }

@@ -11,12 +11,8 @@ namespace UnityEngine
 {
     static class Cloner
     {
-        internal static Transform TransformOf(Object o)
-        {
-            return o is GameObject ? ((GameObject)o).transform : o is Component ? ((Component)o).transform : null;
-        }
-
-        internal static Object Instantiate(Object original, Transform parent)
+        /// <summary>Clones original under parent; place positions the clone before it wakes.</summary>
+        internal static Object Instantiate(Object original, Transform parent, Action<Transform> place = null)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var go = original as GameObject ?? (original as Component)?.gameObject;
@@ -37,6 +33,7 @@ namespace UnityEngine
                     if (pair.Key is Behaviour) ((Behaviour)pair.Value).CopyEnabled((Behaviour)pair.Key);
                 }
             if (parent != null) clone.transform.SetParent(parent, false);
+            if (place != null) place(clone.transform);
             if (!Host.BuildingAssets)
             {
                 Host.Objects.AddRange(map.Values.OfType<GameObject>().Where(g => !Host.Objects.Contains(g)));
@@ -51,7 +48,6 @@ namespace UnityEngine
             copy._asset = Host.BuildingAssets;
             copy._activeSelf = source._activeSelf;
             copy.tag = source.tag;
-            copy.layer = source.layer;
             map[source] = copy;
             map[source.transform] = copy.transform;
             foreach (var c in source._components.Skip(1))

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Events, the inspector attributes and UnityEngine.SceneManagement.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine.Events
@@ -17,10 +16,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         internal readonly List<Delegate> _listeners = new List<Delegate>();
-
-        public void RemoveAllListeners() { _listeners.Clear(); }
-        public int GetPersistentEventCount() { return _listeners.Count; }
-        protected void Call(params object[] args) { foreach (var l in _listeners.ToArray()) l.DynamicInvoke(args); }
 
         internal UnityEventBase CloneWith(Dictionary<Object, Object> map)
         {
@@ -39,24 +34,7 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { _listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { _listeners.Remove(call); }
         public void Invoke() { foreach (UnityAction l in _listeners.ToArray()) l(); }
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0> call) { _listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { _listeners.Remove(call); }
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> l in _listeners.ToArray()) l(arg0); }
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) { _listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { _listeners.Remove(call); }
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> l in _listeners.ToArray()) l(arg0, arg1); }
     }
 }
 
@@ -64,13 +42,10 @@ namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    public class PropertyAttribute : Attribute { }
-    public sealed class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-    public sealed class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
-    public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
-    public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } }
+    public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+    public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
 
     /// <summary>Marks a method the editor's context menu runs (the host's `menu` command).</summary>
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
@@ -83,13 +58,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
-    public sealed class DisallowMultipleComponent : Attribute { }
-    public sealed class ExecuteInEditMode : Attribute { }
-    public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 }
 
 namespace UnityEngine.SceneManagement
@@ -100,10 +71,6 @@ namespace UnityEngine.SceneManagement
     {
         internal Action Build;
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return SceneManager.GetActiveScene().buildIndex == buildIndex; } }
-        public bool IsValid() { return Build != null; }
-        public GameObject[] GetRootGameObjects() { return Host.Roots; }
     }
 
     public static class SceneManager
@@ -117,7 +84,7 @@ namespace UnityEngine.SceneManagement
         public static void Register(string name, Action build)
         {
             _scenes.RemoveAll(s => s.name == name);
-            _scenes.Add(new Scene { name = name, buildIndex = _scenes.Count, Build = build });
+            _scenes.Add(new Scene { name = name, Build = build });
         }
 
         internal static void Clear() { _scenes.Clear(); _active = default(Scene); }
@@ -135,7 +102,6 @@ namespace UnityEngine.SceneManagement
         internal static void RaiseLoaded(Scene scene) { sceneLoaded(scene, LoadSceneMode.Single); }
 
         public static void LoadScene(string sceneName) { LoadScene(IndexOf(sceneName)); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadScene(sceneName); }
         public static void LoadScene(int sceneBuildIndex)
         {
             if (sceneBuildIndex < 0) return;
@@ -145,14 +111,6 @@ namespace UnityEngine.SceneManagement
                 return;
             }
             Host.RequestScene(sceneBuildIndex);
-        }
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            var op = new AsyncOperation();
-            LoadScene(sceneName);
-            sceneLoaded += Done;
-            void Done(Scene s, LoadSceneMode m) { sceneLoaded -= Done; op.Complete(); }
-            return op;
         }
     }
 }

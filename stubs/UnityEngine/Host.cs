@@ -64,7 +64,6 @@ namespace UnityEngine
             Resources.Clear();
             SceneManager.Clear();
             PlayerPrefs.Reload();
-            Application.paused = false;
             Advertisements.Advertisement.NextResult = Advertisements.ShowResult.Finished;
             Purchasing.StandardPurchasingModule.Approved = false;
         }
@@ -191,10 +190,6 @@ namespace UnityEngine
         {
             _invokes.RemoveAll(i => i.Target == (object)target && (method == null || i.Method == method));
         }
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return _invokes.Any(i => i.Target == (object)target && i.Method == method);
-        }
         /// <summary>Runs an action on the next frame, as platform callbacks arrive after the call that asked.</summary>
         public static void NextFrame(Action action)
         {
@@ -212,7 +207,6 @@ namespace UnityEngine
             foreach (var go in Objects.Where(g => g.transform._parent == null && !g._dontDestroy).ToArray()) DestroyNow(go);
             _invokes.RemoveAll(i => i.Target._destroyed);
             var scene = SceneManager.Activate(buildIndex);
-            Time.timeSinceLevelLoad = 0;
             _deferAwake = true;
             try { scene.Build(); }
             finally { _deferAwake = false; }
@@ -258,10 +252,8 @@ namespace UnityEngine
             while (_fixedAccum >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0)
             {
                 _fixedAccum -= Time.fixedDeltaTime;
-                Time.fixedTime += Time.fixedDeltaTime;
                 Each("FixedUpdate");
             }
-            Input.Dispatch();
             foreach (var n in _nextFrame.Where(x => x.Key < Time.frameCount).ToArray())
             {
                 _nextFrame.Remove(n);
@@ -269,7 +261,7 @@ namespace UnityEngine
             }
             Each("Update");
             foreach (var mb in LiveBehaviours().OfType<MonoBehaviour>().ToArray())
-                foreach (var c in mb._coroutines.ToArray()) if (!c.WaitsEndOfFrame) c.Step();
+                foreach (var c in mb._coroutines.ToArray()) if (c._frame != Time.frameCount) c.Step();
             foreach (var i in _invokes.Where(x => Time.time >= x.Time).ToArray())
             {
                 if (i.Target._destroyed) { _invokes.Remove(i); continue; }
@@ -278,8 +270,6 @@ namespace UnityEngine
             }
             foreach (var l in _later.Where(x => Time.time >= x.Key).ToArray()) { _later.Remove(l); Guard(l.Value); }
             Each("LateUpdate");
-            foreach (var mb in LiveBehaviours().OfType<MonoBehaviour>().ToArray())
-                foreach (var c in mb._coroutines.ToArray()) if (c.WaitsEndOfFrame) c.Step(true);
             foreach (var obj in _destroyQueue.ToArray()) DestroyNow(obj);
             _destroyQueue.Clear();
             Input.EndFrame();
@@ -301,7 +291,6 @@ namespace UnityEngine
         /// <summary>Sends OnApplicationPause to every live script, as the platform does on leaving and coming back.</summary>
         public static void Pause(bool paused)
         {
-            Application.paused = paused;
             foreach (var b in LiveBehaviours().ToArray()) if (b._awoken) Message(b, "OnApplicationPause", paused);
         }
 
@@ -331,7 +320,7 @@ namespace UnityEngine
         /// <summary>The scene's root objects.</summary>
         public static GameObject[] Roots { get { return Objects.Where(g => g.transform._parent == null).ToArray(); } }
 
-        /// <summary>Presses a Button (or toggles a Toggle) for the next frame, only if it is active and interactable.</summary>
+        /// <summary>Presses a Button (or toggles a Toggle) now, only if it is active and interactable.</summary>
         public static bool Click(GameObject go)
         {
             if (go == null || !go.activeInHierarchy) return false;

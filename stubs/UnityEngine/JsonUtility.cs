@@ -41,8 +41,6 @@ namespace UnityEngine
         {
             return obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, Settings);
         }
-        public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, Settings); }
-        public static object FromJson(string json, Type type) { return JsonConvert.DeserializeObject(json, type, Settings); }
         public static void FromJsonOverwrite(string json, object objectToOverwrite) { JsonConvert.PopulateObject(json, objectToOverwrite, Settings); }
     }
 }

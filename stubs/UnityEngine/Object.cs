@@ -8,19 +8,14 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideAndDontSave = 61 }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
-
     public partial class Object
     {
         static int _nextId;
         [NonSerialized] internal bool _destroyed;
         [NonSerialized] readonly int _id = ++_nextId;
         [NonSerialized] string _name = "";
-        [NonSerialized] public HideFlags hideFlags;
 
         public virtual string name { get { return _name; } set { _name = value; } }
-        public int GetInstanceID() { return _id; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
         public override bool Equals(object other) { return other is Object && this == (Object)other; }
         public override int GetHashCode() { return _id; }
@@ -31,18 +26,11 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Instantiate(original, parent); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return Instantiate(original, position, rotation, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            var copy = (T)Cloner.Instantiate(original, parent);
-            var t = Cloner.TransformOf(copy);
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return copy;
+            return (T)Cloner.Instantiate(original, null, t => { t.position = position; t.rotation = rotation; });
         }
-        public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Instantiate<Object>(original, position, rotation); }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t)
@@ -51,7 +39,6 @@ namespace UnityEngine
             if (t > 0f) Host.Later(t, () => Destroy(obj));
             else Host.QueueDestroy(obj);
         }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Host.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -62,8 +49,7 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return Host.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g._components).OfType<T>().Cast<Object>()
-                .Concat(Host.Objects.Where(g => g.activeInHierarchy).Cast<Object>().OfType<T>()).Cast<T>().ToArray();
+            return Host.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g._components).OfType<T>().ToArray();
         }
     }
 
@@ -72,7 +58,6 @@ namespace UnityEngine
         [NonSerialized] internal readonly List<Component> _components = new List<Component>();
         [NonSerialized] internal bool _activeSelf = true, _asset, _dontDestroy;
         [NonSerialized] public string tag = "Untagged";
-        [NonSerialized] public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
@@ -96,7 +81,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return _activeSelf; } }
         public bool activeInHierarchy { get { return _activeSelf && !_destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -129,15 +113,13 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { req.m_Type0, req.m_Type1 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             Host.Added(c);
             return c;
         }
 
         public T GetComponent<T>() { return _components.OfType<T>().FirstOrDefault(); }
         public Component GetComponent(Type type) { return _components.FirstOrDefault(type.IsInstanceOfType); }
-        public Component GetComponent(string type) { return _components.FirstOrDefault(c => c.GetType().Name == type); }
         public T[] GetComponents<T>() { return _components.OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
@@ -154,25 +136,11 @@ namespace UnityEngine
             list.AddRange(go._components.OfType<T>());
             foreach (var child in go.transform._children) Collect(child.gameObject, inactive, list);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-
-        public void SendMessage(string method) { foreach (var c in _components.ToArray()) Host.Message(c, method); }
 
         public static GameObject Find(string name)
         {
             return name.Contains("/") ? Host.Find(name.TrimStart('/')) : Host.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { return Host.Objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Host.Objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
     }
 
     public partial class Component : Object
@@ -182,17 +150,9 @@ namespace UnityEngine
         public GameObject gameObject { get { return _gameObject; } }
         public Transform transform { get { return _gameObject.transform; } }
         public override string name { get { return _gameObject != null ? _gameObject.name : base.name; } set { if (_gameObject != null) _gameObject.name = value; else base.name = value; } }
-        public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
-        public bool CompareTag(string t) { return _gameObject.tag == t; }
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
-        public void SendMessage(string method) { _gameObject.SendMessage(method); }
     }
 
     public partial class Behaviour : Component
@@ -212,7 +172,6 @@ namespace UnityEngine
     public partial class MonoBehaviour : Behaviour
     {
         [NonSerialized] internal readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -227,25 +186,19 @@ namespace UnityEngine
             c.Step();
             return c;
         }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
             var m = Host.FindMethod(GetType(), methodName);
-            var routine = m == null ? null : (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-            var c = StartCoroutine(routine);
+            var c = StartCoroutine(m == null ? null : (IEnumerator)m.Invoke(this, null));
             if (c != null) c._methodName = methodName;
             return c;
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in _coroutines.ToArray()) if (c._root == routine) c.Stop(); }
         public void StopCoroutine(string methodName) { foreach (var c in _coroutines.ToArray()) if (c._methodName == methodName) c.Stop(); }
         public void StopAllCoroutines() { foreach (var c in _coroutines.ToArray()) c.Stop(); }
 
         public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Host.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }
@@ -256,20 +209,20 @@ namespace UnityEngine
     }
 
     /// <summary>A running coroutine: a stack of nested enumerators and what the top one waits for.</summary>
-    public sealed partial class Coroutine : YieldInstruction
+    public sealed partial class Coroutine
     {
         internal readonly MonoBehaviour _owner;
-        internal readonly IEnumerator _root;
         internal string _methodName;
         readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         object _wait;
         float _until;
         internal bool _done;
+        /// <summary>The frame it last ran in: a coroutine started during a frame goes on in the next one.</summary>
+        internal int _frame;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             _owner = owner;
-            _root = routine;
             _stack.Push(routine);
         }
 
@@ -279,23 +232,14 @@ namespace UnityEngine
             _owner._coroutines.Remove(this);
         }
 
-        bool Waiting(bool endOfFrame)
-        {
-            if (_wait == null) return false;
-            if (_wait is WaitForEndOfFrame) return !endOfFrame;
-            if (_wait is WaitForSeconds || _wait is WaitForSecondsRealtime) return (_wait is WaitForSeconds ? Time.time : Time.realtimeSinceStartup) < _until;
-            if (_wait is Coroutine) return !((Coroutine)_wait)._done;
-            if (_wait is CustomYieldInstruction) return ((CustomYieldInstruction)_wait).keepWaiting;
-            if (_wait is AsyncOperation) return !((AsyncOperation)_wait).isDone;
-            return false;
-        }
+        // What the top enumerator yielded: seconds of game time or another coroutine (a nested
+        // IEnumerator, WWW or WaitUntil included, is stepped itself).
+        bool Waiting { get { return _wait is WaitForSeconds ? Time.time < _until : _wait is Coroutine && !((Coroutine)_wait)._done; } }
 
-        internal bool WaitsEndOfFrame { get { return _wait is WaitForEndOfFrame; } }
-
-        internal void Step(bool endOfFrame = false)
+        internal void Step()
         {
-            if (_done) return;
-            if (Waiting(endOfFrame)) return;
+            _frame = Time.frameCount;
+            if (_done || Waiting) return;
             _wait = null;
             while (!_done)
             {
@@ -318,26 +262,15 @@ namespace UnityEngine
                 if (current is IEnumerator) { _stack.Push((IEnumerator)current); continue; }
                 _wait = current;
                 if (current is WaitForSeconds) _until = Time.time + ((WaitForSeconds)current).m_Seconds;
-                if (current is WaitForSecondsRealtime) _until = Time.realtimeSinceStartup + ((WaitForSecondsRealtime)current).waitTime;
-                if (!Waiting(endOfFrame) && current is CustomYieldInstruction) continue;
                 return;
             }
         }
     }
 
-    public partial class YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
-    }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting { get { return false; } }
     }
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -351,19 +284,5 @@ namespace UnityEngine
         readonly Func<bool> _predicate;
         public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
         public override bool keepWaiting { get { return !_predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting { get { return _predicate(); } }
-    }
-    public partial class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation = true;
-        public event Action<AsyncOperation> completed = delegate { };
-        internal void Complete() { isDone = true; completed(this); }
     }
 }

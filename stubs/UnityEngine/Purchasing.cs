@@ -3,7 +3,6 @@
 // purchase fails with PaymentDeclined on the next frame. Only a test's own call,
 // StandardPurchasingModule.ApproveNextPurchaseForTest(), makes the next purchase go through
 // ProcessPurchase. Answers come on the next frame.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -27,25 +26,18 @@ namespace UnityEngine.Purchasing
 
     public interface IStoreController
     {
-        ProductCollection products { get; }
-        void InitiatePurchase(Product product);
         void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
     public class ProductDefinition
     {
         public string id { get; private set; }
-        public string storeSpecificId { get { return id; } }
         public ProductType type { get; private set; }
         public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
     }
 
     public class ProductMetadata
     {
-        public string localizedPriceString { get; internal set; }
-        public string localizedTitle { get; internal set; }
-        public string localizedDescription { get; internal set; }
         public string isoCurrencyCode { get; internal set; }
         public decimal localizedPrice { get; internal set; }
     }
@@ -54,17 +46,6 @@ namespace UnityEngine.Purchasing
     {
         public ProductDefinition definition { get; internal set; }
         public ProductMetadata metadata { get; internal set; }
-        public bool availableToPurchase { get; internal set; }
-        public string transactionID { get; internal set; }
-        public string receipt { get; internal set; }
-        public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
-    }
-
-    public class ProductCollection
-    {
-        internal readonly List<Product> List = new List<Product>();
-        public Product[] all { get { return List.ToArray(); } }
-        public Product WithID(string id) { return List.FirstOrDefault(p => p.definition.id == id); }
     }
 
     public class PurchaseEventArgs
@@ -99,40 +80,27 @@ namespace UnityEngine.Purchasing
         class Store : IStoreController, IExtensionProvider
         {
             readonly IStoreListener _listener;
-            readonly ProductCollection _products = new ProductCollection();
-            int _transactions;
+            readonly Product[] _products;
 
             public Store(IStoreListener listener, IEnumerable<ProductDefinition> definitions)
             {
                 _listener = listener;
-                foreach (var d in definitions)
-                    _products.List.Add(new Product
-                    {
-                        definition = d, availableToPurchase = true,
-                        metadata = new ProductMetadata { localizedTitle = d.id, localizedDescription = "", localizedPriceString = "", isoCurrencyCode = "IDR" }
-                    });
+                _products = definitions.Select(d => new Product { definition = d, metadata = new ProductMetadata { isoCurrencyCode = "IDR" } }).ToArray();
             }
 
-            public ProductCollection products { get { return _products; } }
-
-            public void InitiatePurchase(string productId) { InitiatePurchase(_products.WithID(productId)); }
-
-            public void InitiatePurchase(Product product)
+            public void InitiatePurchase(string productId)
             {
-                if (product == null) { Debug.LogWarning("[IAP] trying to purchase a null product"); return; }
-                bool paid = StandardPurchasingModule.Approved && _products.List.Contains(product);
-                StandardPurchasingModule.Approved &= !paid;
-                Debug.Log("[IAP] purchase " + product.definition.id + ": " + (paid ? "paid" : "payment declined"));
+                var product = _products.FirstOrDefault(p => p.definition.id == productId);
+                if (product == null) { Debug.LogWarning("[IAP] trying to purchase an unknown product " + productId); return; }
+                bool paid = StandardPurchasingModule.Approved;
+                StandardPurchasingModule.Approved = false;
+                Debug.Log("[IAP] purchase " + productId + ": " + (paid ? "paid" : "payment declined"));
                 Host.NextFrame(() =>
                 {
-                    if (!paid) { _listener.OnPurchaseFailed(product, _products.List.Contains(product) ? PurchaseFailureReason.PaymentDeclined : PurchaseFailureReason.ProductUnavailable); return; }
-                    product.transactionID = "local-" + (++_transactions);
-                    product.receipt = "{\"Store\":\"local\",\"TransactionID\":\"" + product.transactionID + "\",\"ProductId\":\"" + product.definition.id + "\"}";
-                    _listener.ProcessPurchase(new PurchaseEventArgs(product));
+                    if (paid) _listener.ProcessPurchase(new PurchaseEventArgs(product));
+                    else _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                 });
             }
-
-            public void ConfirmPendingPurchase(Product product) { Debug.Log("[IAP] confirmed " + product.definition.id); }
         }
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)

@@ -23,10 +23,10 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile { string userName { get; } string id { get; } }
-
-    public interface ILocalUser : IUserProfile
+    public interface ILocalUser
     {
+        string userName { get; }
+        string id { get; }
         void Authenticate(Action<bool> callback);
         bool authenticated { get; }
     }

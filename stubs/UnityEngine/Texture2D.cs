@@ -2,34 +2,23 @@
 using System;
 using System.IO;
 using System.IO.Compression;
-using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-
     public partial class Texture2D : Texture
     {
         Color32[] _pixels;
-        int _width, _height;
 
-        public Texture2D(int width, int height) { Reinitialize(width, height); }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
+        public Texture2D(int width, int height) { Resize(width, height); }
 
-        public override int width { get { return _width; } set { _width = value; } }
-        public override int height { get { return _height; } set { _height = value; } }
-
-        public bool Reinitialize(int w, int h)
+        public bool Resize(int w, int h)
         {
-            _width = w; _height = h;
+            width = w; height = h;
             _pixels = new Color32[w * h];
             return true;
         }
-        public bool Resize(int w, int h) { return Reinitialize(w, h); }
         public Color32[] GetPixels32() { return (Color32[])_pixels.Clone(); }
         public void SetPixels32(Color32[] colors) { Array.Copy(colors, _pixels, Math.Min(colors.Length, _pixels.Length)); }
-        public Color GetPixel(int x, int y) { return _pixels[y * _width + x]; }
-        public void SetPixel(int x, int y, Color c) { _pixels[y * _width + x] = c; }
         public void Apply() { }
 
         static uint Crc(byte[] data, int start, int length)
@@ -66,13 +55,13 @@ namespace UnityEngine
         /// <summary>Encodes the pixels as an RGBA PNG (rows top to bottom, as PNG stores them).</summary>
         public byte[] EncodeToPNG()
         {
-            var raw = new byte[_height * (1 + _width * 4)];
-            for (int y = 0; y < _height; y++)
+            var raw = new byte[height * (1 + width * 4)];
+            for (int y = 0; y < height; y++)
             {
-                int row = y * (1 + _width * 4);
-                for (int x = 0; x < _width; x++)
+                int row = y * (1 + width * 4);
+                for (int x = 0; x < width; x++)
                 {
-                    var p = _pixels[(_height - 1 - y) * _width + x];
+                    var p = _pixels[(height - 1 - y) * width + x];
                     raw[row + 1 + x * 4] = p.r; raw[row + 2 + x * 4] = p.g; raw[row + 3 + x * 4] = p.b; raw[row + 4 + x * 4] = p.a;
                 }
             }
@@ -83,7 +72,7 @@ namespace UnityEngine
             var png = new MemoryStream();
             png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
             var header = new MemoryStream();
-            WriteBE(header, (uint)_width); WriteBE(header, (uint)_height);
+            WriteBE(header, (uint)width); WriteBE(header, (uint)height);
             header.Write(new byte[] { 8, 6, 0, 0, 0 }, 0, 5);
             Chunk(png, "IHDR", header.ToArray());
             Chunk(png, "IDAT", z.ToArray());
@@ -119,7 +108,7 @@ namespace UnityEngine
             var bytes = raw.ToArray();
             int stride = w * bpp;
             var prev = new byte[stride];
-            Reinitialize(w, h);
+            Resize(w, h);
             for (int y = 0; y < h; y++)
             {
                 int filter = bytes[y * (stride + 1)];
@@ -143,10 +132,5 @@ namespace UnityEngine
             }
             return true;
         }
-    }
-
-    public static class ImageConversion
-    {
-        public static bool LoadImage(this Texture2D tex, byte[] data) { return tex.LoadImage(data); }
     }
 }

@@ -25,8 +25,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
         public static implicit operator int(ObscuredInt value) { return value._hidden ^ value._key; }
-        public static ObscuredInt operator ++(ObscuredInt value) { return (int)value + 1; }
-        public static ObscuredInt operator --(ObscuredInt value) { return (int)value - 1; }
         public override string ToString() { return ((int)this).ToString(); }
     }
 

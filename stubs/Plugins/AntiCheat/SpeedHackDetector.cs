@@ -1,4 +1,4 @@
-// Stand-in for CodeStage Anti-Cheat Toolkit's SpeedHackDetector: a hidden object that survives
+// Stand-in for CodeStage Anti-Cheat Toolkit's SpeedHackDetector: an object that survives
 // scene loads and, every second of wall clock, compares how far game time has run against it.
 using System;
 using UnityEngine;
@@ -21,7 +21,6 @@ namespace CodeStage.AntiCheat.Detectors
             if (_instance == null)
             {
                 var go = new GameObject("SpeedHackDetector");
-                go.hideFlags = HideFlags.HideAndDontSave;
                 DontDestroyOnLoad(go);
                 _instance = go.AddComponent<SpeedHackDetector>();
             }

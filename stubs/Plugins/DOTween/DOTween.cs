@@ -55,7 +55,7 @@ namespace DG.Tweening
             if (_runner == null)
             {
                 _tweens.Clear();
-                var go = new GameObject("[DOTween]") { hideFlags = HideFlags.HideAndDontSave };
+                var go = new GameObject("[DOTween]");
                 UnityEngine.Object.DontDestroyOnLoad(go);
                 _runner = go.AddComponent<DOTweenComponent>();
             }
@@ -84,7 +84,7 @@ namespace DG.Tweening
         }
     }
 
-    /// <summary>The hidden runner that steps every active tween once per frame.</summary>
+    /// <summary>The runner that steps every active tween once per frame.</summary>
     public class DOTweenComponent : MonoBehaviour
     {
         void Update() { DOTween.Update(Time.deltaTime); }

@@ -5,7 +5,6 @@
 // fails with AuthenticationError, and InternalError unless the configuration enabled saved games.
 // Answers come on the next frame.
 using System;
-using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using GooglePlayGames.BasicApi;
@@ -67,14 +66,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
     public enum SavedGameRequestStatus { Success = 1, TimeoutError = -1, InternalError = -2, AuthenticationError = -3, BadInputError = -4 }
     public enum ConflictResolutionStrategy { UseLongestPlaytime, UseOriginal, UseUnmerged, UseMostRecentlySaved }
 
-    public interface ISavedGameMetadata
-    {
-        bool IsOpen { get; }
-        string Filename { get; }
-        string Description { get; }
-        TimeSpan TotalTimePlayed { get; }
-        DateTime LastModifiedTimestamp { get; }
-    }
+    public interface ISavedGameMetadata { }
 
     public interface ISavedGameClient
     {
@@ -87,32 +79,23 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
     public struct SavedGameMetadataUpdate
     {
-        public bool IsDescriptionUpdated { get { return UpdatedDescription != null; } }
         public string UpdatedDescription { get; private set; }
-        public bool IsPlayedTimeUpdated { get { return UpdatedPlayedTime.HasValue; } }
-        public TimeSpan? UpdatedPlayedTime { get; private set; }
 
         public class Builder
         {
             string _description;
-            TimeSpan? _playedTime;
             public Builder WithUpdatedDescription(string description) { _description = description; return this; }
-            public Builder WithUpdatedPlayedTime(TimeSpan newPlayedTime) { _playedTime = newPlayedTime; return this; }
-            public SavedGameMetadataUpdate Build() { return new SavedGameMetadataUpdate { UpdatedDescription = _description, UpdatedPlayedTime = _playedTime }; }
+            public SavedGameMetadataUpdate Build() { return new SavedGameMetadataUpdate { UpdatedDescription = _description }; }
         }
     }
 
     class SavedGameMetadata : ISavedGameMetadata
     {
-        public bool IsOpen { get; set; }
-        public string Filename { get; set; }
-        public string Description { get; set; }
-        public TimeSpan TotalTimePlayed { get; set; }
-        public DateTime LastModifiedTimestamp { get; set; }
-        public string Player;
+        public bool IsOpen;
+        public string Filename, Player;
     }
 
-    // One save = <name>.bin (the data) and <name>.meta (description, played ticks, modified ticks).
+    // One save = <name>.bin, the data; a commit prints its description (debug log on).
     class SavedGameClient : ISavedGameClient
     {
         static string Folder(string player) { return Path.Combine(Path.Combine(Application.persistentDataPath, "gpgs_saves"), player); }
@@ -138,16 +121,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
             if (!Social.localUser.authenticated) { Answer<ISavedGameMetadata>(callback, SavedGameRequestStatus.AuthenticationError, null); return; }
             if (!PlayGamesPlatform.SavedGamesEnabled) { Debug.LogError("[GPGS] saved games were not enabled in the configuration"); Answer<ISavedGameMetadata>(callback, SavedGameRequestStatus.InternalError, null); return; }
             if (filename == null || !Regex.IsMatch(filename, @"^[a-zA-Z0-9\-._~]{1,100}$")) { Answer<ISavedGameMetadata>(callback, SavedGameRequestStatus.BadInputError, null); return; }
-            var meta = new SavedGameMetadata { IsOpen = true, Filename = filename, Description = "", Player = Social.localUser.id };
-            string metaFile = Path.Combine(Folder(meta.Player), filename + ".meta");
-            if (File.Exists(metaFile))
-            {
-                string[] l = File.ReadAllLines(metaFile);
-                meta.Description = l[0];
-                meta.TotalTimePlayed = new TimeSpan(long.Parse(l[1], CultureInfo.InvariantCulture));
-                meta.LastModifiedTimestamp = new DateTime(long.Parse(l[2], CultureInfo.InvariantCulture));
-            }
-            Answer<ISavedGameMetadata>(callback, SavedGameRequestStatus.Success, meta);
+            Answer<ISavedGameMetadata>(callback, SavedGameRequestStatus.Success, new SavedGameMetadata { IsOpen = true, Filename = filename, Player = Social.localUser.id });
         }
 
         public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
@@ -166,19 +140,12 @@ namespace GooglePlayGames.BasicApi.SavedGame
             SavedGameRequestStatus? error = Check(metadata, out meta);
             if (error == null && updatedBinaryData == null) error = SavedGameRequestStatus.BadInputError;
             if (error != null) { Answer<ISavedGameMetadata>(callback, error.Value, null); return; }
-            var saved = new SavedGameMetadata
-            {
-                Filename = meta.Filename, Player = meta.Player, LastModifiedTimestamp = DateTime.Now,
-                Description = updateForMetadata.IsDescriptionUpdated ? updateForMetadata.UpdatedDescription : meta.Description,
-                TotalTimePlayed = updateForMetadata.UpdatedPlayedTime ?? meta.TotalTimePlayed
-            };
-            string folder = Folder(saved.Player);
+            string folder = Folder(meta.Player);
             Directory.CreateDirectory(folder);
-            File.WriteAllBytes(Path.Combine(folder, saved.Filename + ".bin"), updatedBinaryData);
-            File.WriteAllLines(Path.Combine(folder, saved.Filename + ".meta"), new[] { saved.Description.Replace('\n', ' '),
-                saved.TotalTimePlayed.Ticks.ToString(CultureInfo.InvariantCulture), saved.LastModifiedTimestamp.Ticks.ToString(CultureInfo.InvariantCulture) });
+            File.WriteAllBytes(Path.Combine(folder, meta.Filename + ".bin"), updatedBinaryData);
+            if (PlayGamesPlatform.DebugLogEnabled) Debug.Log("[GPGS] saved " + meta.Filename + ": " + updateForMetadata.UpdatedDescription);
             meta.IsOpen = false; // a committed save must be opened again before the next call, as on the device
-            Answer<ISavedGameMetadata>(callback, SavedGameRequestStatus.Success, saved);
+            Answer<ISavedGameMetadata>(callback, SavedGameRequestStatus.Success, new SavedGameMetadata { Filename = meta.Filename, Player = meta.Player });
         }
     }
 }

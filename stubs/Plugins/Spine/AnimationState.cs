@@ -1,17 +1,14 @@
 // Stand-in for the Spine runtime (namespace Spine, the 3.4-era API the scripts use): AnimationState
 // with its tracks, queued animations, Complete event (AnimationState, trackIndex, loopCount),
-// TrackEntry and Skeleton. Nothing is drawn; animations only keep time, using the durations of the
-// owner's SkeletonDataAsset.
+// TrackEntry and Skeleton. Nothing is drawn; animations only keep time, each lasting one second
+// (the scenes give no skeleton data).
 using System;
 using System.Collections.Generic;
 
 namespace Spine
 {
-    /// <summary>The pose the last Apply left: the animation and time of each track.</summary>
-    public class Skeleton
-    {
-        internal readonly Dictionary<int, KeyValuePair<string, float>> Pose = new Dictionary<int, KeyValuePair<string, float>>();
-    }
+    /// <summary>What Apply poses: nothing is drawn, so it holds nothing.</summary>
+    public class Skeleton { }
 
     public class TrackEntry
     {
@@ -20,7 +17,6 @@ namespace Spine
         public class AnimationData
         {
             public string Name;
-            public float Duration;
         }
 
         public AnimationData Animation;
@@ -31,16 +27,10 @@ namespace Spine
 
     public class AnimationState
     {
-        readonly Func<string, float> _duration;
+        const float Duration = 1f;
         readonly List<TrackEntry> _tracks = new List<TrackEntry>();
 
         public event Action<AnimationState, int, int> Complete = delegate { };
-
-        /// <param name="duration">Looks up an animation's length by name.</param>
-        public AnimationState(Func<string, float> duration)
-        {
-            _duration = duration;
-        }
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
@@ -58,7 +48,7 @@ namespace Spine
             if (last == null) return SetAnimation(trackIndex, animationName, loop);
             while (last.Next != null) last = last.Next;
             var entry = NewEntry(animationName, loop);
-            entry.Delay = delay <= 0 ? delay + last.Animation.Duration : delay;
+            entry.Delay = delay <= 0 ? delay + Duration : delay;
             last.Next = entry;
             return entry;
         }
@@ -81,11 +71,11 @@ namespace Spine
             {
                 var entry = _tracks[i];
                 if (entry == null) continue;
-                float last = entry.Time, end = entry.Animation.Duration;
+                float last = entry.Time;
                 entry.Time += delta;
-                if (entry.Loop ? end > 0 && (int)(entry.Time / end) > (int)(last / end) : (last < end || last == 0) && entry.Time >= end)
+                if (entry.Loop ? (int)(entry.Time / Duration) > (int)(last / Duration) : last < Duration && entry.Time >= Duration)
                 {
-                    Complete(this, i, end > 0 ? (int)(entry.Time / end) : 1);
+                    Complete(this, i, (int)(entry.Time / Duration));
                     if (GetCurrent(i) != entry) continue;
                 }
                 var next = entry.Next;
@@ -97,17 +87,11 @@ namespace Spine
             }
         }
 
-        /// <summary>Poses the skeleton with the current animation of each track.</summary>
-        public void Apply(Skeleton skeleton)
-        {
-            skeleton.Pose.Clear();
-            for (int i = 0; i < _tracks.Count; i++)
-                if (_tracks[i] != null) skeleton.Pose[i] = new KeyValuePair<string, float>(_tracks[i].Animation.Name, _tracks[i].Time);
-        }
+        public void Apply(Skeleton skeleton) { }
 
         TrackEntry NewEntry(string animationName, bool loop)
         {
-            return new TrackEntry { Animation = new TrackEntry.AnimationData { Name = animationName, Duration = _duration(animationName) }, Loop = loop };
+            return new TrackEntry { Animation = new TrackEntry.AnimationData { Name = animationName }, Loop = loop };
         }
     }
 }
