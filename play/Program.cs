@@ -33,6 +33,9 @@ namespace Play
             return 0;
         }
 
+        /// <summary>Set by pause: a paused app runs no frames, and wait lets real time pass.</summary>
+        static bool _paused;
+
         /// <summary>Runs one command; false on quit.</summary>
         public static bool Run(string line)
         {
@@ -41,9 +44,12 @@ namespace Play
             switch (parts[0])
             {
                 case "quit": return false;
-                case "wait": Host.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); return true;
-                case "pause": Host.Pause(true); break;
-                case "resume": Host.Pause(false); break;
+                case "wait":
+                    float seconds = float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);
+                    if (_paused) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(seconds)); else Host.Run(seconds);
+                    return true;
+                case "pause": Host.Pause(_paused = true); break;
+                case "resume": Host.Pause(_paused = false); break;
                 case "scene": SceneManager.LoadScene(arg); break;
                 case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
                 case "tap": Host.Touch(new Vector2(float.Parse(arg), float.Parse(parts[2]))); break;
@@ -59,7 +65,7 @@ namespace Play
                 case "gui": Host.Gui(); break;
                 default: Console.WriteLine("unknown command: " + parts[0]); return true;
             }
-            Host.Frame();
+            if (!_paused) Host.Frame();
             return true;
         }
 

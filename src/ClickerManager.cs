@@ -468,8 +468,9 @@ public class ClickerManager : MonoBehaviour {
         if (success && coinValue != "0")
         {
             BigInteger temp = new BigInteger(coinValue);
-            // Kept so a following rewarded ad can pay this amount again.
+            // Kept, with the flag, so this offer's rewarded ad pays this amount again.
             _tempOfflineIncome = temp ;
+            _offlineIncomeAds = true;
             UIMan.NotificationController.ShowOfflineProdNotif(coinValue);
 
             // Offline income arrives in whole coins and is scaled by 1000 here.

@@ -32,7 +32,6 @@ public class PlayServiceController : MonoBehaviour
     private static string _saveToLoad;
     public static bool IsHasSaveToLoad { get { return !string.IsNullOrEmpty(_saveToLoad); } }
 
-    private readonly Dictionary<string, long> _postedScores = new Dictionary<string, long>();
     private string _foundSave;
     private bool _isAutoSave;
     private float _autoSaveCounter;
@@ -90,23 +89,14 @@ public class PlayServiceController : MonoBehaviour
 
     #region Scores
     /// <summary>
-    /// Leaderboards keep the best score, so only a score above the last one posted is sent.
+    /// Reported whenever the player is signed in; the leaderboard keeps the best score itself.
     /// </summary>
     public void AddScore(string leaderboardId, long score)
     {
-        long posted;
-        if (!Social.localUser.authenticated || (_postedScores.TryGetValue(leaderboardId, out posted) && posted >= score))
+        if (Social.localUser.authenticated)
         {
-            return;
+            Social.ReportScore(score, leaderboardId, null);
         }
-        _postedScores[leaderboardId] = score;
-        Social.ReportScore(score, leaderboardId, success =>
-        {
-            if (!success)
-            {
-                _postedScores.Remove(leaderboardId);
-            }
-        });
     }
 
     public void AddProgressAchievement(string achievementId, double progress)

@@ -8,6 +8,7 @@ namespace SellaVan
 
     using Renvetra.Onyx.Unity;
     using Renvetra.Onyx.Core.Messages.Responses;
+    using Renvetra.Onyx.Core.Utils;
 
     /// <summary>
     /// Splash flow: initialise analytics, then sign in to Google Play Games when the stored flags
@@ -177,7 +178,8 @@ namespace SellaVan
         private void SendTokenToServer()
         {
             OnyxManager.Instance.Init("5", _onyxKey);
-            OnyxManager.Instance.User.AuthByGoogle(_token, OnSuccessRequest);
+            // 9000 means no reply at all, so the token is sent again on the next launch.
+            OnyxManager.Instance.User.AuthByGoogle(_token, result => { if (result.ErrorCode != (int)EventCode.ErrorNoConnection) OnSuccessRequest(result); });
         }
 
         public void OnSuccessRequest(ServerResponseMessage result)

@@ -128,7 +128,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ScoresGoOnlyWhenSignedInAndAboveTheLastPostedToTheCitysBoards()
+        public void ScoresGoOnlyWhenSignedInToTheCitysBoards()
         {
             PlayerPrefs.SetInt("tm_city", 1);
             Start();
@@ -136,9 +136,8 @@ namespace Game.Tests
             Assert.Equal(0, Count("[Social] ReportScore"));
             SignIn();
             Clicker.SaveData();
-            Assert.Equal(4, Count("_kotaroma: recorded"));
-            Clicker.SaveData();
             Assert.Equal(4, Count("[Social] ReportScore"));
+            Assert.Equal(4, Count("_kotaroma: recorded"));
             Give(1000000);
             Assert.Equal(1, Count("ReportProgress achievement_calon_pengusaha_kotaroma 100: recorded"));
         }

@@ -14,7 +14,7 @@ namespace Game.Tests
         const string Notif = "Canvas/NotifPanel/";
 
         [Fact]
-        public void StartAfterAnHourAwayPaysTheOfflineRateAndTheWatchedAdPaysItAgain()
+        public void StartAfterAnHourAwayPaysTheOfflineRateAndEachOffersWatchedAdPaysItAgain()
         {
             Away(3600, "1000");
             Start();
@@ -25,6 +25,13 @@ namespace Game.Tests
             Click(Notif + "AdsButton");
             Assert.Equal(1440, Coins);
             Assert.Equal("1.440", Text(Notif + "Amount"));
+            Host.Pause(true);
+            Away(600, "1000");
+            Host.Pause(false);
+            Assert.True(RunUntil(() => Coins == 1560));
+            Click(Notif + "OkButton");
+            Click(Notif + "AdsButton");
+            Assert.Equal(1680, Coins);
         }
 
         [Fact]

@@ -208,9 +208,9 @@ namespace Game.Tests
             Assert.True(RunUntil(ready));
             Assert.Equal(6, Host.Log.Count(l => l.StartsWith("Load texture from network")));
             Assert.Equal(6, Directory.GetFiles(DataPath, "*.png").Length);
-            // The click's analytics event needs MyAnalytics, which only the Game scene holds (SocialTests reports it there).
-            Record.Exception(() => Host.Click(Host.Find("Canvas/MoreGames/Icon1")));
+            Click("Canvas/MoreGames/Icon1");
             Assert.Equal("market://details?id=com.example.angkotngebut", Host.OpenedUrls.Single());
+            Assert.DoesNotContain(Host.Log, l => l.Contains("NullReferenceException"));
 
             Host.Log.Clear();
             Load("MainMenu");

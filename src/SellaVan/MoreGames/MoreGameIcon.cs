@@ -53,7 +53,8 @@ namespace SellaVan.MoreGames
                 Application.OpenURL("http://studio.example/");
             }
 
-            MyAnalytics.Instance.SendMoreGamesClicked(gameId);
+            // MyAnalytics lives only in the Game scene; elsewhere the event is not sent.
+            if (MyAnalytics.Instance != null) MyAnalytics.Instance.SendMoreGamesClicked(gameId);
         }
     }
 }
