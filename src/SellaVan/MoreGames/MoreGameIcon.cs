@@ -54,7 +54,10 @@ namespace SellaVan.MoreGames
             }
 
             // MyAnalytics lives only in the Game scene; elsewhere the event is not sent.
-            if (MyAnalytics.Instance != null) MyAnalytics.Instance.SendMoreGamesClicked(gameId);
+            if (MyAnalytics.Instance != null)
+            {
+                MyAnalytics.Instance.SendMoreGamesClicked(gameId);
+            }
         }
     }
 }
