@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Renvetra.Onyx.Central.Core.Requests.Central.Quest;
 using Renvetra.Onyx.Core.Messages;
 using Renvetra.Onyx.Core.Messages.Responses;
@@ -101,7 +102,12 @@ namespace Game.Tests
             _sample.Password = "salah";
             _sample.LoginEmail();
             Assert.EndsWith("login email result False [102] - IsAuthenticated:False", Await("login email result"));
+            _sample.Password = "rahasia";
+            _sample.LoginEmail();
+            // The login reply is in before the server stops, so only the token request that follows fails.
+            typeof(WWW).Assembly.GetType("UnityEngine.WebCall").GetMethod("AwaitPending", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
             Servers.StandInServer.Stop();
+            Assert.EndsWith("login email result False [9000] - IsAuthenticated:False", Await("login email result False [9000]"));
             _sample.Register();
             Assert.Contains("result False [9000]", Await("register result False"));
         }
@@ -195,6 +201,7 @@ namespace Game.Tests
             Assert.True(Await<ServerResponseMessage>(market.RegisterNewUserCurrency).IsSuccess);
             var inventory = market.CreateInventory();
             Await<ServerResponseMessage>(inventory.LoadData);
+            Await<ServerResponseMessage>(inventory.LoadData);
             Assert.Equal("booster-2x", inventory.UserInventories.Single().ItemId);
             Host.Click(GameObject.Find("Market UI(Clone)/Close"));
             Host.Frame();
@@ -245,6 +252,7 @@ namespace Game.Tests
             var token = new TokenMessage { Signature = "abc", Data = new TokenData { EncryptedDeviceId = "dev", ExpiredDt = new DateTime(2030, 1, 2, 3, 4, 5, 600), GameId = 5, UserId = 1001 } };
             var copy = new TokenMessage();
             copy.Deserialize(token.Serialize());
+            Assert.Equal(JSONObject.Type.OBJECT, new JSONObject(token.Serialize()).type);
             Assert.Equal("abc", copy.Signature);
             Assert.Equal(new object[] { "dev", token.Data.ExpiredDt, 5L, 1001L },
                 new object[] { copy.Data.EncryptedDeviceId, copy.Data.ExpiredDt, copy.Data.GameId, copy.Data.UserId });

@@ -22,9 +22,12 @@ namespace Renvetra.Onyx.Unity
                 _achievePanelPrefab = Resources.Load<GameObject>("Achievement/Achievement Panel UI");
             }
 
-			// A new panel is created on every call; HideAchievementUI destroys the one stored
-			// here.
-			_achievePanelInstance = GameObject.Instantiate(_achievePanelPrefab);
+			// A new panel is created only while none is shown, so HideAchievementUI destroys the
+			// one on screen.
+			if(_achievePanelInstance == null)
+			{
+				_achievePanelInstance = GameObject.Instantiate(_achievePanelPrefab);
+			}
 		}
 
 		public void HideAchievementUI()

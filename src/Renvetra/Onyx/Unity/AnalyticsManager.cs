@@ -39,10 +39,8 @@ namespace Renvetra.Onyx.Unity
 
         internal void SendLogin(String method)
         {
-            // The method argument reaches neither sink here; only SendRegister passes the sign-in
-            // method on.
             LogEventGA("Onyx:Auth:Login");
-            LogEventFirebase("login");
+            LogEventFirebase("login", "method", method);
         }
 
         internal void SendRegister(string method)
@@ -57,7 +55,7 @@ namespace Renvetra.Onyx.Unity
             // The amount becomes part of the event name, e.g. value 250 gives
             // "Onyx:Monetize:Currency:250:Earn:Value".
             LogEventGA("Onyx:Monetize:Currency:" + value + ":Earn:Value");
-            LogEventFirebase("spend_virtual_currency", new String[] { "virtual_currency_name", "virtual_currency_value" }, new object[] { name, value });
+            LogEventFirebase("earn_virtual_currency", new String[] { "virtual_currency_name", "virtual_currency_value" }, new object[] { name, value });
         }
 
         internal void SendCurrencySpend(string name, long value, string item)
@@ -81,14 +79,12 @@ namespace Renvetra.Onyx.Unity
         internal void SendAchievementViewDetail(String achievementId, String achievementName)
         {
             LogEventGA("Onyx:Achievement:View Detail:" + achievementName);
-            LogEventFirebase("view_detail_achievement", "achievement_id", achievementName);
             LogEventFirebase("view_detail_achievement", new String[] { "achievement_id", "achievement_name" }, new object[] { achievementId, achievementName });
         }
 
         internal void SendAchievementUnlock(String achievementId, String achievementName)
         {
             LogEventGA("Onyx:Achievement:Unlocked:" + achievementName);
-            LogEventFirebase("unlock_achievement", "achievement_id", achievementName);
             LogEventFirebase("unlock_achievement", new String[] { "achievement_id", "achievement_name" }, new object[] { achievementId, achievementName });
         }
 
@@ -101,21 +97,19 @@ namespace Renvetra.Onyx.Unity
         internal void SendQuestViewDetail(String questId, String questName)
         {
             LogEventGA("Onyx:Quest:View Detail:" + questName);
-            LogEventFirebase("view_detail_quest", "quest_id", questName);
             LogEventFirebase("view_detail_quest", new String[] { "quest_id", "quest_name" }, new object[] { questId, questName });
         }
 
         internal void SendQuestUnlock(String questId, String questName)
         {
             LogEventGA("Onyx:Quest:Unlocked:" + questName);
-            LogEventFirebase("unlock_quest", "quest_id", questName);
             LogEventFirebase("unlock_quest", new String[] { "quest_id", "quest_name" }, new object[] { questId, questName });
         }
 
         internal void SendLeaderboardView(string leaderboardId, string leaderboardName)
         {
             LogEventGA("Onyx:Leaderboard:View:" + leaderboardName);
-            LogEventFirebase("unlock_leaderboard", new String[] { "leaderboard_id", "leaderboard_name" }, new object[] { leaderboardId, leaderboardName });
+            LogEventFirebase("view_leaderboard", new String[] { "leaderboard_id", "leaderboard_name" }, new object[] { leaderboardId, leaderboardName });
         }
 
         internal void SendSceneChange(String sceneName)

@@ -104,8 +104,8 @@ namespace Renvetra.Onyx.Unity
 		}
 
 		/// <summary>
-		/// The prefab is loaded from Resources once and cached. Each call creates a new instance
-		/// and replaces the stored reference.
+		/// The prefab is loaded from Resources once and cached. A new instance is created only
+		/// while none is shown, so HideAuthUI always destroys the panel on screen.
 		/// </summary>
 		public void ShowAuthUI ()
 		{
@@ -113,7 +113,9 @@ namespace Renvetra.Onyx.Unity
 				_authPanelPrefab = Resources.Load<GameObject> ("Auth Panel");
 			}
 
-			_authPanelInstance = UnityEngine.Object.Instantiate (_authPanelPrefab);
+			if (_authPanelInstance == null) {
+				_authPanelInstance = UnityEngine.Object.Instantiate (_authPanelPrefab);
+			}
 		}
 
 		public void HideAuthUI ()
@@ -196,7 +198,6 @@ namespace Renvetra.Onyx.Unity
 				request.OnComplete += delegate(ServerResponseLoginMessage response) {
 					if (response.ErrorCode == ErrorCodeEnum.SUCCESS) {
 						Debug.Log ("Authentication by email success");
-						IsAuthenticated = true;
 
                         UserProfile currentProfile = new UserProfile();
                         currentProfile.UserId = response.SingleData.UserId.ToString();
@@ -229,7 +230,6 @@ namespace Renvetra.Onyx.Unity
 				request.OnComplete += delegate(ServerResponseLoginMessage response) {
 					if (response.ErrorCode == ErrorCodeEnum.SUCCESS) {
 						Debug.Log ("Authentication by google success");
-						IsAuthenticated = true;
 
                         UserProfile currentProfile = new UserProfile();
                         currentProfile.UserId = response.SingleData.UserId.ToString();
@@ -275,7 +275,6 @@ namespace Renvetra.Onyx.Unity
 				request.OnComplete += delegate(FbLoginResponseMessage response) {
 					if (response.ErrorCode == ErrorCodeEnum.SUCCESS) {
 						Debug.Log ("Authentication by facebook success");
-						IsAuthenticated = true;
 
 						UserProfile currentProfile = new UserProfile();
                         currentProfile.UserId = response.UserId.ToString();

@@ -167,12 +167,7 @@ namespace Renvetra.Onyx.Unity.Object
                     YourRank = response.Rank;
                     PeriodId = response.PeriodId;
                 }
-                else
-                {
-                    // On failure the cached score and rank are reset to 0 instead of being kept.
-                    YourScore = 0;
-                    YourRank = 0;
-                }
+                // On failure the cached score and rank are kept as they were.
 
                 if (callback != null)
                 {

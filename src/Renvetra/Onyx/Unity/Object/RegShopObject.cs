@@ -10,8 +10,7 @@ namespace Renvetra.Onyx.Unity.Object
     public class RegShopObject
     {
         /// <summary>
-        /// Packs accumulate: LoadData never clears this list, so each successful load appends the
-        /// full set again.
+        /// Each successful LoadData replaces this list with the packs of that response.
         /// </summary>
         public List<ItemPackRegObject> ItemPacks;
 
@@ -32,6 +31,7 @@ namespace Renvetra.Onyx.Unity.Object
                     // The index counts packs within this response only, so ids start again at
                     // "dummy-0" on every load.
                     int index = 0;
+                    ItemPacks.Clear();
                     foreach (ItemPack iPack in response.ItemPacks)
                     {
                         ItemPackRegObject newPack = new ItemPackRegObject();

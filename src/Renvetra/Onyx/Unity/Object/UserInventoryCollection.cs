@@ -7,8 +7,8 @@ using Config = Renvetra.Onyx.Core.Config;
 namespace Renvetra.Onyx.Unity.Object
 {
     /// <summary>
-    /// Inventory items from the server. Like the shop, the list is never cleared, so repeated loads
-    /// add duplicate entries.
+    /// Inventory items from the server. Each successful load replaces the list with the items the
+    /// server holds.
     /// </summary>
     public class UserInventoryCollection
     {
@@ -32,8 +32,7 @@ namespace Renvetra.Onyx.Unity.Object
                 {
                     UnityEngine.Debug.Log("Load user inventory success");
 
-                    // Each response item becomes a new entry even when its ItemId is already in
-                    // the list.
+                    UserInventories.Clear();
                     foreach (UserInventory item in response.UserInventories)
                     {
                         UserInventoryObject newInv = new UserInventoryObject();

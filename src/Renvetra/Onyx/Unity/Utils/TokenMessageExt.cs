@@ -13,7 +13,7 @@ namespace Renvetra.Onyx.Unity.Utils
 		public static string Serialize (this TokenMessage token)
 		{
 			string json = string.Format (
-				"{{\"data\":{{\"encrypteddeviceid\":\"{0}\",\"expireddt\":\"{1}\",\"gameid\":{2},\"permission\":{3},\"userid\":{4}, }},\"signature\":\"{5}\"}}",
+				"{{\"data\":{{\"encrypteddeviceid\":\"{0}\",\"expireddt\":\"{1}\",\"gameid\":{2},\"permission\":{3},\"userid\":{4}}},\"signature\":\"{5}\"}}",
 				token.Data.EncryptedDeviceId,
 				token.Data.ExpiredDt.ToString ("yyyy-MM-ddTHH:mm:ss.FFFFFFFzzz"),
 				token.Data.GameId,
