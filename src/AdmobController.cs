@@ -38,8 +38,6 @@ public class AdmobController : MonoBehaviour {
 		{
             UIManager.HideAdmobSpace();
         }
-
-        UIManager.IapController.OnHideBanner += HideBanner;
     }
 
 	void OnDestroy()
@@ -88,7 +86,8 @@ public class AdmobController : MonoBehaviour {
 		banner.OnAdLoaded += HandleAdLoaded;
 		// Called when an ad request failed to load.
 		banner.OnAdFailedToLoad += HandleAdFailedToLoad;
-		banner.OnAdLoaded += HandleAdOpened;
+		// Called when an ad is clicked.
+		banner.OnAdOpening += HandleAdOpened;
 		// Called when the ad is closed.
 		banner.OnAdClosed += HandleAdClosed;
 

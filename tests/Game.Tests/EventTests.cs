@@ -198,6 +198,7 @@ namespace Game.Tests
         {
             Start();
             Assert.Contains("[AdMob] banner shown", Host.Log);
+            Assert.Single(UI.IapController.OnHideBanner.GetInvocationList(), d => d.Target is AdmobController);
             Click("Canvas/BottomBar/BoosterButton");
             StandardPurchasingModule.ApproveNextPurchaseForTest();
             Click("Canvas/BoosterPanel/RemoveAdsButton");

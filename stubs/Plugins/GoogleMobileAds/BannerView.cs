@@ -28,6 +28,8 @@ namespace GoogleMobileAds.Api
         readonly string _adUnitId;
         public event EventHandler<EventArgs> OnAdLoaded = delegate { };
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad = delegate { };
+        // Nothing clicks an ad here, so this never fires.
+        public event EventHandler<EventArgs> OnAdOpening = delegate { };
         public event EventHandler<EventArgs> OnAdClosed = delegate { };
 
         bool _shown, _destroyed;
