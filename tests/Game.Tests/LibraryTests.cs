@@ -69,6 +69,8 @@ namespace Game.Tests
             Assert.Equal("a", ((Hashtable)data[0])["name"]);
             Assert.Equal(2, ((Hashtable)data[0])["n"]);
             Assert.Equal(new object[] { "s", 3, 2.5, "true", "null" }, data.GetRange(1, 5).ToArray());
+            var nested = (ArrayList)new JSONObject("{\"grid\":[[1,2],[3]]}").ToHashtable()["grid"];
+            Assert.Equal(new object[] { 3 }, ((ArrayList)((Hashtable)nested[1])[1]).ToArray());
         }
 
         [Fact]

@@ -84,9 +84,9 @@ namespace SellaVan.Extension
                     case JSONObject.Type.ARRAY:
                         {
                             Hashtable subField = new Hashtable();
-                            // A nested array is wrapped in a one-entry Hashtable keyed by the keys
-                            // entry at the same index.
-                            subField.Add(arrayContent.keys[i], ParseArrayData(subContent));
+                            // A nested array is wrapped in a one-entry Hashtable keyed by its
+                            // index, as an array has no keys.
+                            subField.Add(i, ParseArrayData(subContent));
                             arrayField.Add(subField);
                             break;
                         }
