@@ -226,12 +226,12 @@ public class SoundEffectManager : MonoBehaviour
             // or lowers the ambience, which plays on the same source.
             iTween.AudioTo(gameObject, iTween.Hash("audiosource", BGMSource, "volume", 1.0f, "time", 2.0f));
             index++;
-            // The wait ends 4 s before the clip does. The loop then starts the fade-out and plays
-            // the next clip straight away, so a 120 s clip is followed at about 116 s while its
-            // last seconds still play. A clip shorter than 4 s gives a negative wait, which
-            // resumes on the next frame.
+            // The wait ends 4 s before the clip does. The fade-out then runs and the next clip
+            // starts once this one has ended, so a 120 s clip is followed at 120 s. A clip shorter
+            // than 4 s gives a negative wait, which resumes on the next frame.
             yield return new WaitForSeconds(time - 4.0f);
             iTween.AudioTo(gameObject, iTween.Hash("audiosource", BGMSource, "volume", 0.0f, "time", 2.0f));
+            yield return new WaitForSeconds(4.0f);
         }
         while (true);
     }
@@ -520,9 +520,11 @@ public class SoundEffectManager : MonoBehaviour
             BGMSource.Stop();
             KenekSource.Stop();
 
-            // Only the two music loops are stopped here.
+            // The music and ambience loops are stopped here; unmuting starts them again.
             StopCoroutine("StartBGM");
             StopCoroutine("StartBGMMudik");
+            StopCoroutine("StartAmbience");
+            StopCoroutine("StartAmbienceMudik");
         }
         else
         {

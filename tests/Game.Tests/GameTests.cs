@@ -216,6 +216,8 @@ namespace Game.Tests
             Click("Canvas/BottomBar/MenuButton");
             Click("Canvas/MenuPanel/SoundButton");
             Assert.True(SoundEffectManager.Instance.AudioSource.mute && SoundEffectManager.Instance.BGMSource.mute);
+            // The minute-long ambience loop does not come round again while muted.
+            Assert.False(RunUntil(() => SoundEffectManager.Instance.BGMSource.isPlaying, 65f));
             Start();
             Assert.True(SoundEffectManager.Instance.KenekSource.mute);
             Assert.Equal("UI/sound_off", Host.Find("Canvas/MenuPanel/SoundButton").GetComponent<Image>().sprite.name);
