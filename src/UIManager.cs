@@ -549,6 +549,7 @@ public class UIManager : MonoBehaviour
 		BoosterLoadingPanel.SetActive (value);
 		if (value)
 		{
+			StopCoroutine ("CloseBoosterLoadingPanel");
 			StartCoroutine ("CloseBoosterLoadingPanel");
 		}
 	}
@@ -672,10 +673,11 @@ public class UIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// This one leaves _isUiOpened unchanged and relies on CheckUIOpened after closing.
+	/// Closing clears _isUiOpened first, as CheckUIOpened only sets it while another popup is open.
 	/// </summary>
 	public void ShowAlfaConfirm (bool value)
 	{
+		_isUiOpened = value;
 		ZentevikConfirmPanel.SetActive (value);
 		if (!value)
 		{
@@ -745,7 +747,7 @@ public class UIManager : MonoBehaviour
 		}
 		_isUiOpened = value;
 		SelectCityPanel.SetActive(value);
-		if (!_hasCompletedCityTutor)
+		if (value && !_hasCompletedCityTutor)
 		{
 			TutorialCityManager.Instance.ShowTutorial (0);
 		}
