@@ -110,7 +110,7 @@ public class CelenganAdsOffer : MonoBehaviour
         adsManager.ShowAdsTHRBoosted();
 
         // The bonus text shows as soon as the ad is requested, before its outcome is known.
-        // OnBoostedTHREnded hides it again.
+        // OnBoostedTHREnded, or a skipped or failed ad, hides it again.
         bonusText.gameObject.SetActive(true);
 
         CloseAdsOffer();
@@ -171,10 +171,12 @@ public class CelenganAdsOffer : MonoBehaviour
     /// Failed and skipped ads both continue without the boost.
     /// </summary>
     private void OnAdsFailed() {
+        bonusText.gameObject.SetActive(false);
         TapController.OnTapMax.Invoke();
     }
 
     private void OnAdsSkipped() {
+        bonusText.gameObject.SetActive(false);
         TapController.OnTapMax.Invoke();
     }
 }

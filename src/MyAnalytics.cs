@@ -94,14 +94,12 @@ public class MyAnalytics : MonoBehaviour
 
     public void EnterGame()
     {
-        // Shares its guard key with ContactUs, so whichever runs first is the only one that ever
-        // sends.
         SendOneTimePlainData("GameFirstRun", "First Run", "tm_scr_gm");
     }
 
     public void ContactUs()
     {
-        SendOneTimePlainData("GameFirstRun", "First Run", "tm_scr_gm");
+        SendOneTimePlainData("ContactUsFirst", "First Run");
     }
 
     public void AdTakoFinished()

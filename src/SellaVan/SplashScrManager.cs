@@ -8,7 +8,6 @@ namespace SellaVan
 
     using Renvetra.Onyx.Unity;
     using Renvetra.Onyx.Core.Messages.Responses;
-    using Renvetra.Onyx.Core.Utils;
 
     /// <summary>
     /// Splash flow: initialise analytics, then sign in to Google Play Games when the stored flags
@@ -157,7 +156,7 @@ namespace SellaVan
         public void GetToken()
         {
             // tokenkey becomes 1 only in OnSuccessRequest, so the token is fetched and sent again
-            // on each launch until a backend reply arrives.
+            // on each launch until the backend accepts it.
             bool hasToken = PlayerPrefs.GetInt("tokenkey", 0) == 1;
             if (!hasToken)
             {
@@ -178,8 +177,8 @@ namespace SellaVan
         private void SendTokenToServer()
         {
             OnyxManager.Instance.Init("5", _onyxKey);
-            // 9000 means no reply at all, so the token is sent again on the next launch.
-            OnyxManager.Instance.User.AuthByGoogle(_token, result => { if (result.ErrorCode != (int)EventCode.ErrorNoConnection) OnSuccessRequest(result); });
+            // Without a reply or on a refusal, the token is sent again on the next launch.
+            OnyxManager.Instance.User.AuthByGoogle(_token, result => { if (result.IsSuccess) OnSuccessRequest(result); });
         }
 
         public void OnSuccessRequest(ServerResponseMessage result)

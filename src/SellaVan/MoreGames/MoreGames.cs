@@ -21,7 +21,7 @@ namespace SellaVan.MoreGames
         #region Public
         public void RequestData()
         {
-            // A new request cannot start while _busy is set.
+            // A new request cannot start while one is in flight.
             if (!_busy)
             {
                 _busy = true;
@@ -36,6 +36,7 @@ namespace SellaVan.MoreGames
             // The query always sends the Android id and platform.
             WWW www = new WWW(ServerUrl + "?game_id=" + GameIdAndroid + "&platform=android");
             yield return www;
+            _busy = false;
 
             // An empty error string counts as success, the same as null.
             if (www.error == null || www.error.Length == 0)
