@@ -58,7 +58,8 @@ public class FlyingMultiplierController : MonoBehaviour
 
 
 
-    public bool HasTakoBonus { get { return _hasTakoBonus == 1; } }
+    // The hold set during an instant-income exit leaves no bonus time, so it is no bonus.
+    public bool HasTakoBonus { get { return _hasTakoBonus == 1 && _2XTime > 0f; } }
     #endregion
 
     #region Public_Function
@@ -125,11 +126,11 @@ public class FlyingMultiplierController : MonoBehaviour
     }
     private void OnApplicationPause(bool pauseStatus)
     {
-        // On resume, the bonus is rechecked against the wall clock because frames were not ticking
-        // while paused.
+        // On resume, a timed bonus is rechecked against the wall clock because frames were not
+        // ticking while paused.
         if(!pauseStatus)
         {
-            if (_hasTakoBonus == 1)
+            if (HasTakoBonus)
                 CheckBonusTime();
         }
     }

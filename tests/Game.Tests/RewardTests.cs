@@ -198,7 +198,7 @@ namespace Game.Tests
         public void DecliningTheTakoInstantOfferPaysTheSmallIncome()
         {
             PlayerPrefs.SetInt("tm_tutorial_tako", 1);
-            Start(() => { UI.TakoController.WaitingTime = 1; UI.TakoController.BonusTime = 1; });
+            Start(() => { UI.TakoController.WaitingTime = 1; UI.TakoController.BonusTime = 20; });
             GameObject tako = Host.Find("Tako");
             bool instant = false;
             for (int visit = 0; visit < 20 && !instant; visit++)
@@ -209,6 +209,12 @@ namespace Game.Tests
             }
             Assert.Equal(500, Coins);
             Assert.Equal(Clicker.BonusTakoNoWording, Text(Notif + "Text"));
+            // The tako's five-second hold after the offer is no 2x bonus, nor does a resume make one.
+            Click(Notif + "OkButton");
+            Assert.Equal(1, Tap());
+            Host.Pause(true);
+            Host.Pause(false);
+            Assert.Equal(1, Tap());
         }
 
         [Fact]
