@@ -121,7 +121,7 @@ public class OnetManager : MonoBehaviour
             // call.
             for (int i = easyTrans.childCount; i > 0; i--)
             {
-                GameObject.Destroy(easyTrans.GetChild(0).gameObject);
+                GameObject.Destroy(easyTrans.GetChild(i - 1).gameObject);
             }
 
             _anchors = new GameObject[_boardWidth, _boardHeight];

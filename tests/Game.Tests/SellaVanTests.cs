@@ -120,6 +120,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PlaceholdersUnderTheBoardAllGoBeforeItsCardsAreLaidOut()
+        {
+            Host.LoadScene("Onet");
+            Transform board = Host.Find("Canvas/Board").transform;
+            for (int i = 0; i < 3; i++) new GameObject("Placeholder").transform.SetParent(board);
+            Host.Frame();
+            Assert.Equal(80, board.childCount);
+            Assert.Equal(80, Cards.Length);
+        }
+
+        [Fact]
         public void EveryGeneratedBoardCanBeClearedByItsOwnPairs()
         {
             // About one board in seven stops short of 40 pairs (the fixed seed gives some among these).
