@@ -132,14 +132,15 @@ public class PassengerManager : MonoBehaviour
             if (IdlePassengers.Length > 0)
             {
                 // Sends one idle passenger into action and refills its slot with a fresh one
-                // placed where another idle passenger stands, so the idle count stays at MaxIdle.
+                // placed where another idle passenger stands (where it stood, when it was the only
+                // one), so the idle count stays at MaxIdle.
                 int i1 = Random.Range(0, IdlePassengers.Length);
                 p = IdlePassengers[i1];
                 int i2 = 0;
                 do
                 {
                     i2 = Random.Range(0, IdlePassengers.Length);
-                } while (i2 == i1);
+                } while (i2 == i1 && IdlePassengers.Length > 1);
 
                 Passenger p2 = IdlePassengers[i2];
 

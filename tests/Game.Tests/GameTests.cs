@@ -44,6 +44,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WithOneIdlePassengerATapStillSendsOneOff()
+        {
+            Resources.Load<GameObject>("Passenger/Passenger Manager").GetComponent<PassengerManager>().MaxIdle = 1;
+            Start();
+            Host.Run(1);
+            PassengerManager passengers = Object.FindObjectOfType<PassengerManager>();
+            Assert.True(System.Threading.Tasks.Task.Run(() => Tap()).Wait(10000));
+            Assert.Equal(1, passengers.NumActivePassenger);
+            Assert.Single(passengers.IdlePassengers);
+        }
+
+        [Fact]
         public void TapLimiterTakesTwoTapsAFrame()
         {
             Start();
