@@ -117,7 +117,7 @@ public class TerminalUpgrade : MonoBehaviour
             }
             else
             {
-                string _tempStr = _baseIncomeRate.ToString();
+                string _tempStr = ((float)_baseIncomeRate).ToString(CultureInfo.InvariantCulture);
                 _tempStr = _tempStr.ToUpper(CultureInfo.CurrentCulture).Trim();
 
                 // Splits on the exponent marker so values printed in scientific notation fall to

@@ -63,7 +63,7 @@ public class TerminalUpgradeNoVisual : MonoBehaviour
             }
             else
             {
-                string _tempStr = _baseIncomeRate.ToString();
+                string _tempStr = ((float)_baseIncomeRate).ToString(CultureInfo.InvariantCulture);
                 _tempStr = _tempStr.ToUpper(CultureInfo.CurrentCulture).Trim();
 
                 string[] _tempSplitStr = _tempStr.Split(new char[] { 'E' });

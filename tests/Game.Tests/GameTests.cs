@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.UI;
@@ -102,6 +104,20 @@ namespace Game.Tests
             Click("Canvas/NoVisShop/NoVisShopPanel/Passive0/BuyButton");
             Assert.Equal(1, Clicker.NoVisualTerminal.Upgrades[0].Level);
             Assert.Equal("1.250", Text("Canvas/NoVisShop/NoVisShopPanel/Passive0/Price"));
+        }
+
+        [Fact]
+        public void AFractionalRateShowsItsTenthsUnderACommaDecimalLocale()
+        {
+            Resources.Load<GameObject>("Terminal/Terminal").GetComponent<Terminal>().Upgrades[1].BaseIncomeRate = 2.5f;
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("id-ID");
+            try
+            {
+                Start();
+                Assert.Equal("0/dtk (+2,5)", Text("Canvas/Shop/ShopPanel/Passive1/Rate"));
+            }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
         }
 
         [Fact]
