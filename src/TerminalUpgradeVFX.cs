@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -15,6 +16,11 @@ public class TerminalUpgradeVFX : MonoBehaviour
     private TerminalUpgrade _upgrade;
     private Renderer _upgradeRenderer;
     private Tweener _upgradeTween;
+    /// <summary>
+    /// The pooled object each effect's animation state belongs to, so a finished effect returns its
+    /// own object.
+    /// </summary>
+    private readonly Dictionary<Spine.AnimationState, GameObject> _containers = new Dictionary<Spine.AnimationState, GameObject>();
 
     public string EmptyAnimName = "vfx_upgrade_00_empty";
     public string TopUpgradeAnimName = "vfx_upgrade_02_back";
@@ -71,6 +77,7 @@ public class TerminalUpgradeVFX : MonoBehaviour
 
         SkeletonAnimation skeleton = container.GetComponent<SkeletonAnimation>();
         skeleton.state.ClearTracks();
+        _containers[skeleton.state] = container;
 
         // Each use adds the handler again, and it removes itself on completion; an effect that
         // never completes keeps its handler while the pooled object is reused.
@@ -139,8 +146,7 @@ public class TerminalUpgradeVFX : MonoBehaviour
     {
         state.Complete -= OnCompleteAnimation;
 
-        // Returns the oldest active object, not necessarily the one that finished; this matches
-        // only while effects end in the order they started.
-        VFXPool.ReturnPooledObject();
+        // Returns the object whose effect finished, which need not be the oldest one active.
+        VFXPool.ReturnPooledObject(_containers[state]);
     }
 }

@@ -70,15 +70,13 @@ public class TerminalUpgradeVFXPool : MonoBehaviour {
         return null;
     }
 
-    public GameObject ReturnPooledObject()
+    public GameObject ReturnPooledObject(GameObject obj)
     {
-        // Returns objects first-in first-out; an empty active list returns null and changes
-        // nothing.
-        if (poolActive.Count > 0)
+        // Returns the given object; one that is not active returns null and changes nothing.
+        if (poolActive.Contains(obj))
         {
-            GameObject obj = poolActive[0];
-            poolIdle.Add(poolActive[0]);           
-            poolActive.RemoveAt(0);
+            poolIdle.Add(obj);
+            poolActive.Remove(obj);
             obj.transform.SetParent(parent.transform);
             obj.SetActive(false);
 
