@@ -72,7 +72,7 @@ public class Vehicle : MonoBehaviour
     /// Indexed by EnemyAnimation. An empty suffix means no animation is set for that state, so with
     /// these defaults only IDLE plays.
     /// </summary>
-    public string[] AnimationSuffix = new string[] { "", "", "idle", "" };
+    public string[] AnimationSuffix = new string[] { "", "idle", "", "" };
     public float[] AnimationDuration = new float[] { 0.9f, 0.5f, 0.9f, 0.5f };
     public bool[] AnimationLoop = new bool[] { false, true, false, false  };
 
@@ -93,7 +93,7 @@ public class Vehicle : MonoBehaviour
     public int[] UpgradesMaxLevel = new int[] { -1 };
 
     [Header("Rocket Data")]
-    public string[] RocketAnimationSuffix = new string[] { "buy", "", "idle", "full" };
+    public string[] RocketAnimationSuffix = new string[] { "buy", "idle", "", "full" };
 
     private int _lastVisualUpdateLevel = -1;
 
@@ -155,6 +155,8 @@ public class Vehicle : MonoBehaviour
         SetAnimation(EnemyAnimation.IDLE);
         ApplyAnimation();
 
+        // The new vehicle shows no passengers yet, so the next level shown sets its own animation.
+        _penumpangLevel = -1;
         // Level 0 hides the minibus or bus passengers; for the rocket it still activates the
         // passenger skeleton.
         ShowPenumpang(false, 0);
@@ -319,9 +321,8 @@ public class Vehicle : MonoBehaviour
     {
         if (VehicleType == EnemyType.ANGKOT || VehicleType == EnemyType.BUS)
         {
-            // Only the minibus skeleton is applied here, even when the bus skeleton is the active
-            // one.
             AngkotSkeleton.state.Apply(AngkotSkeleton.skeleton);
+            BusSkeleton.state.Apply(BusSkeleton.skeleton);
 
             for (int i = 0; i < UpgradesSkeleton.Length; i++)
             {

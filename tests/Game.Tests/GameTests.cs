@@ -33,6 +33,8 @@ namespace Game.Tests
             Host.Run(1);
             Angkot angkot = Clicker.AngkotInstance;
             Vehicle first = angkot.PrimaryCar;
+            Assert.Matches("^c_angkot_0[1-5]_idle$", first.AngkotSkeleton.state.GetCurrent(0)?.Animation.Name ?? "");
+            angkot.RocketPercentage = 100;
             angkot.CurrentHealthPoint = 1;
             Host.Touch(Above);
             Host.Touch(new Vector2(360, 30));
@@ -41,6 +43,8 @@ namespace Game.Tests
             Assert.Equal(1, Coins);
             Assert.Equal("+1", Host.Find("Canvas/TapPoints/TapPoint(Clone)/Text").GetComponent<Text>().text);
             Assert.True(RunUntil(() => angkot.PrimaryCar != first));
+            Assert.Equal("c_rocket_01_idle", angkot.SecondaryCar.RocketBodySkeleton.state.GetCurrent(0)?.Animation.Name);
+            Assert.Equal("c_rpassenger_01_idle", angkot.SecondaryCar.RocketPassengerSkeleton.state.GetCurrent(0)?.Animation.Name);
             Host.Run(0.5f);
             Assert.True(angkot.CurrentHealthPoint >= 10 && angkot.CurrentHealthPoint == angkot.HealthPoint);
         }
