@@ -162,7 +162,8 @@ public class GameMultiplierManager : MonoBehaviour
         for(int i = 0; i < MultiplierThreshold.Length; i++)
         {
             _star = StarPool.GetPooledObject();
-            _star.ActivateStar();
+            if(_star != null)
+                _star.ActivateStar();
             yield return new WaitForSeconds(0.2f);
         }
     }
@@ -171,11 +172,12 @@ public class GameMultiplierManager : MonoBehaviour
     {
         _onSpecial = false;
 
-        // Takes back the same number of stars that SpawnSpecialStar added.
+        // Takes back the same number of stars that SpawnSpecialStar added, or as many as are active.
         for(int i = 0; i < MultiplierThreshold.Length; i++)
         {
             _star = StarPool.ReturnPooledObject();
-            _star.DeactivateStar();
+            if(_star != null)
+                _star.DeactivateStar();
         }
 
         OnLevelChangeKenek();

@@ -62,6 +62,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMudikEndingBeforeAllItsStarsCameStillBringsBackTheNormalBubble()
+        {
+            Start(() => UI.MudikController.Duration = 0.5f);
+            UI.MudikController.StartMudik();
+            Host.Run(1);
+            Assert.False(UI.MudikController.IsMultiplied || Active("Canvas/Multiplier/BubbleMudik"));
+            Assert.True(Active("Canvas/Multiplier/Bubble"));
+        }
+
+        [Fact]
         public void MudikStartsOnItsTimerButWaitsOutATutorial()
         {
             Start(() => UI.MudikController.Interval = 2);
