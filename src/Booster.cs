@@ -77,11 +77,8 @@ public class Booster : MonoBehaviour
         // with a non-discount price.
         if (DiscountIcon != null && current > store)
         {
-            // int.Parse limits discount maths to prices that fit in an int; larger values throw.
-            int curr = int.Parse(current.ToString());
-            int stor = int.Parse(store.ToString());
-
-            int percent = (int)Mathf.Floor(100.0f * (curr - stor) / curr);
+            // Worked out in BigInteger, so prices of any size give the whole-percent discount.
+            int percent = int.Parse((100 * (current - store) / current).ToString());
 
             // The green colour is never reset, even after a later non-discounted price.
             priceDisplay.color = Color.green;

@@ -505,8 +505,9 @@ public class ClickerManager : MonoBehaviour {
     public string CheckTHRBoost()
     {
         // Preview of the THR reward. It is passive rate × 200 with the same ×2 purchase or tako
-        // multiplier, ×2 again in the bonus period, and at least 200000 (200 coins). The ×10 boost
-        // from THRClicked is not included here.
+        // multiplier, ×2 again in the bonus period, and at least 200000 (200 coins). It is shown on
+        // the offer of the ×10 boost, so dividing by 100 rather than 1000 gives the boosted payout
+        // THRClicked makes.
         BigInteger amount = _totalPassiveCPSTimesTen * 200 * (UIMan.IapController.HasBoughtPermanent ? 2 : (TakoController.HasTakoBonus ? 2 : 1));
 
         if (LebaranBonusTapController.Instance != null && LebaranBonusTapController.Instance.IsBonusTime)

@@ -105,13 +105,18 @@ public class Item : MonoBehaviour
     }
 
     /// <summary>
-    /// Divides by 100 so one digit stays as tenths, then drops it when the value is whole or
-    /// inserts a point. Example: 12340 becomes 123, shown as 12.3; 12000 becomes 12.
+    /// Divides by 100 so one digit stays as tenths, pads to two digits, then drops the tenths digit
+    /// when it is 0 or inserts a point. Example: 12340 becomes 123, shown as 12.3; 12000 becomes 12;
+    /// 500 becomes 05, shown as 0.5.
     /// </summary>
     public void SetCpsTimesTen(BigInteger cpsTimesTen)
     {
         string temp = (cpsTimesTen / (BigInteger)100).ToString();
-        if (cpsTimesTen % 1000 == (BigInteger)0)
+        if (temp.Length == 1)
+        {
+            temp = "0" + temp;
+        }
+        if (cpsTimesTen / (BigInteger)100 % 10 == (BigInteger)0)
         {
             temp = temp.Substring(0, temp.Length - 1);
         }
