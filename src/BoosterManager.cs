@@ -23,8 +23,8 @@ public class BoosterManager : MonoBehaviour
         this.InAppPurchaser.OnPermanentBought += RemovePermanentItem;
 
         // A stored value of 1 means the permanent item was bought, so slot 0 is hidden at start.
-        CodeStage.AntiCheat.ObscuredTypes.ObscuredInt temp = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("tm_2x_permanent", -1);
-        if (temp == 1)
+        CodeStage.AntiCheat.ObscuredTypes.ObscuredInt hasBoughtPermanent = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("tm_2x_permanent", -1);
+        if (hasBoughtPermanent == 1)
         {
             RemovePermanentItem();
         }
@@ -82,26 +82,25 @@ public class BoosterManager : MonoBehaviour
     {
         ClickerManager clicker = ClickerManager.Instance;
 
-        BigInteger temp = clicker.GetTotalPassiveCPS();
+        BigInteger passiveCPS = clicker.GetTotalPassiveCPS();
 
-        int objectiveMinBooster = (int)clicker.BonusJamMinCPS;
-        if (temp < (BigInteger)objectiveMinBooster * 1000)
+        int minCPS = (int)clicker.BonusJamMinCPS;
+        if (passiveCPS < (BigInteger)minCPS * 1000)
         {
-            temp = (BigInteger)objectiveMinBooster * 1000;
+            passiveCPS = (BigInteger)minCPS * 1000;
         }
 
         UIManager uiManager = UIManager.Instance;
 
-        int multiplier = (int)ClickerManager.Instance.BonusJamMinCPS;
         // Starts at 1 because slot 0 is the permanent item and gets no coin text.
         for (int i = 1; i < boosters.Length; i++)
         {
             // Days * 86400 seconds * income, doubled by the permanent or temporary 2x, then
             // divided by 1000. Example: 5000 thousandths (5/s), 1 day, no 2x gives 432000.
-            BigInteger coinGets = temp * (BigInteger)(int)(this.InAppPurchaser.OfflineProdDays[i]) * (BigInteger)24 * (BigInteger)60 * (BigInteger)60 * (BigInteger)((uiManager.IapController.HasBoughtPermanent) ? 2 : ((clicker.TakoController.HasTakoBonus) ? 2 : 1)) / (BigInteger)(1000);
+            BigInteger coinGets = passiveCPS * this.InAppPurchaser.OfflineProdDays[i] * 24 * 60 * 60 * ((uiManager.IapController.HasBoughtPermanent) ? 2 : ((clicker.TakoController.HasTakoBonus) ? 2 : 1)) / 1000;
             boosters[i].SetBoosterDesc("Mendapatkan coin sejumlah <color=#DFC136>" + NumberModifier.ModifyNumber(coinGets.ToString(), true) + "</color>");
 
-            coinGets = temp * (BigInteger)((uiManager.IapController.HasBoughtPermanent) ? 2 : ((clicker.TakoController.HasTakoBonus) ? 2 : 1)) / (BigInteger)(1000);
+            coinGets = passiveCPS * ((uiManager.IapController.HasBoughtPermanent) ? 2 : ((clicker.TakoController.HasTakoBonus) ? 2 : 1)) / 1000;
             boosters[i].HelpButton.SetText("Dapatkan setoran " + this.InAppPurchaser.OfflineProdDays[i] + " hari secara instant sekarang juga! Setoran yang didapat sejumlah " + this.InAppPurchaser.OfflineProdDays[i] + " Hari x 24 Jam x 60 Menit x 60 Detik x " + NumberModifier.ModifyNumber(coinGets.ToString(), true) + " + bonus 50%!");
 
             if (!boosters[i].Bonus50Icon.activeSelf)
