@@ -298,32 +298,32 @@ public class ClickerManager : MonoBehaviour {
             for (int i = 0; i < MyTerminal.Upgrades.Length; i++)
             {
                 UIMan.ShopController.SetPassiveItemMaxLevel(i, MaxPassiveLevel);
-                int cap2 = 0;
-                // cap2 is the running total of UpgradesLevelLength up to the first tier that is
+                int tierCap = 0;
+                // tierCap is the running total of UpgradesLevelLength up to the first tier that is
                 // still above the current level. With lengths [10,15,25] and level 12, the loop
                 // stops at 25.
                 for (int j = 0; j < MyTerminal.Upgrades[i].UpgradesLevelLength.Length; j++)
                 {
-                    cap2 += MyTerminal.Upgrades[i].UpgradesLevelLength[j];
-                    if (MyTerminal.Upgrades[i].Level < cap2)
+                    tierCap += MyTerminal.Upgrades[i].UpgradesLevelLength[j];
+                    if (MyTerminal.Upgrades[i].Level < tierCap)
                     {
                         break;
                     }
                 }
                 // At the highest level the tier total is replaced by MaxPassiveLevel.
-                if (MyTerminal.Upgrades[i].Level == (int)MaxPassiveLevel)
+                if (MyTerminal.Upgrades[i].Level == MaxPassiveLevel)
                 {
-                    cap2 = (int)MaxPassiveLevel;
+                    tierCap = MaxPassiveLevel;
                 }
                 if (MyTerminal.Upgrades[i].IsMaxLevel)
                 {
                     UIMan.ShopController.SetPassiveItem(i, MyTerminal.Upgrades[i].NameLabel, MyTerminal.Upgrades[i].Price.UpgradePrice, MyTerminal.Upgrades[i].Level,
-                        MyTerminal.Upgrades[i].BaseIncomeRateStr, MyTerminal.Upgrades[i].Icon, cap2, MyTerminal.Upgrades[i].CPS);
+                        MyTerminal.Upgrades[i].BaseIncomeRateStr, MyTerminal.Upgrades[i].Icon, tierCap, MyTerminal.Upgrades[i].CPS);
                 }
                 else
                 {
                     UIMan.ShopController.SetPassiveItem(i, MyTerminal.Upgrades[i].NameLabel, MyTerminal.Upgrades[i].Price.UpgradePrice, MyTerminal.Upgrades[i].Level,
-                        MyTerminal.Upgrades[i].BaseIncomeRateStr, MyTerminal.Upgrades[i].Icon, cap2, MyTerminal.Upgrades[i].CPS);
+                        MyTerminal.Upgrades[i].BaseIncomeRateStr, MyTerminal.Upgrades[i].Icon, tierCap, MyTerminal.Upgrades[i].CPS);
                 }
             }
 
