@@ -369,12 +369,12 @@ public class ClickerManager : MonoBehaviour {
     {
         // Passive and tap income gathered since the last frame is paid out in one AddIncome call.
         // The buffers are then cleared so nothing is counted twice.
-        BigInteger temp = _tempIncomePassiveCPSTimesTen + _tempIncomeCPCFrame;
+        BigInteger income = _tempIncomePassiveCPSTimesTen + _tempIncomeCPCFrame;
         _tempIncomePassiveCPSTimesTen = 0;
         _tempIncomeCPCFrame = 0;
-        if (temp > 0)
+        if (income > 0)
         {
-            AddIncome(temp);
+            AddIncome(income);
         }
 
         _saveCounter -= Time.deltaTime;
@@ -404,21 +404,21 @@ public class ClickerManager : MonoBehaviour {
         // Passive keys get an underscore between city and slot so the numbers stay apart. City 2,
         // slot 3 gives "tm_plv_2_3", and city 0, slot 3 gives "tm_plv_3". SaveData must build the
         // same keys.
-        string cityIndex2 = "";
+        string passiveCityPrefix = "";
         if (_cityIndex.Length > 0)
         {
-            cityIndex2 = _cityIndex + "_";
+            passiveCityPrefix = _cityIndex + "_";
         }
 
         for(int i = 0; i < MyTerminal.Upgrades.Length; i++)
         {
-            MyTerminal.Upgrades[i].Level = ObscuredPrefs.GetInt(SAVEDATA_PASSIVE_LEVEL_PREFIX + cityIndex2 + i, 0);
+            MyTerminal.Upgrades[i].Level = ObscuredPrefs.GetInt(SAVEDATA_PASSIVE_LEVEL_PREFIX + passiveCityPrefix + i, 0);
             MyTerminal.Upgrades[i].UpdateVisual(true);
         }
 
         for (int i = 0; i < NoVisualTerminal.Upgrades.Length; i++)
         {
-            NoVisualTerminal.Upgrades[i].Level = ObscuredPrefs.GetInt("tm_pnvl_" + cityIndex2 + i, 0);
+            NoVisualTerminal.Upgrades[i].Level = ObscuredPrefs.GetInt("tm_pnvl_" + passiveCityPrefix + i, 0);
         }
         // The balance is saved as a decimal string of the scaled value, because it can exceed any
         // int range.
@@ -433,19 +433,19 @@ public class ClickerManager : MonoBehaviour {
         // same value the cap loops in Init and UpgradeOfflineProduction produce.
         ObscuredPrefs.SetInt("tap_gpp" + _cityIndex, 20 + (int)OfflineProductionLevel * (int)OfflineProductionLevelInc);
 
-        string cityIndex2 = "";
+        string passiveCityPrefix = "";
         if (_cityIndex.Length > 0)
         {
-            cityIndex2 = _cityIndex + "_";
+            passiveCityPrefix = _cityIndex + "_";
         }
         for(int i = 0; i < MyTerminal.Upgrades.Length; i++)
         {
-            ObscuredPrefs.SetInt(SAVEDATA_PASSIVE_LEVEL_PREFIX + cityIndex2 + i, MyTerminal.Upgrades[i].Level);
+            ObscuredPrefs.SetInt(SAVEDATA_PASSIVE_LEVEL_PREFIX + passiveCityPrefix + i, MyTerminal.Upgrades[i].Level);
         }
 
         for (int i = 0; i < NoVisualTerminal.Upgrades.Length; i++)
         {
-            ObscuredPrefs.SetInt("tm_pnvl_" + cityIndex2 + i, NoVisualTerminal.Upgrades[i].Level);
+            ObscuredPrefs.SetInt("tm_pnvl_" + passiveCityPrefix + i, NoVisualTerminal.Upgrades[i].Level);
         }
         ObscuredPrefs.SetString(SAVEDATA_COIN + _cityIndex, _coinTimesTen.ToString());
         ObscuredPrefs.SetString("tap_gpi10" + _cityIndex, _totalPassiveCPSTimesTen.ToString());
@@ -467,14 +467,14 @@ public class ClickerManager : MonoBehaviour {
         // A "0" result means no offline income, so no notification is shown.
         if (success && coinValue != "0")
         {
-            BigInteger temp = new BigInteger(coinValue);
+            BigInteger offlineIncome = new BigInteger(coinValue);
             // Kept, with the flag, so this offer's rewarded ad pays this amount again.
-            _tempOfflineIncome = temp ;
+            _tempOfflineIncome = offlineIncome ;
             _offlineIncomeAds = true;
             UIMan.NotificationController.ShowOfflineProdNotif(coinValue);
 
             // Offline income arrives in whole coins and is scaled by 1000 here.
-            AddIncome(temp * 1000);
+            AddIncome(offlineIncome * 1000);
             // A leading minus sign means time went backwards since the last save. It is reported
             // with the elapsed seconds.
             if (coinValue[0] == '-')
@@ -519,8 +519,7 @@ public class ClickerManager : MonoBehaviour {
         {
             amount = new BigInteger(200000);
         }
-        string temp = (amount / 100).ToString();
-        return NumberModifier.ModifyNumber(temp, true) + " / telur";
+        return NumberModifier.ModifyNumber((amount / 100).ToString(), true) + " / telur";
     }
 
     private void THRClicked(Vector2 position)
