@@ -77,7 +77,6 @@ public class FlyingMultiplierController : MonoBehaviour
     void Start()
     {
         _startPosition = gameObject.transform.position;
-        Vector3 screenPos = Camera.main.WorldToScreenPoint(_startPosition);
         // Places the flight height just below the top bar with a 20 unit margin, expressed as a
         // fraction of half the canvas height so it can be scaled by the orthographic size.
         Vector3 offset = new Vector3(
@@ -153,22 +152,22 @@ public class FlyingMultiplierController : MonoBehaviour
                 // The instant-income value mixes a thousandth of passive income with five times
                 // the click value, then scales by the multiplier; for example passive 2,000,000
                 // and click 10 give (2000 + 50) * 300 = 615,000.
-                BigInteger innerCPC = new BigInteger(ClickerManager.Instance.KenekInstance.CPC.ToString());
+                BigInteger cpc = new BigInteger(ClickerManager.Instance.KenekInstance.CPC.ToString());
                 BigInteger income = ClickerManager.Instance.GetTotalPassiveCPS() / 1000;
 
-                BigInteger totalIncome = new BigInteger(income.ToString());
-                income = income + innerCPC * 5;
+                BigInteger declinedIncome = new BigInteger(income.ToString());
+                income = income + cpc * 5;
                 income *= (int)BonusIncomeMultiplier;
                 // The declined lump uses only the passive part scaled by a tenth of the
                 // multiplier, so with 300 it is 2000 * 30 = 60,000, and both amounts are raised to
                 // their configured minimums.
-                totalIncome *= ((int)BonusIncomeMultiplier / 10);
+                declinedIncome *= ((int)BonusIncomeMultiplier / 10);
                 if (income < (int)ClickerManager.Instance.BonusTakoYesMin)
                     income = (int)ClickerManager.Instance.BonusTakoYesMin;
-                if (totalIncome < (int)ClickerManager.Instance.BonusTakoNoMin)
-                    totalIncome = (int)ClickerManager.Instance.BonusTakoNoMin;
+                if (declinedIncome < (int)ClickerManager.Instance.BonusTakoNoMin)
+                    declinedIncome = (int)ClickerManager.Instance.BonusTakoNoMin;
                 IncomeVideo.text = NumberModifier.ModifyNumber(income.ToString(), true);
-                IncomeCancel.text = NumberModifier.ModifyNumber(totalIncome.ToString(), true);
+                IncomeCancel.text = NumberModifier.ModifyNumber(declinedIncome.ToString(), true);
                 InstantIncome.SetActive(true);
                 PassiveX2.SetActive(false);
 
