@@ -13,7 +13,7 @@ public class GamePrice
     {
         // The multiplier is scaled by ten to an integer, so 2.5 becomes 25; precision beyond one
         // decimal is rounded away.
-        long divider = Convert.ToInt64(PriceMultiplier * 10);
+        long multiplierTimesTen = Convert.ToInt64(PriceMultiplier * 10);
 
         var divString = new StringBuilder("1");
 
@@ -23,11 +23,11 @@ public class GamePrice
 
         for (var i = 0; i < level; i++)
         {
-            UpgradePrice *= divider;
+            UpgradePrice *= multiplierTimesTen;
             divString.Append("0");
         }
 
-        var longForDivider = new BigInteger(divString.ToString());
-        UpgradePrice /= longForDivider;
+        var divisor = new BigInteger(divString.ToString());
+        UpgradePrice /= divisor;
     }
 }
