@@ -111,20 +111,20 @@ public class Item : MonoBehaviour
     /// </summary>
     public void SetCpsTimesTen(BigInteger cpsTimesTen)
     {
-        string temp = (cpsTimesTen / (BigInteger)100).ToString();
-        if (temp.Length == 1)
+        string rate = (cpsTimesTen / 100).ToString();
+        if (rate.Length == 1)
         {
-            temp = "0" + temp;
+            rate = "0" + rate;
         }
-        if (cpsTimesTen / (BigInteger)100 % 10 == (BigInteger)0)
+        if (cpsTimesTen / 100 % 10 == 0)
         {
-            temp = temp.Substring(0, temp.Length - 1);
+            rate = rate.Substring(0, rate.Length - 1);
         }
         else
         {
-            temp = temp.Insert(temp.Length - 1, ".");
+            rate = rate.Insert(rate.Length - 1, ".");
         }
-        cpsDisplay.text = "+" + NumberModifier.ModifyNumber(temp, true) + " per detik";
+        cpsDisplay.text = "+" + NumberModifier.ModifyNumber(rate, true) + " per detik";
     }
 
     public void SetCps(long cps)
