@@ -121,7 +121,7 @@ public class GameMultiplierManager : MonoBehaviour
     {
         var count = UIMan.TapController.GetTapCounter();
         // With the default 4 second window, 20 taps give 5 taps per second.
-        var tps = (float)count / multiplierDelay;
+        var tps = count / multiplierDelay;
 
         if (MultiplierLevel < MultiplierThreshold.Length)
         {
@@ -202,7 +202,7 @@ public class GameMultiplierManager : MonoBehaviour
     /// </summary>
     private void SetMultiplierImage(int level)
     {
-        if ((bool)_onSpecial)
+        if (_onSpecial)
         {
             if (level < 0)
                 level = 0;
