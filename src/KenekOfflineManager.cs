@@ -15,10 +15,10 @@ public class KenekOfflineManager : MonoBehaviour
     {
         // City 0 uses the plain key and other cities add their number as a suffix, for example
         // "tm_olv2".
-        string _city = PlayerPrefs.GetInt("tm_city", 0) != 0 ? PlayerPrefs.GetInt("tm_city", 0).ToString() : string.Empty;
-        var tmOLV = ObscuredPrefs.GetInt("tm_olv" + _city, 0);
+        string city = PlayerPrefs.GetInt("tm_city", 0) != 0 ? PlayerPrefs.GetInt("tm_city", 0).ToString() : string.Empty;
+        var offlineLevel = ObscuredPrefs.GetInt("tm_olv" + city, 0);
 
-        if (tmOLV > 0)
+        if (offlineLevel > 0)
         {
             SpawnCharacter();
         }
