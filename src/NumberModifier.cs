@@ -19,8 +19,8 @@ public static class NumberModifier {
         }
         // Only the integer part picks the suffix; the fraction is shown only in the
         // under-seven-digit branch.
-        string[] temp = input.Split('.');
-        string number = temp[0];
+        string[] parts = input.Split('.');
+        string number = parts[0];
         string theReturn = string.Empty;
 
         // Each branch keeps three more leading digits than it drops; for example 12,345,678 has 8
@@ -132,19 +132,19 @@ public static class NumberModifier {
 			if (number.Length - 3 > 0)
 			{
 				number = number.Insert (number.Length - 3, ".");
-				if (temp.Length > 1)
+				if (parts.Length > 1)
 				{
-					if (temp[1].Length > 2)
-						number = number + "," + temp[1].Substring(0,2);
+					if (parts[1].Length > 2)
+						number = number + "," + parts[1].Substring(0,2);
 					else
-						number = number + "," + temp[1];
+						number = number + "," + parts[1];
 				}
-			} else if (temp.Length > 1)
+			} else if (parts.Length > 1)
 			{
-				if (temp[1].Length > 2)
-					number = number + "," + temp[1].Substring(0,2);
+				if (parts[1].Length > 2)
+					number = number + "," + parts[1].Substring(0,2);
 				else
-					number = number + "," + temp[1];
+					number = number + "," + parts[1];
 			}
 			if (isNegative)
 			{
@@ -172,13 +172,13 @@ public static class NumberModifier {
 		// This digit only decides rounding; it is cut off before the result is built.
 		decimalNumber = int.Parse(number[number.Length - 1].ToString());
 
-		BigInteger testing = new BigInteger(number.Substring(0, number.Length - 1));
+		BigInteger rounded = new BigInteger(number.Substring(0, number.Length - 1));
 		if (decimalNumber != 0 && !isFloor)
 		{
-			testing += 1;
+			rounded += 1;
 		}
 
-		number = testing.ToString();
+		number = rounded.ToString();
 		// The result must keep at least two digits here, which the callers' length checks ensure.
 		theReturn = number.Substring(0, number.Length - 2);
 		decimalNumber = int.Parse (number[number.Length - 1].ToString());
