@@ -164,16 +164,16 @@ public class PassengerManager : MonoBehaviour
 
     private Passenger CreatePassenger()
     {
-        Transform pos = Routes[Random.Range(0, Routes.Length)].Path[0];
+        Transform spawnPoint = Routes[Random.Range(0, Routes.Length)].Path[0];
 
         GameObject go;
         Passenger p;
 
         if (_queueIdx == -1)
         {
-            go = (GameObject)Instantiate(Passengers[Random.Range(0, Passengers.Length)],
-                                pos.position,
-                                pos.rotation);
+            go = Instantiate(Passengers[Random.Range(0, Passengers.Length)],
+                                spawnPoint.position,
+                                spawnPoint.rotation);
 
             p = go.GetComponent<Passenger>();
         }
@@ -187,9 +187,9 @@ public class PassengerManager : MonoBehaviour
             go = p.gameObject;
         }
 
-        Vector3 gap = go.transform.position;
-        gap.y += Random.Range(-0.1f, 0.1f);
-        go.transform.position = gap;
+        Vector3 pos = go.transform.position;
+        pos.y += Random.Range(-0.1f, 0.1f);
+        go.transform.position = pos;
 
         p.AngkotInstance = AngkotInstance;
         p.Manager = this;
