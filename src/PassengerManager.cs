@@ -111,8 +111,8 @@ public class PassengerManager : MonoBehaviour
         float gap = 1 - PassiveIntensity;
         CurrentPassiveTime = MaxPassiveDelay + gap * (MinPassiveDelay - MaxPassiveDelay);
 
-        float min = MaxPassiveDelayGap + gap * (MinPassiveDelayGap - MaxPassiveDelayGap);
-        CurrentPassiveTime += Random.Range(-min, min);
+        float spread = MaxPassiveDelayGap + gap * (MinPassiveDelayGap - MaxPassiveDelayGap);
+        CurrentPassiveTime += Random.Range(-spread, spread);
 
         if (CurrentPassiveTime <= 0)
             CurrentPassiveTime = 0.01f;
@@ -134,19 +134,19 @@ public class PassengerManager : MonoBehaviour
                 // Sends one idle passenger into action and refills its slot with a fresh one
                 // placed where another idle passenger stands (where it stood, when it was the only
                 // one), so the idle count stays at MaxIdle.
-                int i1 = Random.Range(0, IdlePassengers.Length);
-                p = IdlePassengers[i1];
-                int i2 = 0;
+                int pickIdx = Random.Range(0, IdlePassengers.Length);
+                p = IdlePassengers[pickIdx];
+                int spotIdx = 0;
                 do
                 {
-                    i2 = Random.Range(0, IdlePassengers.Length);
-                } while (i2 == i1 && IdlePassengers.Length > 1);
+                    spotIdx = Random.Range(0, IdlePassengers.Length);
+                } while (spotIdx == pickIdx && IdlePassengers.Length > 1);
 
-                Passenger p2 = IdlePassengers[i2];
+                Passenger spotPassenger = IdlePassengers[spotIdx];
 
                 Passenger newP = CreatePassenger();
-                newP.transform.position = p2.transform.position;
-                IdlePassengers[i1] = newP;
+                newP.transform.position = spotPassenger.transform.position;
+                IdlePassengers[pickIdx] = newP;
             }
             else
             {
