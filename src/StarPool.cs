@@ -45,9 +45,9 @@ public class StarPool : MonoBehaviour
         {
             // Takes the first idle star and records it as active before returning it.
             poolActive.Add(poolIdle[0]);
-            StarMover pool = poolIdle[0];
+            StarMover star = poolIdle[0];
             poolIdle.RemoveAt(0);
-            return pool;
+            return star;
         }
 
         else if (willGrow)
@@ -56,9 +56,9 @@ public class StarPool : MonoBehaviour
             GameObject obj = Instantiate(pooledObj);
             obj.SetActive(false);
             obj.transform.SetParent(parent.transform, false);
-            StarMover pool = obj.GetComponent<StarMover>();
-            poolActive.Add(pool);
-            return pool;
+            StarMover star = obj.GetComponent<StarMover>();
+            poolActive.Add(star);
+            return star;
         }
 
         // An empty idle list with growth turned off gives null.
@@ -71,10 +71,10 @@ public class StarPool : MonoBehaviour
         {
             // Returns the star that has been active longest, not a chosen one; it is moved to idle
             // immediately, while the star itself keeps flying until it wraps.
-            StarMover pool = poolActive[0];
+            StarMover star = poolActive[0];
             poolIdle.Add(poolActive[0]);
             poolActive.RemoveAt(0);
-            return pool;
+            return star;
         }
         return null;
     }
