@@ -94,7 +94,7 @@ public class OfflineManager : MonoBehaviour {
             offlinePerc = -100;
 
         // Example: rate 5000, 20 %, 3600 s gives 5000*20*3600/100/1000 = 3600 coins.
-        BigInteger moneyToGet = offlineGain * (BigInteger)offlinePerc * (BigInteger)period / (BigInteger)100 / (BigInteger)1000;
+        BigInteger moneyToGet = offlineGain * offlinePerc * period / 100 / 1000;
 
         SetOfflineTimestamp();
         OnOfflineCalcDone.Invoke(true, moneyToGet.ToString(), period);

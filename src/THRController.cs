@@ -32,7 +32,7 @@ public class THRController : MonoBehaviour
     #region MonoBehaviour Callbacks
     private void Awake()
     {
-        _thrTime = (ObscuredFloat)ThrTime;
+        _thrTime = ThrTime;
     }
 
     private void Start()

@@ -30,7 +30,7 @@ public class TerminalUpgradeVFXPool : MonoBehaviour {
     
         for(int i = 0; i < pooledAmount; i++)
         {
-            GameObject obj = (GameObject) Instantiate(pooledObj);
+            GameObject obj = Instantiate(pooledObj);
             obj.SetActive(false);
             obj.transform.SetParent(parent.transform, false);
             poolIdle.Add(obj);
@@ -54,7 +54,7 @@ public class TerminalUpgradeVFXPool : MonoBehaviour {
         {
             if(willGrow)
             {
-                GameObject obj = (GameObject)Instantiate(pooledObj);
+                GameObject obj = Instantiate(pooledObj);
 
                 obj.SetActive(true);
                 // Grown objects go active straight away and only join the idle list once they are
