@@ -255,15 +255,15 @@ public class StatisticManager : MonoBehaviour
         StatisticValues[4].text = NumberModifier.ModifyNumber(_totalTHR.ToString(), true);
 
         var day = DateTime.UtcNow - new DateTime(1990, 1, 1);
-        int daysSinceLastLogin = day.Days;
+        int today = day.Days;
 
         // Days since first login. 0 shows "today", 1 shows "yesterday", otherwise "N days ago".
-        if (daysSinceLastLogin - _firstLogin == 0)
+        if (today - _firstLogin == 0)
             StatisticValues[5].text = "Hari ini";
-        else if (daysSinceLastLogin - _firstLogin == 1)
+        else if (today - _firstLogin == 1)
             StatisticValues[5].text = "Kemarin";
         else
-            StatisticValues[5].text = NumberModifier.ModifyNumber((daysSinceLastLogin - _firstLogin).ToString(), true) + " hari yang lalu";
+            StatisticValues[5].text = NumberModifier.ModifyNumber((today - _firstLogin).ToString(), true) + " hari yang lalu";
 
         // Checked after the day text so a missing first login (-1) overrides whatever was computed
         // above.
