@@ -243,10 +243,10 @@ public class Vehicle : MonoBehaviour
             }
             else
             {
-                int first = UpgradesMinLevel[i];
+                int tierStart = UpgradesMinLevel[i];
                 // A tier ends where the next one starts; the last tier ends at its own max level.
-                int second = (i + 1 >= UpgradesMinLevel.Length ? UpgradesMaxLevel[i] : UpgradesMinLevel[i + 1]);
-                if (_level >= first && _level < second)
+                int tierEnd = (i + 1 >= UpgradesMinLevel.Length ? UpgradesMaxLevel[i] : UpgradesMinLevel[i + 1]);
+                if (_level >= tierStart && _level < tierEnd)
                 {
                     break;
                 }
