@@ -117,16 +117,16 @@ public class TerminalUpgrade : MonoBehaviour
             }
             else
             {
-                string _tempStr = ((float)_baseIncomeRate).ToString(CultureInfo.InvariantCulture);
-                _tempStr = _tempStr.ToUpper(CultureInfo.CurrentCulture).Trim();
+                string rateStr = ((float)_baseIncomeRate).ToString(CultureInfo.InvariantCulture);
+                rateStr = rateStr.ToUpper(CultureInfo.CurrentCulture).Trim();
 
                 // Splits on the exponent marker so values printed in scientific notation fall to
                 // the BigInteger branch.
-                string[] _tempSplitStr = _tempStr.Split(new char[] { 'E' });
+                string[] rateParts = rateStr.Split(new char[] { 'E' });
 
-                if (_tempSplitStr.Length <= 1 && _tempSplitStr[0].Contains("."))
+                if (rateParts.Length <= 1 && rateParts[0].Contains("."))
                 {
-                    return _tempSplitStr[0];
+                    return rateParts[0];
                 }
                 else
                 {
