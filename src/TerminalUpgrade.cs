@@ -347,13 +347,13 @@ public class TerminalUpgrade : MonoBehaviour
             if (UpgradesAnimCode.Length > 0)
             {
                 bool found = false;
-                int j = 0, bi = 0;
+                int j = 0, stageEnd = 0;
                 // Finds the stage holding the level from the running sums: with 10,10,10, level 9
                 // is stage 0, level 10 is stage 1, and level 25 or more is stage 2.
                 while (!found && j < UpgradesAnimCode.Length - 1)
                 {
-                    bi += UpgradesLevelLength[j];
-                    if (_level < bi)
+                    stageEnd += UpgradesLevelLength[j];
+                    if (_level < stageEnd)
                     {
                         found = true;
                     }
