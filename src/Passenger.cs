@@ -145,9 +145,7 @@ public class Passenger : MonoBehaviour
 
     private void Arived()
     {
-        Vector2 pos;
-        Vector3 worldPos = transform.position;
-        pos = new Vector2(worldPos.x, transform.position.y);
+        Vector2 pos = new Vector2(transform.position.x, transform.position.y);
         OnArived(pos, Capacity);
         // The passenger goes back to the manager's pool; Respawn resets the route before reuse.
         Manager.ReturnPassenger(this);
