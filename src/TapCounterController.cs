@@ -105,9 +105,9 @@ public class TapCounterController : MonoBehaviour
         if (tpsTimesTen < 0)
             tpsTimesTen = 0;
         BigInteger tenth = tpsTimesTen % 1000 / 100;
-        string temp = (tpsTimesTen / 1000).ToString() + (tenth == 0 ? string.Empty : "." + tenth);
+        string tps = (tpsTimesTen / 1000).ToString() + (tenth == 0 ? string.Empty : "." + tenth);
         foreach (Text t in TPSTexts)
-            t.text = NumberModifier.ModifyNumber(temp, true) + " per detik";
+            t.text = NumberModifier.ModifyNumber(tps, true) + " per detik";
     }
 
     public void ShowPoint(Vector2 position, string amount)
