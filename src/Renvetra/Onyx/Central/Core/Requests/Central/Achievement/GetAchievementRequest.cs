@@ -56,13 +56,13 @@ namespace Renvetra.Onyx.Central.Core.Requests.Central.Achievement
                 if (response == null)
                 {
                     response = new ServerResponseAchievementMessage();
-                    response.ErrorCode = 9001;
+                    response.ErrorCode = (int) EventCode.ErrorUnknownResponse;
                 }
             }
             else
             {
                 response = new ServerResponseAchievementMessage();
-                response.ErrorCode = 9000;
+                response.ErrorCode = (int) EventCode.ErrorNoConnection;
             }
 
             // Without a listener, the result is only logged.

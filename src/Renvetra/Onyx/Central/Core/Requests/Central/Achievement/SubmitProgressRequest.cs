@@ -60,13 +60,13 @@ namespace Renvetra.Onyx.Central.Core.Requests.Central.Achievement
                 if (response == null)
                 {
                     response = new ServerResponseAchievementUnlockMessage();
-                    response.ErrorCode = 9001;
+                    response.ErrorCode = (int) EventCode.ErrorUnknownResponse;
                 }
             }
             else
             {
                 response = new ServerResponseAchievementUnlockMessage();
-                response.ErrorCode = 9000;
+                response.ErrorCode = (int) EventCode.ErrorNoConnection;
             }
 
             // The listener is optional; without one, only the log line records the outcome.

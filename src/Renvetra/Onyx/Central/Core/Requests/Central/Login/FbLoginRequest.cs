@@ -48,13 +48,13 @@ namespace Renvetra.Onyx.Central.Core.Requests.Central.Login
                 if (response == null)
                 {
                     response = new FbLoginResponseMessage();
-                    response.ErrorCode = 9001;
+                    response.ErrorCode = (int) EventCode.ErrorUnknownResponse;
                 }
             }
             else
             {
                 response = new FbLoginResponseMessage();
-                response.ErrorCode = 9000;
+                response.ErrorCode = (int) EventCode.ErrorNoConnection;
             }
 
             // Without a listener, the login result is only logged.

@@ -53,13 +53,13 @@ namespace Renvetra.Onyx.Central.Core.Requests.Central.Login
                 if (response == null)
                 {
                     response = new GetSelfProfileResponse();
-                    response.ErrorCode = 9001;
+                    response.ErrorCode = (int) EventCode.ErrorUnknownResponse;
                 }
             }
             else
             {
                 response = new GetSelfProfileResponse();
-                response.ErrorCode = 9000;
+                response.ErrorCode = (int) EventCode.ErrorNoConnection;
             }
 
             // Without a listener, the profile is only logged.

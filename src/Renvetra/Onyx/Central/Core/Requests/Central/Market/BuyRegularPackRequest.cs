@@ -57,13 +57,13 @@ namespace Renvetra.Onyx.Central.Core.Requests.Central.Market
                 if (response == null)
                 {
                     response = new UserRegularPackBoughtResponse();
-                    response.ErrorCode = 9001;
+                    response.ErrorCode = (int) EventCode.ErrorUnknownResponse;
                 }
             }
             else
             {
                 response = new UserRegularPackBoughtResponse();
-                response.ErrorCode = 9000;
+                response.ErrorCode = (int) EventCode.ErrorNoConnection;
             }
 
             // OnComplete may be unset, in which case the output is only logged.

@@ -53,13 +53,13 @@ namespace Renvetra.Onyx.Central.Core.Requests.Central.Market
                 if (response == null)
                 {
                     response = new GetRegularPacksResponse();
-                    response.ErrorCode = 9001;
+                    response.ErrorCode = (int) EventCode.ErrorUnknownResponse;
                 }
             }
             else
             {
                 response = new GetRegularPacksResponse();
-                response.ErrorCode = 9000;
+                response.ErrorCode = (int) EventCode.ErrorNoConnection;
             }
 
             // OnComplete is optional; without it, the pack list is only logged.

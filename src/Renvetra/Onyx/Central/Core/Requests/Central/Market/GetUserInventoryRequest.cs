@@ -50,13 +50,13 @@ namespace Renvetra.Onyx.Central.Core.Requests.Central.Market
                 if (response == null)
                 {
                     response = new GetUserInventoryResponse();
-                    response.ErrorCode = 9001;
+                    response.ErrorCode = (int) EventCode.ErrorUnknownResponse;
                 }
             }
             else
             {
                 response = new GetUserInventoryResponse();
-                response.ErrorCode = 9000;
+                response.ErrorCode = (int) EventCode.ErrorNoConnection;
             }
 
             // OnComplete may be left unset; the output is still logged.

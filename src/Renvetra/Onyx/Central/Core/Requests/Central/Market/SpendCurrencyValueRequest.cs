@@ -72,13 +72,13 @@ namespace Renvetra.Onyx.Central.Core.Requests.Central.Market
                 if (data == null)
                 {
                     data = new UserCurrencyValueResponse();
-                    data.ErrorCode = 9001;
+                    data.ErrorCode = (int) EventCode.ErrorUnknownResponse;
                 }
             }
             else
             {
                 data = new UserCurrencyValueResponse();
-                data.ErrorCode = 9000;
+                data.ErrorCode = (int) EventCode.ErrorNoConnection;
             }
 
             // With no subscriber, the result is built and then dropped.

@@ -65,13 +65,13 @@ namespace Renvetra.Onyx.Central.Core.Requests.Central.Quest
                 if (data == null)
                 {
                     data = new QuestProgressResponse();
-                    data.ErrorCode = 9001;
+                    data.ErrorCode = (int) EventCode.ErrorUnknownResponse;
                 }
             }
             else
             {
                 data = new QuestProgressResponse();
-                data.ErrorCode = 9000;
+                data.ErrorCode = (int) EventCode.ErrorNoConnection;
             }
 
             if (this.OnComplete != null)

@@ -61,13 +61,13 @@ namespace Renvetra.Onyx.Central.Core.Requests.Central.Voucher
 				if (data == null)
 				{
 					data = new ServerResponseVoucherClaimHistoryMessage();
-					data.ErrorCode = 9001;
+					data.ErrorCode = (int) EventCode.ErrorUnknownResponse;
 				}
 			}
 			else
 			{
 				data = new ServerResponseVoucherClaimHistoryMessage();
-				data.ErrorCode = 9000;
+				data.ErrorCode = (int) EventCode.ErrorNoConnection;
 			}
 
 			if (this.OnComplete != null)
