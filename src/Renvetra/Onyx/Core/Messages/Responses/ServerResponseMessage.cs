@@ -1,3 +1,5 @@
+using Renvetra.Onyx.Core.Error;
+
 namespace Renvetra.Onyx.Core.Messages.Responses
 {
     /// <summary>
@@ -12,7 +14,7 @@ namespace Renvetra.Onyx.Core.Messages.Responses
 
         public bool IsSuccess
         {
-            get { return ErrorCode == 0; }
+            get { return ErrorCode == ErrorCodeEnum.SUCCESS; }
         }
     }
 }
