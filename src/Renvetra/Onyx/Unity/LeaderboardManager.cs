@@ -29,7 +29,7 @@ namespace Renvetra.Onyx.Unity
             this._leaderboardPanelInstance = GameObject.Instantiate(_leaderboardPanelPrefab);
         }
 
-        public void HideAchievementUI()
+        public void HideLeaderboardUI()
         {
             // This does nothing if no panel is showing. The reference is cleared so a second call
             // stays harmless.
