@@ -44,13 +44,13 @@ public class QuestUi : MonoBehaviour {
     /// </summary>
     public void SetQuests( List<QuestObject> quests ) {
         foreach( QuestObject quest in quests ) {
-            GameObject be = GameObject.Instantiate(PrefabQuestItem,Vector2.zero,Quaternion.identity);
-            be.transform.SetParent(ParentEvents.transform);
+            GameObject row = GameObject.Instantiate(PrefabQuestItem,Vector2.zero,Quaternion.identity);
+            row.transform.SetParent(ParentEvents.transform);
             // SetParent keeps world scale by default, so local scale is reset to one to size the
             // row to the parent layout.
-            be.transform.localScale = Vector3.one;
+            row.transform.localScale = Vector3.one;
 
-            QuestItem qItem = be.GetComponent<QuestItem>();
+            QuestItem qItem = row.GetComponent<QuestItem>();
             qItem.SetQuestItem(string.Empty,quest.Desc,quest.EndDate.ToString(),quest.IconUrl,quest.RequiredEvents.ToArray());
         }
     }

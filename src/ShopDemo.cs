@@ -56,12 +56,12 @@ public class ShopDemo : MonoBehaviour {
 
 	private void SetPackRegShop(List<ItemPackRegObject> ItemPacks){
 		foreach (ItemPackRegObject data in ItemPacks) {
-			GameObject be = GameObject.Instantiate(PrefabRegShopItem,Vector2.zero,Quaternion.identity);
-			be.transform.SetParent(PackRegShopCollection.transform);
+			GameObject row = GameObject.Instantiate(PrefabRegShopItem,Vector2.zero,Quaternion.identity);
+			row.transform.SetParent(PackRegShopCollection.transform);
 			// Reset after SetParent so the row keeps the prefab's size inside the layout.
-			be.transform.localScale = Vector3.one;
+			row.transform.localScale = Vector3.one;
 
-			ShopItemDemo item = be.GetComponent<ShopItemDemo>();
+			ShopItemDemo item = row.GetComponent<ShopItemDemo>();
 			item.SetContent(data);
 		}
 	}
