@@ -49,8 +49,7 @@ public class ShopItemDemo : MonoBehaviour {
 	/// </summary>
 	private void BuyPack(){
 		DataPack.BuyPack (delegate (UserRegularPackBoughtResponse response) {
-			int v = int.Parse (CurrencyValue.text) - int.Parse (Price.text);
-			CurrencyValue.text = v.ToString ();
+			CurrencyValue.text = (int.Parse (CurrencyValue.text) - int.Parse (Price.text)).ToString ();
 		});
 	}
 
