@@ -80,8 +80,8 @@ public class ShopItemDemo : MonoBehaviour {
         }
 
        	i = 0;
-        foreach(CurrencyPaids containedCurrencyGets in dataToShow.ContainedPaid){
-            ContentPack.text += "Contained Paid "+ i +" : "+ containedCurrencyGets.Cost + " + Disc. " + containedCurrencyGets.Discount + "\n";
+        foreach(CurrencyPaids containedCurrencyPaids in dataToShow.ContainedPaid){
+            ContentPack.text += "Contained Paid "+ i +" : "+ containedCurrencyPaids.Cost + " + Disc. " + containedCurrencyPaids.Discount + "\n";
             i++;
         }
 	}
