@@ -33,7 +33,7 @@ namespace Renvetra.Onyx.Unity
                 _marketPanelPrefab = Resources.Load<GameObject>("Market/Market UI");
             }
 
-            _marketPanelInstance = (GameObject)MonoBehaviour.Instantiate(_marketPanelPrefab);
+            _marketPanelInstance = MonoBehaviour.Instantiate(_marketPanelPrefab);
         }
 
         /// <summary>

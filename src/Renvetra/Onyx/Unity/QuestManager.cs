@@ -19,7 +19,7 @@ namespace Renvetra.Onyx.Unity
                 _questPanelPrefab = Resources.Load<GameObject>("Quest/Quest UI");
             }
 
-            _questPanelInstance = (GameObject)MonoBehaviour.Instantiate(_questPanelPrefab);
+            _questPanelInstance = MonoBehaviour.Instantiate(_questPanelPrefab);
         }
 
         public void HideQuestUI()
