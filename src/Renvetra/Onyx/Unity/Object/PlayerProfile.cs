@@ -36,8 +36,7 @@ namespace Renvetra.Onyx.Unity.Object
             bool localDataExist = false;
             if (PlayerPrefs.HasKey(_prefix + this.UserId))
             {
-                DateTime now = DateTime.Now;
-                if ((PlayerPrefs.GetInt(_prefix + this.UserId) > (now - _centuryBegin).TotalSeconds))
+                if ((PlayerPrefs.GetInt(_prefix + this.UserId) > (DateTime.Now - _centuryBegin).TotalSeconds))
                 {
                     localDataExist = true;
                 }
