@@ -1,6 +1,7 @@
 using System;
 using Renvetra.Onyx.Central.Core.Messages.Responses;
 using Renvetra.Onyx.Central.Core.Requests.Central.Achievement;
+using Renvetra.Onyx.Core.Error;
 using Renvetra.Onyx.Unity;
 using Renvetra.Onyx.Central.Core.Requests.Central.Voucher;
 using Renvetra.Onyx.Unity.Object;
@@ -159,7 +160,7 @@ public class OnyxExample : MonoBehaviour
         leaderboard.LoadData(delegate(Renvetra.Onyx.Core.Messages.Responses.ServerResponseMessage response)
         {
             Debug.LogWarning(string.Format("Leaderboard loaded - {0} ({1})", response.ErrorCode,
-                response.ErrorCode == 0));
+                response.ErrorCode == ErrorCodeEnum.SUCCESS));
         });
     }
 
@@ -169,7 +170,7 @@ public class OnyxExample : MonoBehaviour
         leaderboard.LoadPage(pageToBeLoad, delegate(Renvetra.Onyx.Core.Messages.Responses.ServerResponseMessage response)
         {
             Debug.LogWarning(string.Format("Load page done with {0} ({1})", response.ErrorCode,
-                response.ErrorCode == 0));
+                response.ErrorCode == ErrorCodeEnum.SUCCESS));
         });
     }
 
@@ -180,7 +181,7 @@ public class OnyxExample : MonoBehaviour
         leaderboard.SendScore(scoreToBeSubmit, delegate(Renvetra.Onyx.Core.Messages.Responses.ServerResponseMessage response)
         {
             Debug.LogWarning(string.Format("Leaderboard send score - {0} ({1})", response.ErrorCode,
-                response.ErrorCode == 0));
+                response.ErrorCode == ErrorCodeEnum.SUCCESS));
         });
     }
 
@@ -230,7 +231,7 @@ public class OnyxExample : MonoBehaviour
         apiRequest.OnComplete += delegate(ServerResponseAchievementUnlockMessage response)
         {
             Debug.LogWarning(string.Format("SubmitProgressAchievement - {0} ({1})", response.ErrorCode,
-                response.ErrorCode == 0));
+                response.ErrorCode == ErrorCodeEnum.SUCCESS));
         };
 
         // long.Parse throws if no profile is loaded, so sign in and load the profile first.

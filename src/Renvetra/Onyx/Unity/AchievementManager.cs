@@ -1,5 +1,6 @@
 using Renvetra.Onyx.Central.Core.Messages.Responses;
 using Renvetra.Onyx.Central.Core.Requests.Central.Achievement;
+using Renvetra.Onyx.Core.Error;
 using Renvetra.Onyx.Core.Messages.Responses;
 
 using UnityEngine;
@@ -61,7 +62,7 @@ namespace Renvetra.Onyx.Unity
 			request.OnComplete += (ServerResponseAchievementUnlockMessage response) => {
                 // Zero means success; 9000 and 9001 are set by the request itself for a transport
                 // error or an undecodable body.
-                if (response.ErrorCode == 0)
+                if (response.ErrorCode == ErrorCodeEnum.SUCCESS)
                 {
                     Debug.Log("Send achievement progress success");
 

@@ -1,4 +1,5 @@
 using Renvetra.Onyx.Central.Core.Requests.Central.Market;
+using Renvetra.Onyx.Core.Error;
 using Renvetra.Onyx.Core.Messages.Responses;
 using Renvetra.Onyx.Market.Core.Responses;
 using Renvetra.Onyx.Unity.Object;
@@ -71,7 +72,7 @@ namespace Renvetra.Onyx.Unity
             // synchronously is still seen.
             request.OnComplete += (ServerResponseMessage response) =>
             {
-                if (response.ErrorCode == 0)
+                if (response.ErrorCode == ErrorCodeEnum.SUCCESS)
                 {
                     Debug.Log("Register new user currency success");
                 }
@@ -114,7 +115,7 @@ namespace Renvetra.Onyx.Unity
             // ServerResponseMessage, so the callback receives it under its base type.
             request.OnComplete += (UserCurrencyValueResponse response) =>
             {
-                if (response.ErrorCode == 0)
+                if (response.ErrorCode == ErrorCodeEnum.SUCCESS)
                 {
                     Debug.Log("Spend currency success");
                 }
@@ -153,7 +154,7 @@ namespace Renvetra.Onyx.Unity
             GetCurrencyValueRequest request = new GetCurrencyValueRequest();
             request.OnComplete += (UserCurrencyValueResponse response) =>
             {
-                if (response.ErrorCode == 0)
+                if (response.ErrorCode == ErrorCodeEnum.SUCCESS)
                 {
                     Debug.Log("Get currency success");
                 }

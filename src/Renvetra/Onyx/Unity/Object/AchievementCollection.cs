@@ -1,5 +1,6 @@
 using Renvetra.Onyx.Central.Core.Messages.Responses;
 using Renvetra.Onyx.Central.Core.Requests.Central.Achievement;
+using Renvetra.Onyx.Core.Error;
 using Renvetra.Onyx.Core.Messages.Responses;
 using Renvetra.Onyx.Unity;
 using System.Collections.Generic;
@@ -29,7 +30,7 @@ namespace Renvetra.Onyx.Unity.Object
             GetAchievementRequest request = new GetAchievementRequest();
             request.OnComplete += (ServerResponseAchievementMessage response) =>
             {
-                if (response.ErrorCode == 0)
+                if (response.ErrorCode == ErrorCodeEnum.SUCCESS)
                 {
                     Debug.Log(string.Format("Load achievement data success"));
 

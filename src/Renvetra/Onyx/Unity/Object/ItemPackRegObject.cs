@@ -1,3 +1,4 @@
+using Renvetra.Onyx.Core.Error;
 using Renvetra.Onyx.Core.Messages.Responses;
 using Renvetra.Onyx.Market.Core.Responses;
 using Renvetra.Onyx.Market.Core.Responses.Data;
@@ -44,7 +45,7 @@ namespace Renvetra.Onyx.Unity.Object
             Onyx.Central.Core.Requests.Central.Market.BuyRegularPackRequest request = new Onyx.Central.Core.Requests.Central.Market.BuyRegularPackRequest();
             request.OnComplete += (UserRegularPackBoughtResponse response) =>
             {
-                if (response.ErrorCode == 0)
+                if (response.ErrorCode == ErrorCodeEnum.SUCCESS)
                 {
                     UnityEngine.Debug.Log("Buy pack success");
                 }

@@ -1,3 +1,4 @@
+using Renvetra.Onyx.Core.Error;
 using Renvetra.Onyx.Core.Messages.Responses;
 using System;
 using System.Collections.Generic;
@@ -40,7 +41,7 @@ namespace Renvetra.Onyx.Unity.Object
             Onyx.Central.Core.Requests.Central.Leaderboard.GetLbDataRequest request = new Onyx.Central.Core.Requests.Central.Leaderboard.GetLbDataRequest();
             request.OnComplete += (Onyx.Leaderboard.Core.Messages.Responses.ServerResponseGetLeaderboardData response) =>
             {
-                if (response.ErrorCode == 0)
+                if (response.ErrorCode == ErrorCodeEnum.SUCCESS)
                 {
                     Name = response.LeaderboardName;
                     IconUrl = response.IconUrl;
@@ -87,7 +88,7 @@ namespace Renvetra.Onyx.Unity.Object
             Onyx.Central.Core.Requests.Central.Leaderboard.GetLeaderboardRequest request = new Onyx.Central.Core.Requests.Central.Leaderboard.GetLeaderboardRequest();
             request.OnComplete += (Onyx.Leaderboard.Core.Messages.Responses.ServerResponseLeaderboardMessage response) =>
             {
-                if (response.ErrorCode == 0)
+                if (response.ErrorCode == ErrorCodeEnum.SUCCESS)
                 {
                     YourRank = response.YourRank;
                     YourScore = response.YourScore;
@@ -161,7 +162,7 @@ namespace Renvetra.Onyx.Unity.Object
             Onyx.Central.Core.Requests.Central.Leaderboard.SubmitScoreRequest request = new Onyx.Central.Core.Requests.Central.Leaderboard.SubmitScoreRequest();
             request.OnComplete += (Onyx.Leaderboard.Core.Messages.Responses.ServerResponseLeaderboardSubmit response) =>
             {
-                if (response.ErrorCode == 0)
+                if (response.ErrorCode == ErrorCodeEnum.SUCCESS)
                 {
                     YourScore = response.HighScore;
                     YourRank = response.Rank;

@@ -1,4 +1,5 @@
 using Renvetra.Onyx.Central.Core.Requests.Central.Login;
+using Renvetra.Onyx.Core.Error;
 using Renvetra.Onyx.Core.Messages.Responses;
 using Renvetra.Onyx.Unity;
 using System;
@@ -83,7 +84,7 @@ namespace Renvetra.Onyx.Unity.Object
                 request.OnComplete += (Onyx.Login.Core.Responses.GetUserProfileResponse response) =>
                 {
                     // On failure the names keep their previous values.
-                    if (response.ErrorCode == 0)
+                    if (response.ErrorCode == ErrorCodeEnum.SUCCESS)
                     {
                         FirstName = response.FirstName;
                         LastName = response.LastName;

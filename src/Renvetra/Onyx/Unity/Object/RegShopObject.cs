@@ -1,3 +1,4 @@
+using Renvetra.Onyx.Core.Error;
 using Renvetra.Onyx.Core.Messages.Responses;
 using Renvetra.Onyx.Market.Core.Responses;
 using Renvetra.Onyx.Market.Core.Responses.Data;
@@ -24,7 +25,7 @@ namespace Renvetra.Onyx.Unity.Object
             Onyx.Central.Core.Requests.Central.Market.GetRegularPackRequest request = new Onyx.Central.Core.Requests.Central.Market.GetRegularPackRequest();
             request.OnComplete += (GetRegularPacksResponse response) =>
             {
-                if (response.ErrorCode == 0)
+                if (response.ErrorCode == ErrorCodeEnum.SUCCESS)
                 {
                     UnityEngine.Debug.Log("Load item pack data success");
 

@@ -1,3 +1,4 @@
+using Renvetra.Onyx.Core.Error;
 using Renvetra.Onyx.Core.Messages.Responses;
 using Renvetra.Onyx.Market.Core.Responses;
 using System;
@@ -28,7 +29,7 @@ namespace Renvetra.Onyx.Unity.Object
             Onyx.Central.Core.Requests.Central.Market.GetUserInventoryRequest request = new Onyx.Central.Core.Requests.Central.Market.GetUserInventoryRequest();
             request.OnComplete += (GetUserInventoryResponse response) =>
             {
-                if (response.ErrorCode == 0)
+                if (response.ErrorCode == ErrorCodeEnum.SUCCESS)
                 {
                     UnityEngine.Debug.Log("Load user inventory success");
 

@@ -1,5 +1,6 @@
 using Renvetra.Onyx.Central.Core.Messages.Responses;
 using Renvetra.Onyx.Central.Core.Requests.Central.Voucher;
+using Renvetra.Onyx.Core.Error;
 using Renvetra.Onyx.Core.Messages.Responses;
 using System;
 using UnityEngine;
@@ -16,7 +17,7 @@ namespace Renvetra.Onyx.Unity.Object
             ClaimRequest request = new ClaimRequest();
             request.OnComplete += (ServerResponseVoucherClaimMessage response) =>
             {
-                if (response.ErrorCode == 0)
+                if (response.ErrorCode == ErrorCodeEnum.SUCCESS)
                 {
                     Debug.Log("Claim voucher success");
                 }

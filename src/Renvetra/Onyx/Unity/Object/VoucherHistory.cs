@@ -1,5 +1,6 @@
 using Renvetra.Onyx.Central.Core.Messages.Responses;
 using Renvetra.Onyx.Central.Core.Requests.Central.Voucher;
+using Renvetra.Onyx.Core.Error;
 using Renvetra.Onyx.Core.Messages.Responses;
 using System;
 using System.Collections.Generic;
@@ -21,7 +22,7 @@ namespace Renvetra.Onyx.Unity.Object
             GetVoucherClaimedHistoryRequest request = new GetVoucherClaimedHistoryRequest();
             request.OnComplete += (ServerResponseVoucherClaimHistoryMessage response) =>
             {
-                if (response.ErrorCode == 0)
+                if (response.ErrorCode == ErrorCodeEnum.SUCCESS)
                 {
                     Debug.Log("Load voucher history success");
                     Vouchers.AddRange(response.MultiData);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Renvetra.Onyx.Central.Core.Requests.Central.Quest;
 using Renvetra.Onyx.Quest.Core.Responses;
+using Renvetra.Onyx.Core.Error;
 using Renvetra.Onyx.Core.Messages.Responses;
 using Renvetra.Onyx.Unity;
 using UnityEngine;
@@ -28,7 +29,7 @@ namespace Assets.Scripts.Renvetra.Onyx.Object
             GetNewQuestRequest request = new GetNewQuestRequest();
             request.OnComplete += (GetQuestResponses response) =>
                 {
-                    if (response.ErrorCode == 0)
+                    if (response.ErrorCode == ErrorCodeEnum.SUCCESS)
                     {
                         Debug.Log(string.Format("Load quest data success"));
 
