@@ -14,18 +14,18 @@ namespace SellaVan
         public string GoogleProjectNumber;
 
         private string _usrID;
-        private static OneSignal.NotificationOpened mw;
+        private static OneSignal.NotificationOpened _notificationOpenedHandler;
 
         void Start()
         {
             OneSignal.UnityBuilder unityBuilder = OneSignal.StartInit(OneSignalId, null);
             // The opened-notification delegate is static and created only once, so every instance
             // hands OneSignal the same handler.
-            if (mw == null)
+            if (_notificationOpenedHandler == null)
             {
-                mw = new OneSignal.NotificationOpened(HandleNotification);
+                _notificationOpenedHandler = new OneSignal.NotificationOpened(HandleNotification);
             }
-            unityBuilder.HandleNotificationOpened(mw).EndInit();
+            unityBuilder.HandleNotificationOpened(_notificationOpenedHandler).EndInit();
 
             OneSignal.inFocusDisplayType = OneSignal.OSInFocusDisplayOption.Notification;
 
