@@ -115,7 +115,7 @@ public class MenuController : MonoBehaviour {
         // Anonymous lambdas cannot be removed with -=, so every call to this method adds another
         // pair of handlers.
         OnyxController.Instance.OnLoginOnyxSuccessed += () => { CheckFacebookBool(true); };
-        OnyxController.Instance.OnLoginOnyxFailed += a => { ActivateSocialButtons(false); };
+        OnyxController.Instance.OnLoginOnyxFailed += response => { ActivateSocialButtons(false); };
         if (FbManager.Instance.IsFbLoggedIn) {
             ActivateSocialButtons(OnyxController.Instance.Onyx.User.IsAuthenticated);
         }
