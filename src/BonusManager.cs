@@ -179,47 +179,47 @@ public class BonusManager : MonoBehaviour
     public void RefreshPrice()
     {
         ScottGarland.BigInteger kenekVal = new BigInteger(this.ClickerManager.KenekInstance.CPC.ToString());
-        kenekVal *= (BigInteger)(1000);
+        kenekVal *= 1000;
 
         ScottGarland.BigInteger val = (this.ClickerManager.GetTotalPassiveCPS()
             + kenekVal * 5);
 
-        // The float multipliers are cast to int, so fractional parts are dropped (2.9 acts as 2).
-        val *= (BigInteger)(int)(ClickerManager.BonusVideoMultiplier);
+        // The multipliers are ObscuredInt, read out as plain int to multiply the BigInteger.
+        val *= (int)ClickerManager.BonusVideoMultiplier;
 
-        if (val < (BigInteger)((int)ClickerManager.BonusVideoMin * 1000))
+        if (val < (int)ClickerManager.BonusVideoMin * 1000)
         {
-            val = (BigInteger)((int)ClickerManager.BonusVideoMin * 1000);
+            val = (int)ClickerManager.BonusVideoMin * 1000;
         }
 
         // Slot 0 is the video bonus and slot 3 the share bonus.
-        bonuses[0].SetBonusPrice(val / (BigInteger)(1000));
+        bonuses[0].SetBonusPrice(val / 1000);
 
         val = (this.ClickerManager.GetTotalPassiveCPS()
             + kenekVal * 5);
 
-        val *= (BigInteger)(int)(ClickerManager.BonusShareMultiplier);
+        val *= (int)ClickerManager.BonusShareMultiplier;
 
-        if (val < (BigInteger)((int)ClickerManager.BonusShareMin * 1000))
+        if (val < (int)ClickerManager.BonusShareMin * 1000)
         {
-            val = (BigInteger)((int)ClickerManager.BonusShareMin * 1000);
+            val = (int)ClickerManager.BonusShareMin * 1000;
         }
 
-        bonuses[3].SetBonusPrice(val / (BigInteger)(1000));
+        bonuses[3].SetBonusPrice(val / 1000);
 
         val = (this.ClickerManager.GetTotalPassiveCPS()
             + kenekVal * 5);
 
-        val *= (BigInteger)(int)(ClickerManager.BonusVideoMultiplier);
+        val *= (int)ClickerManager.BonusVideoMultiplier;
         // Slot 4 uses the video formula times ten, but the floor stays the plain video minimum.
-        val *= (BigInteger)10;
+        val *= 10;
 
-        if (val < (BigInteger)((int)ClickerManager.BonusVideoMin * 1000))
+        if (val < (int)ClickerManager.BonusVideoMin * 1000)
         {
-            val = (BigInteger)((int)ClickerManager.BonusVideoMin * 1000);
+            val = (int)ClickerManager.BonusVideoMin * 1000;
         }
 
-        bonuses[4].SetBonusPrice(val / (BigInteger)(1000));
+        bonuses[4].SetBonusPrice(val / 1000);
     }
     #endregion
     void DisableButton(int index)
