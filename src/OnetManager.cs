@@ -102,8 +102,8 @@ public class OnetManager : MonoBehaviour
         {
             // The board is 10 wide and 12 high, so the inner card grid is 8 x 10, which is 80
             // cards and matches BOARD_COUNT_EASY.
-            _boardHeight = BOARD_COUNT_HARD_X;
-            _boardWidth = BOARD_COUNT_EASY_Y;
+            _boardHeight = BOARD_COUNT_EASY_Y + 2;
+            _boardWidth = BOARD_COUNT_EASY_X + 2;
             _boardData = new int[_boardWidth, _boardHeight];
             for (int i = 0; i < _boardWidth; i++)
             {
