@@ -113,7 +113,6 @@ public class OnetManager : MonoBehaviour
                 }
             }
 
-            int _cardCount = BOARD_COUNT_EASY;
             Transform easyTrans = BoardEasy.transform;
             _cards = new Card[_boardWidth - 2, _boardHeight - 2];
 
@@ -130,7 +129,7 @@ public class OnetManager : MonoBehaviour
             {
                 for (int i = 0; i < _boardWidth - 2; i++)
                 {
-                    GameObject go = (GameObject)Instantiate(CardPrefab, Vector3.zero, Quaternion.identity);
+                    GameObject go = Instantiate(CardPrefab, Vector3.zero, Quaternion.identity);
                     go.name = "card - " + i + "," + j;
                     go.transform.SetParent(easyTrans);
                     go.GetComponent<RectTransform>().localScale = Vector3.one;
@@ -200,7 +199,7 @@ public class OnetManager : MonoBehaviour
 
     private void SetupAnchorPos(int anchorX, int anchorY, int cardX, int cardY, Vector3 gap)
     {
-        GameObject go = (GameObject)Instantiate(AnchorPrefab, Vector3.zero, Quaternion.identity);
+        GameObject go = Instantiate(AnchorPrefab, Vector3.zero, Quaternion.identity);
         go.name = "anchor " + anchorX + "," + anchorY;
         go.transform.SetParent(Anchor);
         go.transform.position = _cards[cardX, cardY].transform.position + gap;
@@ -542,10 +541,9 @@ public class OnetManager : MonoBehaviour
             Lines[i].SetParent(rtA);
             Lines[i].localPosition = Vector3.zero;
 
-            Vector3 gap = rtB.localPosition;
             // Segments are always straight, so equal x means a vertical segment whose length is
             // the y distance. Otherwise the segment is horizontal.
-            if (gap.x == rtA.localPosition.x)
+            if (rtB.localPosition.x == rtA.localPosition.x)
             {
                 Lines[i].sizeDelta = new Vector2(10, Mathf.Abs(rtB.localPosition.y - rtA.localPosition.y));
             }
