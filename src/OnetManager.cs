@@ -409,17 +409,17 @@ public class OnetManager : MonoBehaviour
         if (tryCount > 0)
         {
             // Shuffle the array
-            int iIdx = 1;
-            int lastIdx = _pairCount / 2;
+            int pairType = 1;
+            int lastType = _pairCount / 2;
 
             for (int i = 0; i < shuffleCount; i += 4)
             {
-                _boardData[shuffleArray[i], shuffleArray[i + 1]] = iIdx;
-                _boardData[shuffleArray[i + 2], shuffleArray[i + 3]] = iIdx;
+                _boardData[shuffleArray[i], shuffleArray[i + 1]] = pairType;
+                _boardData[shuffleArray[i + 2], shuffleArray[i + 3]] = pairType;
 
-                iIdx++;
-                if (iIdx > lastIdx)
-                    iIdx = 1;
+                pairType++;
+                if (pairType > lastType)
+                    pairType = 1;
             }
         }
     }
