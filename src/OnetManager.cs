@@ -627,7 +627,7 @@ public class OnetManager : MonoBehaviour
                 queue.Enqueue(new BFSNode(thisX + 1, thisY, BFSNode.Direction.E));
 
 
-            List<BFSNode> winTheGameList = new List<BFSNode>();
+            List<BFSNode> targetHits = new List<BFSNode>();
             bool foundSolution = false;
             BFSNode node = queue.Dequeue();
             do
@@ -638,7 +638,7 @@ public class OnetManager : MonoBehaviour
                     // Found the target
                     if (node.X == thatX && node.Y == thatY)
                     {
-                        winTheGameList.Add(node);
+                        targetHits.Add(node);
 
                         if (!isOptimalSolution || node.TurnCount == 0)
                             foundSolution = true;
@@ -670,31 +670,31 @@ public class OnetManager : MonoBehaviour
                 }
             } while (node != null && !foundSolution);
 
-            if (winTheGameList.Count > 0)
+            if (targetHits.Count > 0)
             { 
                 // Check if there's better solution path
                 if (!foundSolution)
                 {
-                    if (winTheGameList.Count == 1)
+                    if (targetHits.Count == 1)
                     {
-                        node = winTheGameList[0];
+                        node = targetHits[0];
                     }
                     else
                     {
                         // Find the node with minimum TurnCount
-                        int minCounter = winTheGameList[0].TurnCount;
+                        int minCounter = targetHits[0].TurnCount;
                         int minIdx = 0;
-                        int count = winTheGameList.Count;
+                        int count = targetHits.Count;
                         for (int i = 1; i < count; i++)
                         {
-                            if (winTheGameList[i].TurnCount < minCounter)
+                            if (targetHits[i].TurnCount < minCounter)
                             {
-                                minCounter = winTheGameList[i].TurnCount;
+                                minCounter = targetHits[i].TurnCount;
                                 minIdx = i;
                             }
                         }
 
-                        node = winTheGameList[minIdx];
+                        node = targetHits[minIdx];
                     }
                 }
 
