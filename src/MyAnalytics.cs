@@ -290,7 +290,7 @@ public class MyAnalytics : MonoBehaviour
             GameAnalytics.NewDesignEvent("Upgrade" + City[_cityIndex] + ":" + type + ":Id_" + id + ":Day", day);
 
             GoogleAnalytics.LogEvent(new EventHitBuilder().SetEventCategory("Shop" + City[_cityIndex]).SetEventAction("Upgrade:" + type + ":Id_" + id)
-                .SetEventLabel("Level").SetEventValue((long) level));
+                .SetEventLabel("Level").SetEventValue(level));
             GoogleAnalytics.LogEvent(new EventHitBuilder().SetEventCategory("Shop" + City[_cityIndex]).SetEventAction("Upgrade:" + type + ":Id_" + id)
                 .SetEventLabel("Level_" + level).SetEventValue(1));
             GoogleAnalytics.LogEvent(new EventHitBuilder().SetEventCategory("Shop" + City[_cityIndex]).SetEventAction("Upgrade:" + type + ":Id_" + id)
@@ -317,7 +317,7 @@ public class MyAnalytics : MonoBehaviour
             GameAnalytics.NewDesignEvent("Upgrade" + City[_cityIndex] + ":" + type + ":Day", day);
 
             GoogleAnalytics.LogEvent(new EventHitBuilder().SetEventCategory("Shop" + City[_cityIndex]).SetEventAction("Upgrade:" + type)
-                .SetEventLabel("Level").SetEventValue((long) level));
+                .SetEventLabel("Level").SetEventValue(level));
             GoogleAnalytics.LogEvent(new EventHitBuilder().SetEventCategory("Shop" + City[_cityIndex]).SetEventAction("Upgrade:" + type)
                 .SetEventLabel("Level_" + level).SetEventValue(1));
             GoogleAnalytics.LogEvent(new EventHitBuilder().SetEventCategory("Shop" + City[_cityIndex]).SetEventAction("Upgrade:" + type)
@@ -336,16 +336,16 @@ public class MyAnalytics : MonoBehaviour
         switch (type)
         {
             case "offline":
-                maxLevel = (int) ClickerManager.Instance.MaxOfflineProductionLevel;
+                maxLevel = ClickerManager.Instance.MaxOfflineProductionLevel;
                 break;
             case "active":
-                maxLevel = (int) ClickerManager.Instance.MaxActiveLevel;
+                maxLevel = ClickerManager.Instance.MaxActiveLevel;
                 break;
             case "passive":
-                maxLevel = (int) ClickerManager.Instance.MaxPassiveLevel;
+                maxLevel = ClickerManager.Instance.MaxPassiveLevel;
                 break;
             case "passivenovisual":
-                maxLevel = (int) ClickerManager.Instance.MaxPassiveNVLevel;
+                maxLevel = ClickerManager.Instance.MaxPassiveNVLevel;
                 break;
         }
 
