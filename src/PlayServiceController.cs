@@ -279,7 +279,7 @@ public class PlayServiceController : MonoBehaviour
         for (int c = 0; c < PlayServiceIDMapper.LeadTotalTap.Length; c++)
         {
             string city = c == 0 ? string.Empty : c.ToString();
-            string city2 = c == 0 ? string.Empty : c + "_";
+            string cityWithUnderscore = c == 0 ? string.Empty : c + "_";
             foreach (string key in new[] { "tm_alv", "tm_olv", "tap_gpp" })
             {
                 yield return new[] { "oi", key + city };
@@ -289,21 +289,21 @@ public class PlayServiceController : MonoBehaviour
             yield return new[] { "oi", "tm_city_unlock_" + c };
             foreach (string key in new[] { "tm_plv_", "tm_pnvl_" })
             {
-                for (int i = 0; GetValue("oi", key + city2 + i) != null; i++)
+                for (int i = 0; GetValue("oi", key + cityWithUnderscore + i) != null; i++)
                 {
-                    yield return new[] { "oi", key + city2 + i };
+                    yield return new[] { "oi", key + cityWithUnderscore + i };
                 }
             }
             foreach (string key in new[] { "tm_total_income", "tm_tap_income", "tm_total_tap", "tm_income_per_second", "tm_total_thr", "tm_total_spending", "tm_play_time" })
             {
-                yield return new[] { "ps", key + city2 };
+                yield return new[] { "ps", key + cityWithUnderscore };
             }
-            yield return new[] { "pi", "tm_first_login" + city2 };
+            yield return new[] { "pi", "tm_first_login" + cityWithUnderscore };
             foreach (string key in new[] { "pengusaha", "arsitek", "terminal" })
             {
                 for (int tier = 1; tier <= 5; tier++)
                 {
-                    yield return new[] { "pi", "tm_achievement_" + key + city2 + tier };
+                    yield return new[] { "pi", "tm_achievement_" + key + cityWithUnderscore + tier };
                 }
             }
         }
