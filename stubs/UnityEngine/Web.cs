@@ -102,12 +102,13 @@ namespace UnityEngine
     public partial class WWW : CustomYieldInstruction
     {
         readonly WebCall _call;
+        readonly int _frame = Time.frameCount; // as in Unity, a download is first seen done in a later frame
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers) { _call = new WebCall(url, postData == null ? "GET" : "POST", postData, headers); }
 
-        public override bool keepWaiting { get { return !_call.Done; } }
+        public override bool keepWaiting { get { return !_call.Done || Time.frameCount == _frame; } }
         public string error { get { return _call.Done ? _call.Error : null; } }
         public string text { get { return Encoding.UTF8.GetString(_call.Body); } }
         public Texture2D texture
