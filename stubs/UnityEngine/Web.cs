@@ -102,7 +102,8 @@ namespace UnityEngine
     public partial class WWW : CustomYieldInstruction
     {
         readonly WebCall _call;
-        readonly int _frame = Time.frameCount; // as in Unity, a download is first seen done in a later frame
+        /// <summary>The frame that made it: as in Unity, the download is first seen done in a later frame.</summary>
+        readonly int _frame = Time.frameCount;
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
